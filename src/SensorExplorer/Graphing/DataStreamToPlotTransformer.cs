@@ -1,0 +1,20 @@
+using System;
+using TorteDex.SensorExplorer.Model;
+using TorteDex.SensorExplorer.Model.Graphing;
+
+namespace TorteDex.SensorExplorer.Graphing
+{
+    class DataStreamToPlotTransformer
+    {
+        public DataStream DataStreamSource { get; private set; }
+        public Plot PlotDestionation { get; private set; }
+        public Func<object, object> TransformationFunction { get; private set; }
+
+        public DataStreamToPlotTransformer(DataStream dataStreamSource, Plot plotDestionation, Func<object, object> transformationFunction)
+        {
+            DataStreamSource = dataStreamSource;
+            PlotDestionation = plotDestionation;
+            TransformationFunction = transformationFunction;
+        }
+    }
+}

@@ -1,0 +1,165 @@
+namespace TorteDex.SensorExplorer.SensorPackages.UdpPortSensors
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    using System.Windows.Forms;
+    using Model;
+    using Model.Extensions;
+    using Packaging;
+
+    internal class UdpPortDevicePackage : BaseDevicePackage<UdpPortDevice>, ISensorPackageV1
+    {
+        readonly Dictionary<Sensor, List<SensorPackageDataStreamListener>> _dataStreamListeners = new Dictionary<Sensor, List<SensorPackageDataStreamListener>>();
+        readonly Dictionary<Sensor, List<DataStream>> _availableDataStreams = new Dictionary<Sensor, List<DataStream>>();
+
+        public string DispayName
+        {
+            get { return "UDP Port"; }
+        }
+
+        public Control ConnectionParameters
+        {
+            get
+            {
+                var connectionParameters = new UdpPortConnectionParameters();
+                return connectionParameters;
+            }
+        }
+
+        public ISimpleError SimpleErrorReporter { get; set; }
+
+        public Sensor ConnectToDevice(Control connectionParameters)
+        {
+            var connectionSettings = (UdpPortConnectionParameters) connectionParameters;
+
+            int portNumber = connectionSettings.SelectedUdpPortNumber;
+            string[] packetFormat = connectionSettings.PacketFormatDefinition;
+            var udpportDevice = new UdpPortDevice(portNumber, packetFormat);
+
+            udpportDevice.Connect();
+
+            var sensorName = "UDP-" + portNumber;
+            var sensor = new Sensor(sensorName, "UDP Port Device");
+
+            RegisterAccessObject(sensor, udpportDevice);
+
+            sensor.Image = Properties.Resources.UdpPortIcon;
+
+            lock (_dataStreamListeners)
+            {
+                _dataStreamListeners.Add(sensor, new List<SensorPackageDataStreamListener>());
+            }
+
+
+            UpdateDataStreamListing(sensor, packetFormat);
+
+
+            return sensor;
+        }
+
+        public void DisconnectFromDevice(Sensor sensor)
+        {
+            UdpPortDevice udpPortDevice = GetAccessObject(sensor);
+            udpPortDevice.Disconnect();
+
+            lock(_dataStreamListeners)
+            {
+                _dataStreamListeners.Remove(sensor);
+            }
+        }
+
+        public bool CanHandleThisSensor(Sensor sensor)
+        {
+            return ContainsAccessObject(sensor);
+        }
+
+        public object GetItemProperties(Sensor sensor)
+        {
+            return new object();
+        }
+
+        public IEnumerable<DataStream> GetDataStreamsForDevice(Sensor sensor)
+        {
+            lock (_availableDataStreams)
+            {
+                return _availableDataStreams[sensor];
+            }
+        }
+
+        public void RegisterDataStreamListenerForDevice(Sensor device, SensorPackageDataStreamListener dataStreamListener)
+        {
+            lock (_dataStreamListeners)
+            {
+                if (_dataStreamListeners[device].Count == 0)
+                {
+                    var udpPortDevice = GetAccessObject(device);
+                    udpPortDevice.DataReceived += UdpPortDeviceDataReceived;
+                }
+
+                _dataStreamListeners[device].Add(dataStreamListener);
+            }
+        }
+
+        public void UnregisterDataStreamListenerForDevice(Sensor device, SensorPackageDataStreamListener dataStreamListener)
+        {
+            lock (_dataStreamListeners)
+            {
+                _dataStreamListeners[device].Remove(dataStreamListener);
+
+                if (_dataStreamListeners[device].Count == 0)
+                {
+                    var udpPortDevice = GetAccessObject(device);
+                    udpPortDevice.DataReceived -= UdpPortDeviceDataReceived;
+                }
+            }
+        }
+
+        public IDictionary<string, EventHandler> GetCommonCommandsForDevice(Sensor device)
+        {
+            var returnCommands = new Dictionary<string, EventHandler>();
+
+            return returnCommands;
+        }
+
+        private void UdpPortDeviceDataReceived(object sender, UdpPortDeviceDataReceivedEventArgs e)
+        {
+            var sensorAndDataStream = _availableDataStreams.Where(x => GetAccessObject(x.Key) == sender).First();
+            var dataStream = sensorAndDataStream.Value;
+
+            var floatValues = new List<float>(e.DataReceived);
+
+            List<SensorPackageDataStreamListener> dataStreamListenerList;
+
+            lock (_dataStreamListeners)
+            {
+                var sensorAndListener = _dataStreamListeners.Where(x => GetAccessObject(x.Key) == sender).First();
+                dataStreamListenerList = sensorAndListener.Value;
+            }
+
+            var doubleValues = new List<double>();
+            foreach (var dataPoint in floatValues)
+            {
+                float value = (float) dataPoint;
+                doubleValues.Add((double) value);
+            }
+            foreach (var dataStreamListener in dataStreamListenerList)
+            {
+                dataStreamListener(dataStream, doubleValues.Cast<object>().ToArray());
+            }
+        }
+
+        private void UpdateDataStreamListing(Sensor sensor, string[] dataStreamNames)
+        {
+            var sensorDataStream = new List<DataStream>();
+            foreach (var dataStreamName in dataStreamNames)
+            {
+                sensorDataStream.Add(new DataStream(dataStreamName, typeof (double), "n/a", "asdfasdf", 0));
+            }
+            lock (_availableDataStreams)
+            {
+                _availableDataStreams[sensor] = sensorDataStream;
+            }
+        }
+    }
+}

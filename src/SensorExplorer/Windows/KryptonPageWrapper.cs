@@ -1,0 +1,23 @@
+#region
+
+using ComponentFactory.Krypton.Navigator;
+using System.Windows.Forms;
+
+#endregion
+
+namespace TorteDex.SensorExplorer.Windows
+{
+    class KryptonPageWrapper<T> : KryptonPage where T : Control, new()
+    {
+        public T Control { get; private set; }
+
+        public KryptonPageWrapper()
+        {
+            Control = new T();
+            var controlAsControl = Control;
+            controlAsControl.Dock = DockStyle.Fill;
+            Controls.Add(Control);
+        }
+
+    }
+}
