@@ -473,4 +473,10 @@ namespace BootloaderProgrammer
             return errorCode;
         }
     }
+
+    //*************************************
+    internal delegate void Printer(string s, int level);
+
+    //*************************************
+    internal delegate void Progress(float percent);
 }

@@ -159,26 +159,19 @@ namespace BootloaderProgrammer
 
             string[] ports = SerialPort.GetPortNames();
 
-            List<int> numbers = new List<int>();
+            // Each port keeps the name that opens it (COM3 on Windows, /dev/ttyUSB0 under Mono).
+            List<string> numbers = new List<string>(ports);
 
-            foreach (string port in ports)
-            {
-                // Drops the three-character prefix and keeps the number, so that the ports can be
-                // sorted by number rather than as text.
-                numbers.Add(Convert.ToInt32(port.Substring(3, (port.Length - 3))));
-            }
-
-            // A numeric sort puts COM2 before COM10; a text sort would put COM10 first.
-            numbers.Sort();
+            // Shorter names first puts COM2 before COM10; a text sort alone would put COM10 first.
+            numbers.Sort((a, b) => a.Length != b.Length ? a.Length - b.Length : string.CompareOrdinal(a, b));
 
             //populate combo box with all active serial ports
             comboBoxPort.Items.Clear();
 
             //restore previously selected item
             int newSelectionIndex = -1;
-            foreach (int i in numbers)
+            foreach (string s in numbers)
             {
-                string s = "COM" + i;
                 // The index is taken before Add, so it is the position the matching port is about
                 // to take in the rebuilt list.
                 if (s.Equals(prevSelected))
@@ -186,8 +179,8 @@ namespace BootloaderProgrammer
 
                 comboBoxPort.Items.Add(s);
             }
-            //default to first element if nothing was previously selected
-            if (newSelectionIndex < 0)
+            //default to first element if nothing was previously selected; an empty list keeps -1
+            if (newSelectionIndex < 0 && numbers.Count > 0)
                 newSelectionIndex = 0;
             comboBoxPort.SelectedIndex = newSelectionIndex;
         }
