@@ -13,6 +13,8 @@ using TorteDex.SensorExplorer.Model.SystemModule;
 
 namespace TorteDex.SensorExplorer
 {
+    using Common = TorteDex.SensorExplorer.Model.Common;
+
     /// <summary>
     /// Contains recorded sensor data along with recording parameters and current status.
     /// </summary>

@@ -23,7 +23,6 @@ using TorteDex.SensorExplorer.ErrorSystem;
 using TorteDex.SensorExplorer.Views.ItemProperty;
 using TorteDex.SensorExplorer.Hack;
 using TorteDex.SensorExplorer.Model;
-using TorteDex.SensorExplorer.Model.Common;
 using TorteDex.SensorExplorer.Model.Controllers;
 using TorteDex.SensorExplorer.Model.Data;
 using TorteDex.SensorExplorer.Model.Extensions;

@@ -31,7 +31,7 @@ namespace TorteDex.SensorExplorer.Algorithms
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(HardSoftIronCalibrationWizard));
             this._btnCancel = new System.Windows.Forms.Button();
             this._btnNext = new System.Windows.Forms.Button();
-            this._view = new TorteDex.SensorExplorer.Algorithms.OpenGlPanel();
+            this._view = new TorteDex.SensorExplorer.OpenGlPanel();
             this._wizardPages = new TorteDex.SensorExplorer.Algorithms.WizardPages();
             this.tabPage4 = new System.Windows.Forms.TabPage();
             this._nudStartDelay = new System.Windows.Forms.NumericUpDown();

@@ -10,7 +10,7 @@ using System.Windows.Forms;
 using nii = NationalInstruments.UI.WindowsForms;
 using nic = NationalInstruments.UI;
 
-using vnm = TorteDex.Math;
+using vnm = vnse.Math;
 using devices = TorteDex.Devices;
 
 namespace TorteDex.SensorExplorer.Algorithms

@@ -216,7 +216,7 @@ namespace TorteDex.SensorExplorer.Algorithms
 			Vector curCalibTransVector;
 			_dev.GetMagnetometerCompensation(out curCalibRotMatrix, out curCalibTransVector);
 
-			_dev.GetMagnetometerBasicCalibrationControl(ref _curHsiMode, ref _curHsiOutput, ref _curHsiConverageRate);
+			_dev.GetMagnetometerBasicCalibrationControl(out _curHsiMode, out _curHsiOutput, out _curHsiConverageRate);
 			_dev.SetMagnetometerBasicCalibrationControl(_curHsiMode, VnDevice.HsiOutput.None, _curHsiConverageRate, true);
 
 			 // Setup async outputs

@@ -5,6 +5,8 @@ using TorteDex.SensorExplorer.Model.Extensions;
 
 namespace TorteDex.SensorExplorer.DeviceConnect
 {
+    using Common = TorteDex.SensorExplorer.Model.Common;
+
     class DeviceConnectTypeResolver : IDeviceConnectTypes
     {
         private readonly IElementRepository _elementRepository;

@@ -9,6 +9,8 @@ using TorteDex.SensorExplorer.Model.Windowing;
 
 namespace TorteDex.SensorExplorer.Extensions
 {
+    using Common = TorteDex.SensorExplorer.Model.Common;
+
     class ExtensionSystem : ISystemModule
     {
         private readonly List<IExtension> _extensions = new List<IExtension>();

@@ -14,6 +14,8 @@ using System.Collections.Specialized;
 
 namespace TorteDex.SensorExplorer.Graphics
 {
+    using Common = TorteDex.SensorExplorer.Model.Common;
+
 	class GraphicsSystem : ISystemModule, IGraphicsSystem, INotifyPropertyChanged, IProgramOptionsProvider
 	{
 		private readonly List<IBasic3DView> _graphicsViews = new List<IBasic3DView>();

@@ -21,6 +21,8 @@ using TorteDex.SensorExplorer.Views.ItemProperty.UiProperties;
 
 namespace TorteDex.SensorExplorer.Mapping
 {
+    using Common = TorteDex.SensorExplorer.Model.Common;
+
     internal class MapSystem : IMapSystem, ISystemModule
     {
         #region Public Members

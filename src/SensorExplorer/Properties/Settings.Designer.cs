@@ -41,7 +41,7 @@ namespace TorteDex.SensorExplorer.Properties {
 
         [DebuggerNonUserCode]
         [UserScopedSetting]
-        [DefaultSettingValue("Black")]
+        [DefaultSettingValue("OfficeBlack")]
         public Model.Windowing.WindowTheme Theme {
             get {
                 return ((Model.Windowing.WindowTheme) (this["Theme"]));

@@ -44,6 +44,8 @@ using TorteDex.SensorExplorer.Controllers.Terminal;
 using Microsoft.Xna.Framework;
 
 namespace TorteDex.SensorExplorer.SensorBanking {
+	using Common = TorteDex.SensorExplorer.Model.Common;
+
 	class SensorSystem : ISensorSystem {
 		#region Events
 

@@ -1,5 +1,5 @@
 using System.ComponentModel;
-using TorteDex.Devices.Vn200;
+using static TorteDex.Devices.Vn200;
 using VisualHint.SmartPropertyGrid;
 
 namespace TorteDex.SensorExplorer.UiProperties.Devices
