@@ -39,7 +39,7 @@ namespace TorteDex.Graphing.Ni
             {
                 var legendItem = (NiLegendItem)(Object)legendItem1;
 
-                var plot = (NiPlot<DateTime, double>)((Object)(legendItem.Source));
+                var plot = (INiPlot)legendItem.Source;
                 var nLegendItem = new NationalInstruments.UI.LegendItem(plot.GetNativePlot(graph), legendItem.Text);
 
                 nLegend.Items.Add(nLegendItem);
@@ -60,7 +60,7 @@ namespace TorteDex.Graphing.Ni
 
             foreach (NiLegendItem legendItem in e.NewItems)
             {
-                var plot = (NiPlot<DateTime, double>)((Object)(legendItem.Source));
+                var plot = (INiPlot)legendItem.Source;
                 var nLegendItem = new NationalInstruments.UI.LegendItem(plot.GetNativePlot(_nativeGraph), legendItem.Text);
 
                 _nativeLegend.Items.Add(nLegendItem);

@@ -6,7 +6,13 @@ using NationalInstruments.UI.WindowsForms;
 
 namespace TorteDex.Graphing.Ni
 {
-    internal class NiPlot<T, U> : Plot<T, U>
+    /// <summary>A plot of any x and y type that gives the native plot for a graph.</summary>
+    internal interface INiPlot
+    {
+        ScatterPlot GetNativePlot(ScatterGraph graph);
+    }
+
+    internal class NiPlot<T, U> : Plot<T, U>, INiPlot
     {
         private readonly Dictionary<ScatterGraph, ScatterPlot> _nativePlots = new Dictionary<ScatterGraph,ScatterPlot>();
 
@@ -78,7 +84,7 @@ namespace TorteDex.Graphing.Ni
                 ClearData();
         }
 
-        internal ScatterPlot GetNativePlot(ScatterGraph graph)
+        public ScatterPlot GetNativePlot(ScatterGraph graph)
         {
             if (_nativePlots.ContainsKey(graph))
                 return _nativePlots[graph];
