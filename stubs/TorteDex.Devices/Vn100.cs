@@ -1,5 +1,6 @@
 // Stand-in for the maker's Vn100: the VN-100 attitude sensor (AHRS), with its own registers
 // (Protocol.md: 22, 37, 50-61, 100) and commands (tare, set gyro bias).
+using System.Linq;
 using TorteDex.Communication;
 
 namespace TorteDex.Devices
@@ -111,6 +112,11 @@ namespace TorteDex.Devices
             for (int i = 0; i < values.Length; i++)
                 values[i] = r.D();
             return values;
+        }
+
+        public void SetAllCalibrationParameters(double[] calibrationParameters, bool waitForResponse)
+        {
+            WriteRegister(RegCalibrationParameters, waitForResponse, calibrationParameters.Cast<object>().ToArray());
         }
 
         public void GetFilterStatus(out SolutionStatus filterStatus, out double gyroBias, out double timeSinceStartup,
