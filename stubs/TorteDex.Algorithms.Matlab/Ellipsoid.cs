@@ -28,14 +28,32 @@ namespace TorteDex.Algorithms.Matlab
         /// </summary>
         public static double[] Fit(Vector3[] samples)
         {
-            if (samples.Length < ParameterCount)
-                throw new ArgumentException(string.Format("At least {0} magnetic measurements are needed, {1} were given.", ParameterCount, samples.Length));
+            return Fit(samples, new[] { 0, 1, 2, 3, 4, 5, 6, 7, 8 });
+        }
+
+        /// <summary>
+        /// Least-squares fit of only the parameters whose indices are in free; the others stay 0
+        /// (e.g. an ellipse in the x-y plane: free = 0, 1, 3, 6, 7).
+        /// </summary>
+        public static double[] Fit(Vector3[] samples, int[] free)
+        {
+            if (samples.Length < free.Length)
+                throw new ArgumentException(string.Format("At least {0} magnetic measurements are needed, {1} were given.", free.Length, samples.Length));
             var rows = new double[samples.Length][];
             for (var i = 0; i < samples.Length; i++)
-                rows[i] = Regressor(samples[i].X, samples[i].Y, samples[i].Z);
+            {
+                var regressor = Regressor(samples[i].X, samples[i].Y, samples[i].Z);
+                rows[i] = new double[free.Length];
+                for (var j = 0; j < free.Length; j++)
+                    rows[i][j] = regressor[free[j]];
+            }
             var a = Matrix<double>.Build.DenseOfRowArrays(rows);
             var ones = Vector<double>.Build.Dense(samples.Length, 1.0);
-            return a.QR().Solve(ones).ToArray();
+            var solution = a.QR().Solve(ones);
+            var p = new double[ParameterCount];
+            for (var j = 0; j < free.Length; j++)
+                p[free[j]] = solution[j];
+            return p;
         }
 
         /// <summary>

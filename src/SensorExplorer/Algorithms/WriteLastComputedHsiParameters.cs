@@ -6,7 +6,6 @@ using System.Threading;
 using System.Windows.Forms;
 using TorteDex.Devices;
 using TorteDex.Maths.Geodesy;
-using TorteDex.Algorithms.Legacy;
 using TorteDex.SensorExplorer.Model.ProgramSystem;
 using TorteDex.SensorExplorer.Model.Tools.Terminal;
 using TorteDex.Maths.Kinematics;

@@ -37,6 +37,7 @@ namespace TorteDex.SensorExplorer.Controllers
         public MainController(WorkspaceView mainWs)
         {
             _ws = mainWs;
+            _ws.UserAction += Ws_Action;
 
             InitializeUserActionEventHandlers();
 

@@ -3,7 +3,6 @@ using System.Linq;
 using TorteDex.Common.Filters.Adaptors;
 using TorteDex.Communication;
 using TorteDex.Devices;
-using TorteDex.Equipment;
 
 namespace TorteDex.SensorExplorer.Data
 {

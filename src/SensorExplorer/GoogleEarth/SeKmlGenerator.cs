@@ -28,8 +28,9 @@ namespace TorteDex.SensorExplorer.GoogleEarth
             List<Vector3> llaPoints = new List<Vector3>();
             foreach (DataRecord dataRecord in dataSet)
             {
-                Vector3 lla = (dataRecord.Data[positionIndex] as Location).Lla;
-                llaPoints.Add(lla);
+                Location location = dataRecord.Data[positionIndex] as Location;
+                if (location != null)
+                    llaPoints.Add(location.Lla);
             }
 
             KmlGenerator.GenerateKmlPath(llaPoints, outputStream);

@@ -24,7 +24,6 @@ using TorteDex.SensorExplorer.Model;
 using TorteDex.SensorExplorer.Model.Data;
 using TorteDex.SensorExplorer.Model.Graphing;
 using TorteDex.SensorExplorer.Model.ProgramSystem;
-using TorteDex.SensorExplorer.Model.ProgramSystems;
 using TorteDex.SensorExplorer.Model.Projects;
 using TorteDex.SensorExplorer.Model.Systems;
 using TorteDex.SensorExplorer.Model.Ui.Properties;

@@ -2,16 +2,12 @@ using System.Windows.Forms;
 using NationalInstruments.UI;
 using TorteDex.Maths.Kinematics;
 using TorteDex.Maths.LinearAlgebra;
-using TorteDex.SensorExplorer.Constants;
-using TorteDex.SensorExplorer.Graphing.Factories;
 using TorteDex.SensorExplorer.Model;
 using TorteDex.SensorExplorer.Model.Data;
 using TorteDex.SensorExplorer.Model.Graphing;
 using TorteDex.SensorExplorer.Model.Windowing;
-using TorteDex.SensorExplorer.UiProperties.Graphing;
 using TorteDex.SensorExplorer.Views;
 using TorteDex.SensorExplorer.Views.ItemProperty.UiProperties;
-using TorteDex.SensorExplorer.Views.Utilities;
 
 namespace TorteDex.SensorExplorer.Graphing
 {

@@ -11,7 +11,6 @@ using TorteDex.SensorExplorer.Model;
 using TorteDex.SensorExplorer.Model.Data;
 using TorteDex.SensorExplorer.Model.Graphing;
 using TorteDex.SensorExplorer.Model.ProgramSystem;
-using TorteDex.SensorExplorer.Model.ProgramSystems;
 using TorteDex.SensorExplorer.Model.Systems;
 
 namespace TorteDex.SensorExplorer.Graphing

@@ -15,7 +15,6 @@ using TorteDex.SensorExplorer.Model.SystemModule;
 using TorteDex.SensorExplorer.Model.Systems;
 using TorteDex.SensorExplorer.Model.Ui.Properties;
 using TorteDex.SensorExplorer.Model.Windowing;
-using TorteDex.SensorExplorer.Model.Windows;
 using TorteDex.SensorExplorer.UiProperties.Mapping;
 using TorteDex.SensorExplorer.Views.ItemProperty.UiProperties;
 

@@ -7,10 +7,8 @@ using TorteDex.SensorExplorer.Model;
 using TorteDex.SensorExplorer.Model.Graphing;
 using TorteDex.SensorExplorer.Model.Printing;
 using TorteDex.SensorExplorer.Model.ProgramSystem;
-using TorteDex.SensorExplorer.Model.ProgramSystems;
 using TorteDex.SensorExplorer.Model.SystemModule;
 using TorteDex.SensorExplorer.Views.Graphing;
-using TorteDex.SensorExplorer.Views.SeProgram;
 
 namespace TorteDex.SensorExplorer.Printing
 {
@@ -58,7 +56,7 @@ namespace TorteDex.SensorExplorer.Printing
 
         private void GenerateGraphPrintPage(object sender, PrintPageEventArgs e)
         {
-            Graphics graphics = e.Graphics;
+            System.Drawing.Graphics graphics = e.Graphics;
             Rectangle bounds = e.MarginBounds;
 
             object printableObj = SelectedPrintableObject;

@@ -8,7 +8,6 @@ namespace TorteDex.SensorExplorer.Projects
     using System.Xml;
     using System.Xml.Linq;
 
-    using TorteDex.SensorExplorer.Compatibility;
     using TorteDex.SensorExplorer.Model;
     using TorteDex.SensorExplorer.Model.Projects;
     using TorteDex.SensorExplorer.Model.SystemModule;

@@ -28,7 +28,6 @@ namespace TorteDex.SensorExplorer.Windowing
     using TorteDex.SensorExplorer.Model.Graphics;
     using TorteDex.SensorExplorer.Model.Printing;
     using TorteDex.SensorExplorer.Model.ProgramSystem;
-    using TorteDex.SensorExplorer.Model.ProgramSystems;
     using TorteDex.SensorExplorer.Model.Projects;
     using TorteDex.SensorExplorer.Model.Windowing;
     using TorteDex.SensorExplorer.Model.Systems;
@@ -162,6 +161,8 @@ namespace TorteDex.SensorExplorer.Windowing
             new ToolStripController(_tsMainToolStrip, sensorSystem, playback, dataSystem, dataLogger, hacks, _elementRepo, programMessage);
 
             _menuView = new MenuView(_printSystem, dataImportSys, _program, _graphingSystem);
+            _deviceProgramMenuItem = _menuView.DeviceProgramMenuItem;
+            _calParamsMenuItem = _menuView.CalibrationParametersMenuItem;
             _ws.AddMainMenuStrip(_menuView.MenuStipControl);
             new MenuController(_menuView, _projectSystem, saveOpen, _program, sensorSystem, dataLogger, _grahicsSystem, _elementRepo);
 
@@ -368,6 +369,7 @@ namespace TorteDex.SensorExplorer.Windowing
 
             if(!_haveLoadedDefaultWindowsBefore)
             {
+                _currentDefaultGuidIndex = 0;
                 foreach (var control in ToolAreaViews)
                 {
                     AddDefaultToolView(control, control.Text);
@@ -675,6 +677,7 @@ namespace TorteDex.SensorExplorer.Windowing
             var sr = new StringReader(allConfig);
             var xDoc = XDocument.Load(sr);
 
+            _currentDefaultGuidIndex = 0;
             foreach (var control in ToolAreaViews)
             {
                 AddDefaultToolView(control, control.Text, false);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 using TorteDex.SensorExplorer.Model;
-using TorteDex.SensorExplorer.Model.SeProgram;
 
 namespace TorteDex.SensorExplorer.SensorPackages.UdpPortSensors
 {

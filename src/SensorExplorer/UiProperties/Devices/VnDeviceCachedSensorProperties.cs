@@ -1460,9 +1460,9 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
                         {
                             AsyncMode = (BinaryOutputConfig.AsyncModeOption)control.AsyncMode,
                             RateDivisor = control.RateDivisor,
-                            CommonGroup = control.CommonGroup,
-                            ImuGroup = control.ImuGroup,
-                            AttitudeGroup = control.AttitudeGroup
+                            CommonGroup = (BinaryOutputConfig.CommonGroupOptions)control.CommonGroup,
+                            ImuGroup = (BinaryOutputConfig.ImuGroupOptions)control.ImuGroup,
+                            AttitudeGroup = (BinaryOutputConfig.AttitudeGroupOptions)control.AttitudeGroup
                         };
                         VnCommonDevice.SetBinaryOutputConfiguration(id + 1, newConfig, true);
                         control.Sync(newConfig);
@@ -1507,12 +1507,12 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
                         {
                             AsyncMode = (BinaryOutputConfig.AsyncModeOption)control.AsyncMode,
                             RateDivisor = control.RateDivisor,
-                            CommonGroup = control.CommonGroup,
-                            TimeGroup = control.TimeGroup,
-                            ImuGroup = control.ImuGroup,
-                            GpsGroup = control.GpsGroup,
-                            AttitudeGroup = control.AttitudeGroup,
-                            InsGroup = control.InsGroup
+                            CommonGroup = (BinaryOutputConfig.CommonGroupOptions)control.CommonGroup,
+                            TimeGroup = (BinaryOutputConfig.TimeGroupOptions)control.TimeGroup,
+                            ImuGroup = (BinaryOutputConfig.ImuGroupOptions)control.ImuGroup,
+                            GpsGroup = (BinaryOutputConfig.GpsGroupOptions)control.GpsGroup,
+                            AttitudeGroup = (BinaryOutputConfig.AttitudeGroupOptions)control.AttitudeGroup,
+                            InsGroup = (BinaryOutputConfig.InsGroupOptions)control.InsGroup
                         };
                         VnCommonDevice.SetBinaryOutputConfiguration(id + 1, newConfig, true);
                         control.Sync(newConfig);

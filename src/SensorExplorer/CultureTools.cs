@@ -1,0 +1,24 @@
+using System.Globalization;
+
+namespace TorteDex.SensorExplorer
+{
+    /// <summary>
+    /// Number text in the user's culture.
+    /// </summary>
+    internal static class CultureTools
+    {
+        public static string CultureNumberDecimalSeperator()
+        {
+            return CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+        }
+
+        /// <summary>Parses with the user's decimal separator, falling back to the invariant '.'.</summary>
+        public static double CultureParseDouble(string s)
+        {
+            double value;
+            if (double.TryParse(s, NumberStyles.Float, CultureInfo.CurrentCulture, out value))
+                return value;
+            return double.Parse(s, NumberStyles.Float, CultureInfo.InvariantCulture);
+        }
+    }
+}
