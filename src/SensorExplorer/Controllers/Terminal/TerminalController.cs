@@ -101,7 +101,7 @@ namespace TorteDex.SensorExplorer.Controllers.Terminal
             var stream = _stream;
             if (stream == null)
             {
-                _view.AppendLines(new[] { "-- No sensor selected." });
+                _view.AppendLines(DateTimePrecise.Now, new[] { "-- No sensor selected." });
                 return;
             }
 
@@ -113,13 +113,13 @@ namespace TorteDex.SensorExplorer.Controllers.Terminal
             }
             catch (Exception ex)
             {
-                _view.AppendLines(new[] { "-- Unable to send: " + ex.Message });
+                _view.AppendLines(DateTimePrecise.Now, new[] { "-- Unable to send: " + ex.Message });
             }
         }
 
         private void StreamDataSent(object sender, StreamDataEventArgs e)
         {
-            _view.AppendLines(new[] { ">> " + Encoding.ASCII.GetString(e.Data).TrimEnd('\r', '\n') });
+            _view.AppendLines(e.TimeStamp, new[] { ">> " + Encoding.ASCII.GetString(e.Data).TrimEnd('\r', '\n') });
         }
 
         /// <summary>
@@ -144,7 +144,7 @@ namespace TorteDex.SensorExplorer.Controllers.Terminal
                 }
             }
             if (lines.Count > 0)
-                _view.AppendLines(lines);
+                _view.AppendLines(e.TimeStamp, lines);
         }
     }
 }

@@ -94,6 +94,9 @@ namespace TorteDex.SensorExplorer.Model.Data
         {
             if (_writer == null)
                 throw new InvalidOperationException("The data set is not being recorded.");
+            // A data set whose start nobody set (an import) starts at its first record.
+            if (RecordCount == 0 && StartTime == default(DateTime))
+                StartTime = newRecord.Timestamp;
             _writer.Write(newRecord.Timestamp.Ticks);
             for (int i = 0; i < DataStreams.Length; i++)
             {

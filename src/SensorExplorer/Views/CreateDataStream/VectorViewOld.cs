@@ -14,6 +14,7 @@ namespace TorteDex.SensorExplorer.Views.CreateDataStream
 
         public VectorViewOld()
         {
+            Size = new Size(320, 200);
             Controls.Add(_table);
         }
 

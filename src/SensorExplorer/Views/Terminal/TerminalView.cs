@@ -23,7 +23,7 @@ namespace TorteDex.SensorExplorer.Views.Terminal
         private readonly KryptonTextBox _display = new KryptonTextBox { Multiline = true, ReadOnly = true, WordWrap = false, ScrollBars = ScrollBars.Both, Font = new Font(FontFamily.GenericMonospace, 9), Dock = DockStyle.Fill };
         private readonly KryptonTextBox _command = new KryptonTextBox { Dock = DockStyle.Fill };
         private readonly ListBox _customCommands = new ListBox { Dock = DockStyle.Fill, IntegralHeight = false };
-        private readonly List<string> _pendingLines = new List<string>();
+        private readonly List<Tuple<DateTime, string>> _pendingLines = new List<Tuple<DateTime, string>>();
         private readonly Timer _flushTimer = new Timer { Interval = 100 };
 
         public TerminalView(ICustomTerminalCommands customTerminalCommands)
@@ -89,11 +89,14 @@ namespace TorteDex.SensorExplorer.Views.Terminal
                 _sensors.SelectedItem = selected;
         }
 
-        /// <summary>Adds lines to the display; may be called from any thread.</summary>
-        public void AppendLines(IEnumerable<string> lines)
+        /// <summary>
+        /// Adds lines to the display, in the order of their time stamps (a reply may be reported
+        /// before the command it answers); may be called from any thread.
+        /// </summary>
+        public void AppendLines(DateTime timeStamp, IEnumerable<string> lines)
         {
             lock (_pendingLines)
-                _pendingLines.AddRange(lines);
+                _pendingLines.AddRange(lines.Select(x => Tuple.Create(timeStamp, x)));
         }
 
         protected override void Dispose(bool disposing)
@@ -110,7 +113,7 @@ namespace TorteDex.SensorExplorer.Views.Terminal
             {
                 if (_pendingLines.Count == 0)
                     return;
-                text = string.Join(Environment.NewLine, _pendingLines) + Environment.NewLine;
+                text = string.Join(Environment.NewLine, _pendingLines.OrderBy(x => x.Item1).Select(x => x.Item2)) + Environment.NewLine;
                 _pendingLines.Clear();
             }
             if (_display.TextLength + text.Length > MaxDisplayedChars)

@@ -18,7 +18,7 @@ namespace TorteDex.SensorExplorer.Views.Data.ImportWizard
         private static readonly int[] CaptureFrequencies = { 1, 2, 4, 5, 10, 20, 25, 40, 50, 100, 200 };
 
         private readonly List<object> _internalFileTypes;
-        private readonly KryptonLabel _filePathLabel = new KryptonLabel { AutoSize = false, Width = 460 };
+        private readonly KryptonLabel _filePathLabel = new KryptonLabel();
         private readonly RadioButton _asyncDataButton = new RadioButton { Text = "Asynchronous output captured from a sensor", AutoSize = true, Checked = true };
         private readonly RadioButton _dataLogButton = new RadioButton { Text = "Sensor Explorer 2.xx data log", AutoSize = true };
         private readonly RadioButton _internalFileButton = new RadioButton { Text = "Internal file:", AutoSize = true };

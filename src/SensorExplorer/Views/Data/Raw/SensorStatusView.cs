@@ -32,6 +32,7 @@ namespace TorteDex.SensorExplorer.Views.Data.Raw
             _dataStreams = dataStreamNames.Select(n => sensorDataStreams.FirstOrDefault(ds => ds.Name == n)).Where(ds => ds != null).ToArray();
             _latestValues = new object[_dataStreams.Length];
 
+            Size = new Size(460, 380);
             Controls.Add(_table);
             _dataSystem.AddDataStreamListener(DataStreamListener, this, _dataStreams);
             _refreshTimer.Tick += (s, e) => ShowStatus();
@@ -61,7 +62,7 @@ namespace TorteDex.SensorExplorer.Views.Data.Raw
             if (week == null || timeOfWeek == null)
                 return null;
             var time = GpsEpoch.AddDays(7 * Convert.ToDouble(week)).AddSeconds(Convert.ToDouble(timeOfWeek));
-            return string.Format("{0:yyyy-MM-dd HH:mm:ss.fff} (week {1}, {2:0.000} s)", time, week, timeOfWeek);
+            return string.Format("{0:yyyy-MM-dd HH:mm:ss.fff}", time);
         }
 
         /// <summary>
