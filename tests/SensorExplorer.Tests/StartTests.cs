@@ -1,0 +1,68 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using ComponentFactory.Krypton.Navigator;
+using TorteDex.SensorExplorer.Views.Workspace;
+using TorteDex.SensorExplorer.Windowing;
+using Xunit;
+
+namespace TorteDex.SensorExplorer.Tests
+{
+    public class StartTests
+    {
+        static IEnumerable<Control> All(Control parent)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                yield return c;
+                foreach (Control d in All(c))
+                    yield return d;
+            }
+        }
+
+        static IEnumerable<ToolStripItem> All(ToolStripItemCollection items)
+        {
+            foreach (ToolStripItem item in items)
+            {
+                yield return item;
+                if (item is ToolStripDropDownItem)
+                    foreach (ToolStripItem sub in All(((ToolStripDropDownItem)item).DropDownItems))
+                        yield return sub;
+            }
+        }
+
+        [Fact]
+        public void TheProgramStartsAndShowsItsWorkspace()
+        {
+            var seMain = new SeMain();
+            typeof(SeMain).GetMethod("Initialize", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(seMain, null);
+            var windowing = (WindowingSystem)typeof(SeMain).GetField("_windowSys", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(seMain);
+            var workspace = (WorkspaceView)windowing.MainWorkspace;
+
+            windowing.DisplayMainWorkspace();
+            for (int i = 0; i < 200 && windowing.StatusLine != "Ready"; i++)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(50);
+            }
+
+            Assert.Equal("Ready", windowing.StatusLine);
+            var pages = All(workspace).OfType<KryptonPage>().Select(p => p.TextTitle).ToList();
+            Assert.Contains("Data Logger", pages);
+            Assert.Contains("Playback", pages);
+            Assert.Contains("Project", pages);
+            Assert.Contains("Properties", pages);
+            Assert.Contains(pages, p => p.StartsWith("3D View"));
+            var menu = All(workspace).OfType<MenuStrip>().Single();
+            var items = All(menu.Items).Select(x => x.Text.Replace("&", "")).ToList();
+            foreach (var job in new[] { "Connect", "Disconnect", "Terminal", "CRC Calculator", "Options", "About", "Exit" })
+                Assert.Contains(items, x => x.StartsWith(job));
+            Assert.Contains(All(workspace).OfType<ToolStrip>(), t => !(t is MenuStrip) && t.Items.Count > 0);
+
+            workspace.Close();
+            Assert.True(workspace.IsDisposed || !workspace.Visible);
+        }
+    }
+}
