@@ -1,15 +1,16 @@
 // Stand-in for the maker's generated 2D hard/soft-iron estimator
 // (TorteDex.Algorithms.Matlab.HardSoftIronCalibration2d).
 //
-// For a sensor that can only be turned about its vertical axis (a vehicle, a level platform) the
-// magnetic samples lie on an ellipse in the body x-y plane. ComputeHsi fits that ellipse (the x-y
-// part of the ellipsoid of Ellipsoid) and gives the soft-iron matrix M and hard-iron vector v with
-// M (B - v) on a circle: the x-y block of M has determinant 1, and z is left as it is (M[2,2] = 1,
-// v[2] = 0), since turning about one axis does not show it. The attitudes and the location belong
-// to the generated interface; this fit needs the magnetic samples only.
+// For a sensor that can only be turned about its vertical axis (a vehicle, a platform that may rock
+// a little) the magnetic samples, turned level with each sample's pitch and roll, lie on an ellipse
+// in the x-y plane. ComputeHsi fits that ellipse (the x-y part of the ellipsoid of Ellipsoid) and
+// gives the soft-iron matrix M and hard-iron vector v with M (B - v) on a circle: the x-y block of
+// M has determinant 1, and z is left as it is (M[2,2] = 1, v[2] = 0), since turning about one axis
+// does not show it. The location belongs to the generated interface; this fit does not need it.
 // ShouldKeepMeasurement picks the samples to fit: one each time the heading has turned far enough,
 // while the sensor stays in the plane it started turning in.
 using System;
+using TorteDex.Maths;
 using TorteDex.Maths.Kinematics;
 using TorteDex.Maths.LinearAlgebra;
 
@@ -38,7 +39,11 @@ namespace TorteDex.Algorithms.Matlab
         public static void ComputeHsi(Vector3[] magnetic, YawPitchRoll[] yawPitchRoll, double latitude, double longitude,
             double[] softIron, double[] hardIron)
         {
-            var p = Ellipsoid.Fit(magnetic, EllipseParameters);
+            var level = new Vector3[magnetic.Length];
+            for (var i = 0; i < magnetic.Length; i++)
+                level[i] = MConv.YprToDcm(new YawPitchRoll(0, yawPitchRoll[i].Pitch, yawPitchRoll[i].Roll)).Transpose().Multiply(magnetic[i]);
+
+            var p = Ellipsoid.Fit(level, EllipseParameters);
             var det = p[0] * p[1] - p[3] * p[3];
             if (det <= 0)
                 throw new ArgumentException("The magnetic measurements do not lie on an ellipse; turn the sensor through a full circle.");

@@ -89,7 +89,7 @@ namespace TorteDex.SensorExplorer.SensorBanking {
 			DeviceConnectController controller = new DeviceConnectController(view, new DeviceConnectTypeResolver(_elementRepo), _elementRepo, this, sensorNamingCb);
 			_program.DisplayDialog(connectDevicesViewForm);
 
-			if (_recentlyConnectedSensor_HACK != null) {
+			if (_recentlyConnectedSensor_HACK != null && _recentlyConnectedSensor_HACK.LowLevelAccess is VnDevice) {
 				updateStatus("Connected to " + _recentlyConnectedSensor_HACK.Name + " ("
 					+ (_recentlyConnectedSensor_HACK.LowLevelAccess as VnDevice).SerialPortName + " @ "
 					+ (_recentlyConnectedSensor_HACK.LowLevelAccess as VnDevice).SerialPortBaudrate + " baud)");
