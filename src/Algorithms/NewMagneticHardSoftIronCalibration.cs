@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System;
 using TorteDex.Algorithms.Matlab;
 using TorteDex.Maths;
-using TorteDex.Maths.Interpolation;
 using TorteDex.Maths.Kinematics;
 using TorteDex.Maths.LinearAlgebra;
 using TorteDex.SensorExplorer.ErrorSystem;

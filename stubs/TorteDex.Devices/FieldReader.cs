@@ -1,4 +1,4 @@
-// Reads the comma-separated fields of a message or register value in order (Protocol.md formats).
+// Stand-in for the maker's device library (TorteDex.Devices), part: reads the comma-separated fields of a message or register value in order (Protocol.md formats).
 using System;
 using System.Globalization;
 using TorteDex.Maths.Kinematics;

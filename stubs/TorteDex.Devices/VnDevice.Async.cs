@@ -1,4 +1,4 @@
-// The async output messages of Protocol.md parsed into CompositeData.
+// Stand-in for the maker's device library (TorteDex.Devices), part of VnDevice: the async output messages of Protocol.md parsed into CompositeData.
 using System;
 using TorteDex.Maths;
 using TorteDex.Maths.Kinematics;

@@ -1,4 +1,4 @@
-// The factory defaults of the registers (the values of Protocol.md), the lists of supported
+// Stand-in for the maker's device library (TorteDex.Devices), part of VnDevice: the factory defaults of the registers (the values of Protocol.md), the lists of supported
 // values and which registers a model has (Supports*).
 using System.Collections.Generic;
 using System.Linq;

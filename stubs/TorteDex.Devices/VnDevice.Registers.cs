@@ -1,4 +1,4 @@
-// The sensor's registers (numbers and fields as in Protocol.md) read and written by the Get/Set
+// Stand-in for the maker's device library (TorteDex.Devices), part of VnDevice: the sensor's registers (numbers and fields as in Protocol.md) read and written by the Get/Set
 // methods. A setter's last argument says whether to wait for the sensor's reply.
 using System;
 using System.Linq;

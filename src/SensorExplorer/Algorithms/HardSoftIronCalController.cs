@@ -3,7 +3,6 @@ using System.IO;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using TorteDex.Maths.Geodesy;
 using TorteDex.Maths.Kinematics;
 using TorteDex.Maths.LinearAlgebra;
 using TorteDex.SensorExplorer.Model.ProgramSystem;

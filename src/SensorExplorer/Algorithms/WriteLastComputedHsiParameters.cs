@@ -5,7 +5,6 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using TorteDex.Devices;
-using TorteDex.Maths.Geodesy;
 using TorteDex.SensorExplorer.Model.ProgramSystem;
 using TorteDex.SensorExplorer.Model.Tools.Terminal;
 using TorteDex.Maths.Kinematics;
