@@ -115,21 +115,23 @@ namespace TorteDex.SensorExplorer.Controllers.Menu
             _view.MenuOpening += ViewMenuOpening;
         }
 
+        private Sensor SelectedSensor
+        {
+            get { return SelectSensor(_elementRepo, _sensorSystem); }
+        }
+
         /// <summary>
         /// The selected sensor, the sensor of the selected data stream, or else the first connected one.
         /// </summary>
-        private Sensor SelectedSensor
+        internal static Sensor SelectSensor(IElementRepository elementRepo, ISensorSystem sensorSystem)
         {
-            get
+            var selected = elementRepo.PrimarySelectedElement;
+            var sensor = selected as Sensor;
+            if (sensor == null && selected is DataStream)
             {
-                var selected = _elementRepo.PrimarySelectedElement;
-                var sensor = selected as Sensor;
-                if (sensor == null && selected is DataStream)
-                {
-                    sensor = _sensorSystem.GetAssociatedSensorSource((DataStream)selected);
-                }
-                return sensor ?? _elementRepo.RetrieveElementList(Model.Common.SensorTypeId).OfType<Sensor>().FirstOrDefault();
+                sensor = sensorSystem.GetAssociatedSensorSource((DataStream)selected);
             }
+            return sensor ?? elementRepo.RetrieveElementList(Model.Common.SensorTypeId).OfType<Sensor>().FirstOrDefault();
         }
 
         private IDataSet SelectedDataSet

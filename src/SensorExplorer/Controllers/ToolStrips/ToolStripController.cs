@@ -7,7 +7,6 @@
  */
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using TorteDex.SensorExplorer.Model;
 using TorteDex.SensorExplorer.Model.Data;
 using TorteDex.SensorExplorer.Model.Systems;
@@ -55,16 +54,7 @@ namespace TorteDex.SensorExplorer.Controllers.ToolStrips
 
         private Sensor SelectedSensor
         {
-            get
-            {
-                var selected = _elementRepo.PrimarySelectedElement;
-                var sensor = selected as Sensor;
-                if (sensor == null && selected is DataStream)
-                {
-                    sensor = _sensorSystem.GetAssociatedSensorSource((DataStream)selected);
-                }
-                return sensor ?? _elementRepo.RetrieveElementList(Model.Common.SensorTypeId).OfType<Sensor>().FirstOrDefault();
-            }
+            get { return Menu.MenuController.SelectSensor(_elementRepo, _sensorSystem); }
         }
 
         private void ViewCommandRequested(object sender, SingleValueEventArgs<ToolStripCommand> e)
