@@ -131,6 +131,7 @@ namespace BootloaderProgrammer
             this.statusStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.toolStripStatusLabel1,
             this.toolStripProgressBar1});
+            this.toolStripStatusLabel1.TextChanged += delegate { this.toolStripStatusLabel1.Invalidate(); this.statusStrip1.Update(); };
             this.statusStrip1.Location = new System.Drawing.Point(0, 75);
             this.statusStrip1.Name = "statusStrip1";
             this.statusStrip1.Size = new System.Drawing.Size(503, 22);
