@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using ComponentFactory.Krypton.Navigator;
 using TorteDex.SensorExplorer.Views.Workspace;
-using TorteDex.SensorExplorer.Windowing;
 using Xunit;
 
 namespace TorteDex.SensorExplorer.Tests
@@ -36,19 +34,10 @@ namespace TorteDex.SensorExplorer.Tests
         [Fact]
         public void TheProgramStartsAndShowsItsWorkspace()
         {
-            var seMain = new SeMain();
-            typeof(SeMain).GetMethod("Initialize", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(seMain, null);
-            var windowing = (WindowingSystem)typeof(SeMain).GetField("_windowSys", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(seMain);
-            var workspace = (WorkspaceView)windowing.MainWorkspace;
+            var se = new Explorer();
+            var workspace = se.Workspace;
 
-            windowing.DisplayMainWorkspace();
-            for (int i = 0; i < 200 && windowing.StatusLine != "Ready"; i++)
-            {
-                Application.DoEvents();
-                System.Threading.Thread.Sleep(50);
-            }
-
-            Assert.Equal("Ready", windowing.StatusLine);
+            Assert.Equal("Ready", se.Windowing.StatusLine);
             var pages = All(workspace).OfType<KryptonPage>().Select(p => p.TextTitle).ToList();
             Assert.Contains("Data Logger", pages);
             Assert.Contains("Playback", pages);
@@ -61,7 +50,7 @@ namespace TorteDex.SensorExplorer.Tests
                 Assert.Contains(items, x => x.StartsWith(job));
             Assert.Contains(All(workspace).OfType<ToolStrip>(), t => !(t is MenuStrip) && t.Items.Count > 0);
 
-            workspace.Close();
+            se.Dispose();
             Assert.True(workspace.IsDisposed || !workspace.Visible);
         }
     }
