@@ -39,6 +39,24 @@ namespace TorteDex.SensorExplorer.Tests
             return (T)typeof(SeMain).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Main);
         }
 
+        /// <summary>Clicks the main menu's item of that text (ampersands left out).</summary>
+        public void Menu(string text)
+        {
+            var menu = Controls<MenuStrip>().Single(m => m.FindForm() == Workspace);
+            Func<ToolStripItemCollection, ToolStripItem> find = null;
+            find = items => items.Cast<ToolStripItem>().Select(i => i.Text.Replace("&", "") == text ? i
+                : i is ToolStripDropDownItem ? find(((ToolStripDropDownItem)i).DropDownItems) : null).FirstOrDefault(i => i != null);
+            find(menu.Items).PerformClick();
+        }
+
+        /// <summary>The controls of that type in every open window.</summary>
+        public static List<T> Controls<T>()
+        {
+            Func<Control, IEnumerable<Control>> all = null;
+            all = c => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(all));
+            return Application.OpenForms.Cast<Form>().ToList().SelectMany(all).OfType<T>().ToList();
+        }
+
         /// <summary>Processes window messages until the condition holds or the time is up.</summary>
         public static bool Pump(Func<bool> until, int milliseconds = 10000)
         {
