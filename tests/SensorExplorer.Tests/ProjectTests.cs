@@ -12,6 +12,7 @@ namespace TorteDex.SensorExplorer.Tests
         public void ASavedProjectIsOpenedAgainAndAtTheNextStart()
         {
             string file = Path.GetTempFileName();
+            Properties.Settings.Default.LastLoadedProjectFile = "";
             using (var se = new Explorer())
             {
                 se.Get<GraphingSystem>("_graphingSystem").Graphs.First().Name = "Saved graph";

@@ -66,7 +66,11 @@ namespace TorteDex.SensorExplorer.Algorithms
         {
             _model.StopListeningToRawData();
             Thread.Sleep(500);
+            ExportDataSet(_view.UserSuppliedLatitude, _view.UserSuppliedLongitude, _model.CalibrationParameters, _model.GetNewHsiCal(), _model.GetCommunicationLog());
+        }
 
+        internal static void ExportDataSet(double latitude, double longitude, double[] computedParams, NewMagneticHardSoftIronCalibration newHsiCal, TerminalSystem.SentReceiveData[] commLog)
+        {
             string format = "+0.000000E+00;-0.000000E+00";
 
             SaveFileDialog saveDialog = new SaveFileDialog();
@@ -80,10 +84,9 @@ namespace TorteDex.SensorExplorer.Algorithms
             sw.WriteLine("[3D Hard/Soft Iron Data File]");
             sw.WriteLine();
             sw.WriteLine("(Latitude, Longitude)");
-            sw.WriteLine(_view.UserSuppliedLatitude + ", " + _view.UserSuppliedLongitude);
+            sw.WriteLine(latitude + ", " + longitude);
             sw.WriteLine();
             
-            double[] computedParams = _model.CalibrationParameters;
             sw.WriteLine("(Computed HSI Values)");
             sw.WriteLine("{0}\t{1}\t{2}\t\t{3}", computedParams[0], computedParams[1], computedParams[2], computedParams[9]);
             sw.WriteLine("{0}\t{1}\t{2}\t\t{3}", computedParams[3], computedParams[4], computedParams[5], computedParams[10]);
@@ -93,7 +96,6 @@ namespace TorteDex.SensorExplorer.Algorithms
             sw.WriteLine("Magnetic.X\tMagnetic.Y\tMagnetic.Z\tYawPitchRoll.Yaw\tYawPitchRoll.Pitch\tYawPitchRoll.Roll");
 
             // Show CMV axis values 
-            NewMagneticHardSoftIronCalibration newHsiCal = _model.GetNewHsiCal();
             var magMeasList = newHsiCal.GetStoredMagForEndProcessing();
             var yprList = newHsiCal.GetStoredYprForEndProcessing();
             for (int i = 0; i < magMeasList.Count; i++)
@@ -105,7 +107,6 @@ namespace TorteDex.SensorExplorer.Algorithms
 
             sw.WriteLine();
             sw.WriteLine("(Communication Log)");
-            TerminalSystem.SentReceiveData[] commLog = _model.GetCommunicationLog();
             bool? dataPacketPreScan;
             bool responsePacketVerificationError;
             string asciiHexText = TerminalSystem.ConvertToTerminalDisplay(commLog, null, out dataPacketPreScan, false, out responsePacketVerificationError);
@@ -160,8 +161,7 @@ namespace TorteDex.SensorExplorer.Algorithms
         {
             if (_view.InvokeRequired)
             {
-                _view.Invoke(new VoidReturnDoubleArrayParamsDelegate(_view.UpdateCalibrationParameters), (object)_model.CalibrationParameters);
-                _view.Invoke(new VoidReturnVoidParamsDelegate(_view.TransitionToDisplayResults));
+                _view.Invoke(new EventHandler(Model_CalibrationComplete), sender, e);
             }
             else
             {

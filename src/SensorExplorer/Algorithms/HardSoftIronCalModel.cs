@@ -178,7 +178,7 @@ namespace TorteDex.SensorExplorer.Algorithms
                 }
 
                 // Needed for new HSI cal
-                _sensor.SetAsyncDataOutputType(VnDevice.AsyncOutputType.Ypr); 
+                _sensor.SetAsyncDataOutputType(VnDevice.AsyncOutputType.YprMagAccGyr); 
             }
             else
             {

@@ -29,6 +29,8 @@ namespace TorteDex.SensorExplorer.Algorithms
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(HardSoftIronCalibrationWizard));
+            TorteDex.Maths.LinearAlgebra.Vector2 hardIronDimensions = new TorteDex.Maths.LinearAlgebra.Vector2();
+            TorteDex.Maths.LinearAlgebra.Vector2 softIronDimensions = new TorteDex.Maths.LinearAlgebra.Vector2();
             this._btnCancel = new System.Windows.Forms.Button();
             this._btnNext = new System.Windows.Forms.Button();
             this._view = new TorteDex.SensorExplorer.OpenGlPanel();
@@ -45,6 +47,8 @@ namespace TorteDex.SensorExplorer.Algorithms
             this._txtSucessfulMessage = new System.Windows.Forms.TextBox();
             this.label5 = new System.Windows.Forms.Label();
             this.label4 = new System.Windows.Forms.Label();
+            this._mvHardIron = new TorteDex.Windows.MatrixView();
+            this._mvSoftIron = new TorteDex.Windows.MatrixView();
             this.tabPage2 = new System.Windows.Forms.TabPage();
             this.button1 = new System.Windows.Forms.Button();
             this._txtErrorMessage = new System.Windows.Forms.TextBox();
@@ -187,6 +191,8 @@ namespace TorteDex.SensorExplorer.Algorithms
             this.tabPage1.Controls.Add(this._txtSucessfulMessage);
             this.tabPage1.Controls.Add(this.label5);
             this.tabPage1.Controls.Add(this.label4);
+            this.tabPage1.Controls.Add(this._mvHardIron);
+            this.tabPage1.Controls.Add(this._mvSoftIron);
             this.tabPage1.Location = new System.Drawing.Point(4, 25);
             this.tabPage1.Name = "tabPage1";
             this.tabPage1.Padding = new System.Windows.Forms.Padding(3);
@@ -240,7 +246,7 @@ namespace TorteDex.SensorExplorer.Algorithms
             // label5
             // 
             this.label5.AutoSize = true;
-            this.label5.Location = new System.Drawing.Point(175, 88);
+            this.label5.Location = new System.Drawing.Point(100, 88);
             this.label5.Name = "label5";
             this.label5.Size = new System.Drawing.Size(47, 13);
             this.label5.TabIndex = 4;
@@ -249,11 +255,33 @@ namespace TorteDex.SensorExplorer.Algorithms
             // label4
             // 
             this.label4.AutoSize = true;
-            this.label4.Location = new System.Drawing.Point(382, 88);
+            this.label4.Location = new System.Drawing.Point(275, 88);
             this.label4.Name = "label4";
             this.label4.Size = new System.Drawing.Size(51, 13);
             this.label4.TabIndex = 3;
             this.label4.Text = "Hard Iron";
+            // 
+            // _mvHardIron
+            // 
+            this._mvHardIron.AutoSize = true;
+            this._mvHardIron.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
+            hardIronDimensions.X = 3;
+            hardIronDimensions.Y = 1;
+            this._mvHardIron.DisplayedMatrixDimensions = hardIronDimensions;
+            this._mvHardIron.Location = new System.Drawing.Point(260, 104);
+            this._mvHardIron.Name = "_mvHardIron";
+            this._mvHardIron.TabIndex = 2;
+            // 
+            // _mvSoftIron
+            // 
+            this._mvSoftIron.AutoSize = true;
+            this._mvSoftIron.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
+            softIronDimensions.X = 3;
+            softIronDimensions.Y = 3;
+            this._mvSoftIron.DisplayedMatrixDimensions = softIronDimensions;
+            this._mvSoftIron.Location = new System.Drawing.Point(20, 104);
+            this._mvSoftIron.Name = "_mvSoftIron";
+            this._mvSoftIron.TabIndex = 0;
             // 
             // tabPage2
             // 
@@ -517,6 +545,8 @@ namespace TorteDex.SensorExplorer.Algorithms
         private System.Windows.Forms.TabPage tabPage1;
         private System.Windows.Forms.Label label5;
         private System.Windows.Forms.Label label4;
+        private TorteDex.Windows.MatrixView _mvSoftIron;
+        private TorteDex.Windows.MatrixView _mvHardIron;
         private System.Windows.Forms.Button _btnCopyParametersToClipboard;
         private System.Windows.Forms.Button _btnWriteParamsToSensor;
         private System.Windows.Forms.TextBox _txtSucessfulMessage;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.IO.Ports;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -12,6 +13,9 @@ using nic = NationalInstruments.UI;
 
 using vnm = vnse.Math;
 using devices = TorteDex.Devices;
+using TorteDex.Algorithms;
+using TorteDex.Maths.LinearAlgebra;
+using TorteDex.SensorExplorer.Model.Tools.Terminal;
 
 namespace TorteDex.SensorExplorer.Algorithms
 {
@@ -82,6 +86,7 @@ namespace TorteDex.SensorExplorer.Algorithms
         private bool _isInitialized;
         private bool _collectMeasurements;
         private readonly Action<double[]> _saveHsiParameters;
+        private NewMagneticHardSoftIronCalibration _newCal;
         private float _withinZoneDelta;
         private uint _startDelayCountDown;
         private readonly System.Windows.Forms.Timer _startDelayTimer = new System.Windows.Forms.Timer();
@@ -229,11 +234,15 @@ namespace TorteDex.SensorExplorer.Algorithms
         {
             switch (_wizardPages.SelectedIndex)
             {
-                case 1:
+                case 0:
                     FinalizeStep2();
                     break;
 
+                case 1:
                 case 2:
+                    BtnCancelClick(sender, e);
+                    break;
+
                 case 3:
                     FinalizeStep0();
                     break;
@@ -258,6 +267,7 @@ namespace TorteDex.SensorExplorer.Algorithms
                 MessageBox.Show("Unable to parse the provided latitude and longitude values. Please check that these are correct.", "Invalid Values", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
+            _newCal = new NewMagneticHardSoftIronCalibration(_latitude, _longitude, _vnDevice.IsVn100, _vnDevice.GetFirmwareVersion());
             var normals = _hcv.GetNormals();
             for (uint triangleId = 0; triangleId < normals.Length; triangleId++)
             {
@@ -310,15 +320,15 @@ namespace TorteDex.SensorExplorer.Algorithms
 
         private void FinalizeStep2()
         {
-            var HSI_COMP = new double[9];
-            var HSI_OFFSET = new double[3];
-            var hsiParameters = new List<double>(HSI_COMP);
-            hsiParameters.AddRange(HSI_OFFSET);
+            _newCal.StopProcessing();
+            var hsiParameters = new List<double>(_newCal.CalibrationParameters);
+            _mvSoftIron.DisplayedMatrix = _newCal.CurrentHsiMatrix;
+            _mvHardIron.DisplayedMatrix = new Matrix(3, 1, _newCal.CurrentHsiVector.ToArray(), true);
             if (_saveHsiParameters != null)
             {
                 _saveHsiParameters(hsiParameters.ToArray());
             }
-            _wizardPages.SelectedIndex = 2;
+            _wizardPages.SelectedIndex = 1;
             _btnNext.Text = "Finished";
             _btnCancel.Enabled = false;
         }
@@ -365,16 +375,17 @@ namespace TorteDex.SensorExplorer.Algorithms
 
         private void BtnWriteParamsToSensorClick(object sender, EventArgs e)
         {
+            WriteLastComputedHsiParameters.WriteParametersToSensor(_vnDevice, _newCal.CurrentHsiMatrix, _newCal.CurrentHsiVector);
         }
 
         private void BtnCopyParametersToClipboardClick(object sender, EventArgs e)
         {
-            var data = new StringBuilder();
-            Clipboard.SetDataObject(data.ToString(), true);
+            WriteLastComputedHsiParameters.CopyParametersToClipboard(_vnDevice, _newCal.CurrentHsiMatrix, _newCal.CurrentHsiVector);
         }
 
         private void BtnExportCollectedDataSetClick(object sender, EventArgs e)
         {
+            HardSoftIronCalController.ExportDataSet(_latitude, _longitude, _newCal.CalibrationParameters, _newCal, new TerminalSystem.SentReceiveData[0]);
         }
 
         private void TxtIntroGotFocus(object sender, EventArgs e)
@@ -438,7 +449,6 @@ namespace TorteDex.SensorExplorer.Algorithms
                 }
 
                 vnm.vec3f latestYpr = new vnm.vec3f((float)asyncData.YawPitchRoll.Yaw, (float)asyncData.YawPitchRoll.Pitch, (float)asyncData.YawPitchRoll.Roll);
-                vnm.vec3f latestMagMeas = new vnm.vec3f((float)asyncData.Magnetic.X, (float)asyncData.Magnetic.Y, (float)asyncData.Magnetic.Z);
                 lock (this)
                 {
                     _latestYpr = latestYpr;
@@ -446,6 +456,7 @@ namespace TorteDex.SensorExplorer.Algorithms
 
                 if (_collectMeasurements)
                 {
+                    _newCal.AddReading(asyncData.YawPitchRoll.ToArray().Concat(asyncData.Magnetic.ToArray()).Concat(asyncData.Acceleration.ToArray()).ToArray());
                     var yprAsVector = _hcv.DetermineVectorFromYpr(latestYpr);
                     foreach (var zone in _zones)
                     {
@@ -502,6 +513,7 @@ namespace TorteDex.SensorExplorer.Algorithms
             {
                 _btnStartStop.Enabled = false;
                 _collectMeasurements = false;
+                _btnNext.Enabled = _newCal.NumberOfMeasurementsProcessed > 0;
             }
             else
             {

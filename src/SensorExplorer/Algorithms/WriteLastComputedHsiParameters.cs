@@ -78,7 +78,12 @@ namespace TorteDex.SensorExplorer.Algorithms
 
         private void BtnWriteParamsToSensorClick(object sender, EventArgs e)
         {
-            _vnDevice.SetMagnetometerCompensation(_computedSoftIron, _computedHardIron, true);
+            WriteParametersToSensor(_vnDevice, _computedSoftIron, _computedHardIron);
+        }
+
+        internal static void WriteParametersToSensor(VnDevice vnDevice, Matrix computedSoftIron, Vector3 computedHardIron)
+        {
+            vnDevice.SetMagnetometerCompensation(computedSoftIron, computedHardIron, true);
 
             DialogResult writeToFlash = MessageBox.Show("The computed hard/soft iron calibration parameters have been successfully written to the sensor. However, the sensor's settings have not been saved to non-volatile memory so the parameters would be lost on power cycle.\n\nWould you like to write ALL settings to non-volatile memory now?",
                 "Commit to Non-Volatile Memory?",
@@ -87,19 +92,24 @@ namespace TorteDex.SensorExplorer.Algorithms
 
             if (writeToFlash != DialogResult.Yes) return;
 
-            _vnDevice.WriteSettings(true);
-            _vnDevice.Reset(false);
+            vnDevice.WriteSettings(true);
+            vnDevice.Reset(false);
         }
 
         private void BtnCopyParametersToClipboardClick(object sender, EventArgs e)
         {
+            CopyParametersToClipboard(_vnDevice, _computedSoftIron, _computedHardIron);
+        }
+
+        internal static void CopyParametersToClipboard(VnDevice vnDevice, Matrix computedSoftIron, Vector3 computedHardIron)
+        {
             StringBuilder sBuilder = new StringBuilder();
             sBuilder.AppendLine(DateTime.Now.ToString());
-            sBuilder.AppendLine(_vnDevice.GetSerialNumber());
+            sBuilder.AppendLine(vnDevice.GetSerialNumber());
             sBuilder.AppendLine("[Soft Iron Matrix]");
-            sBuilder.AppendLine(_computedSoftIron.ToString());
+            sBuilder.AppendLine(computedSoftIron.ToString());
             sBuilder.AppendLine("[Hard Iron Vector]");
-            sBuilder.AppendLine(_computedHardIron.ToString());
+            sBuilder.AppendLine(computedHardIron.ToString());
 
             Clipboard.SetDataObject(sBuilder.ToString(), true);
         }

@@ -60,9 +60,7 @@ namespace TorteDex.SensorExplorer.Extensions
                     Assembly extLib = Assembly.LoadFrom(extensionDllPath);
                     if (extLib != null)
                     {
-                        classname = extensionDllPath.Substring(
-                            extensionDllPath.LastIndexOf("\\") + 1,
-                            (extensionDllPath.IndexOf(".dll")) - (extensionDllPath.LastIndexOf("\\") + 1)) + ".Extension";
+                        classname = Path.GetFileNameWithoutExtension(extensionDllPath) + ".Extension";
                         ext = extLib.GetType(classname);
                     }
                 }

@@ -30,12 +30,21 @@ namespace TorteDex.SensorExplorer.Packaging
 
         public void Disconnect()
         {
-
+            _udpClient.Close();
         }
 
         public void ReceiveAsyncUdpDataPacket(IAsyncResult ar)
         {
-            byte[] receiveData = _udpClient.EndReceive(ar, ref _ipEndPoint);
+            byte[] receiveData;
+            try
+            {
+                receiveData = _udpClient.EndReceive(ar, ref _ipEndPoint);
+            }
+            catch (ObjectDisposedException)
+            {
+                // Disconnected: the client was closed under the receive.
+                return;
+            }
 
             if (receiveData.Length == _dataStreamNames.Length*4)
             {

@@ -102,7 +102,7 @@ namespace TorteDex.SensorExplorer.ProgramSystem
             _elementRepo = serviceBank.RetrieveService<IElementRepository>();
             _customTerminalCommands = serviceBank.RetrieveService<ICustomTerminalCommands>();
 
-            _isExtraFeaturesEnabled = _customConfig.IsExtraFeaturesEnabled;
+            IsExtraFeaturesEnabled = _customConfig.IsExtraFeaturesEnabled;
         }
 
         void SystemEventsSessionEnded(object sender, SessionEndedEventArgs e)
@@ -876,6 +876,7 @@ namespace TorteDex.SensorExplorer.ProgramSystem
             }
 
             _sensorSystem.DisconnectAllSensors();
+            _projectSystem.StartNewProject();
             _graphingSystem.LoadDefaultGraphs();
             _windowingSystem.LoadDefaultWindows();
 

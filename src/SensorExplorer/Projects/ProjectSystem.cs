@@ -293,6 +293,12 @@ namespace TorteDex.SensorExplorer.Projects
             }
         }
 
+        public void StartNewProject()
+        {
+            _sections.Clear();
+            SaveFileLocation = null;
+        }
+
         /// <summary>
         /// WARNING! Throws a null pointer exception if the SaveOpen Service is not started.
         /// </summary>

@@ -23,6 +23,9 @@ namespace TorteDex.SensorExplorer.Model.Projects
         bool AttemptOpeningProject();
         void LoadPreviousProjectOrLoadDefault();
 
+        /// <summary>Forgets the project's file and sections: the next save asks for a name.</summary>
+        void StartNewProject();
+
         string GetConfigSection(string configSectionName);
         void SetConfigSection(string config);
         void SignalConfigSectionIsDirty(string configSection);

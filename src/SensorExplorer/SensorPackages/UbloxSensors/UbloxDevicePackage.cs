@@ -7,6 +7,7 @@ using TorteDex.SensorExplorer.ErrorSystem;
 using TorteDex.SensorExplorer.Model;
 using TorteDex.SensorExplorer.Model.Extensions;
 using TorteDex.SensorExplorer.Properties;
+using TorteDex.SensorExplorer.SensorPackages.TorteDexSensors;
 using TorteDex.SensorExplorer.Ublox;
 using TorteDex.SensorExplorer.Views;
 
@@ -47,7 +48,7 @@ namespace TorteDex.SensorExplorer.SensorPackages.UbloxSensors
                 return null;
             }
 
-            var sensor = new Sensor("asdf", "u-blox GPS");
+            var sensor = new VnSensor("Ublox." + serialPortOptions.SelectedComPort, "u-blox GPS");
             RegisterAccessObject(sensor, ublox);
 
             lock (_dataStreamListeners)
@@ -87,8 +88,7 @@ namespace TorteDex.SensorExplorer.SensorPackages.UbloxSensors
 
         public IEnumerable<DataStream> GetDataStreamsForDevice(Sensor sensor)
         {
-            lock (_availableDataStreams)
-                return _availableDataStreams[sensor];
+            return sensor.DataStreams;
         }
 
         public void RegisterDataStreamListenerForDevice(Sensor device, SensorPackageDataStreamListener dataStreamListener)
@@ -150,13 +150,12 @@ namespace TorteDex.SensorExplorer.SensorPackages.UbloxSensors
 
         private readonly Dictionary<Sensor, List<SensorPackageDataStreamListener>> _dataStreamListeners = new Dictionary<Sensor, List<SensorPackageDataStreamListener>>();
 
-        private readonly Dictionary<Sensor, List<DataStream>> _availableDataStreams = new Dictionary<Sensor, List<DataStream>>();
-
         private void UbloxGpsAsyncDataReceived(object sender, UbloxGps.AsyncDataReceivedEventArgs e)
         {
-            List<DataStream> dataStreamsForDevice;
-            lock (_availableDataStreams)
-                dataStreamsForDevice = _availableDataStreams.First(x => GetAccessObject(x.Key) == sender).Value;
+            Sensor sensor;
+            lock (_dataStreamListeners)
+                sensor = _dataStreamListeners.Keys.First(x => GetAccessObject(x) == sender);
+            var dataStreamsForDevice = sensor.DataStreams;
 
             var updatedDataStreams = new List<DataStream>();
             var dataValues = new List<double>();
@@ -247,29 +246,30 @@ namespace TorteDex.SensorExplorer.SensorPackages.UbloxSensors
                 dataHandler(updatedDataStreams, dataValues.Cast<object>().ToArray());
         }
 
-        private void UpdateDataStreamListing(Sensor sensor)
+        private void UpdateDataStreamListing(VnSensor sensor)
         {
             var allDataStreams = new List<DataStream>(new[]
                 {
-                    new DataStream("gps-ms-time-of-week", typeof(double), "???", "asdfasdf", 0),
-                    new DataStream("frational-nanosecs", typeof(double), "???", "asdfasdf", 0),
-                    new DataStream("gps-week", typeof(double), "???", "asdfasdf", 0),
-                    new DataStream("gps-fix", typeof(double), "???", "asdfasdf", 0),
-                    new DataStream("fix-status-flags", typeof(double), "???", "asdfasdf", 0),
-                    new DataStream("ecef-coord-x", typeof(double), "???", "asdfasdf", 0),
-                    new DataStream("ecef-coord-y", typeof(double), "???", "asdfasdf", 0),
-                    new DataStream("ecef-coord-z", typeof(double), "???", "asdfasdf", 0),
-                    new DataStream("3d-position-accuracy-estimate", typeof(double), "???", "asdfasdf", 0),
-                    new DataStream("ecef-velocity-x", typeof(double), "???", "asdfasdf", 0),
-                    new DataStream("ecef-velocity-y", typeof(double), "???", "asdfasdf", 0),
-                    new DataStream("ecef-velocity-z", typeof(double), "???", "asdfasdf", 0),
-                    new DataStream("speed-accuracy-estimate", typeof(double), "???", "asdfasdf", 0),
-                    new DataStream("position-dop", typeof(double), "???", "asdfasdf", 0),
-                    new DataStream("num-of-sv-in-nav-solution", typeof(double), "???", "asdfasdf", 0)
+                    new DataStream("gps-ms-time-of-week", typeof(double), "???", sensor.SensorId, 0),
+                    new DataStream("frational-nanosecs", typeof(double), "???", sensor.SensorId, 0),
+                    new DataStream("gps-week", typeof(double), "???", sensor.SensorId, 0),
+                    new DataStream("gps-fix", typeof(double), "???", sensor.SensorId, 0),
+                    new DataStream("fix-status-flags", typeof(double), "???", sensor.SensorId, 0),
+                    new DataStream("ecef-coord-x", typeof(double), "???", sensor.SensorId, 0),
+                    new DataStream("ecef-coord-y", typeof(double), "???", sensor.SensorId, 0),
+                    new DataStream("ecef-coord-z", typeof(double), "???", sensor.SensorId, 0),
+                    new DataStream("3d-position-accuracy-estimate", typeof(double), "???", sensor.SensorId, 0),
+                    new DataStream("ecef-velocity-x", typeof(double), "???", sensor.SensorId, 0),
+                    new DataStream("ecef-velocity-y", typeof(double), "???", sensor.SensorId, 0),
+                    new DataStream("ecef-velocity-z", typeof(double), "???", sensor.SensorId, 0),
+                    new DataStream("speed-accuracy-estimate", typeof(double), "???", sensor.SensorId, 0),
+                    new DataStream("position-dop", typeof(double), "???", sensor.SensorId, 0),
+                    new DataStream("num-of-sv-in-nav-solution", typeof(double), "???", sensor.SensorId, 0)
                 });
 
-            lock (_availableDataStreams)
-                _availableDataStreams[sensor] = allDataStreams;
+            foreach (var dataStream in allDataStreams)
+                dataStream.Source = sensor;
+            sensor.AddNewDataStreams(allDataStreams);
         }
     }
 }

@@ -7,11 +7,11 @@ namespace TorteDex.SensorExplorer.SensorPackages.UdpPortSensors
     using Model;
     using Model.Extensions;
     using Packaging;
+    using TorteDexSensors;
 
     internal class UdpPortDevicePackage : BaseDevicePackage<UdpPortDevice>, ISensorPackageV1
     {
         readonly Dictionary<Sensor, List<SensorPackageDataStreamListener>> _dataStreamListeners = new Dictionary<Sensor, List<SensorPackageDataStreamListener>>();
-        readonly Dictionary<Sensor, List<DataStream>> _availableDataStreams = new Dictionary<Sensor, List<DataStream>>();
 
         public string DispayName
         {
@@ -40,7 +40,7 @@ namespace TorteDex.SensorExplorer.SensorPackages.UdpPortSensors
             udpportDevice.Connect();
 
             var sensorName = "UDP-" + portNumber;
-            var sensor = new Sensor(sensorName, "UDP Port Device");
+            var sensor = new VnSensor(sensorName, "UDP Port Device");
 
             RegisterAccessObject(sensor, udpportDevice);
 
@@ -67,6 +67,8 @@ namespace TorteDex.SensorExplorer.SensorPackages.UdpPortSensors
             {
                 _dataStreamListeners.Remove(sensor);
             }
+
+            UnregisterAccessObject(sensor);
         }
 
         public bool CanHandleThisSensor(Sensor sensor)
@@ -81,10 +83,7 @@ namespace TorteDex.SensorExplorer.SensorPackages.UdpPortSensors
 
         public IEnumerable<DataStream> GetDataStreamsForDevice(Sensor sensor)
         {
-            lock (_availableDataStreams)
-            {
-                return _availableDataStreams[sensor];
-            }
+            return sensor.DataStreams;
         }
 
         public void RegisterDataStreamListenerForDevice(Sensor device, SensorPackageDataStreamListener dataStreamListener)
@@ -124,17 +123,16 @@ namespace TorteDex.SensorExplorer.SensorPackages.UdpPortSensors
 
         private void UdpPortDeviceDataReceived(object sender, UdpPortDeviceDataReceivedEventArgs e)
         {
-            var sensorAndDataStream = _availableDataStreams.Where(x => GetAccessObject(x.Key) == sender).First();
-            var dataStream = sensorAndDataStream.Value;
-
             var floatValues = new List<float>(e.DataReceived);
 
             List<SensorPackageDataStreamListener> dataStreamListenerList;
+            IEnumerable<DataStream> dataStream;
 
             lock (_dataStreamListeners)
             {
                 var sensorAndListener = _dataStreamListeners.Where(x => GetAccessObject(x.Key) == sender).First();
                 dataStreamListenerList = sensorAndListener.Value;
+                dataStream = sensorAndListener.Key.DataStreams;
             }
 
             var doubleValues = new List<double>();
@@ -149,17 +147,14 @@ namespace TorteDex.SensorExplorer.SensorPackages.UdpPortSensors
             }
         }
 
-        private void UpdateDataStreamListing(Sensor sensor, string[] dataStreamNames)
+        private void UpdateDataStreamListing(VnSensor sensor, string[] dataStreamNames)
         {
             var sensorDataStream = new List<DataStream>();
             foreach (var dataStreamName in dataStreamNames)
             {
-                sensorDataStream.Add(new DataStream(dataStreamName, typeof (double), "n/a", "asdfasdf", 0));
+                sensorDataStream.Add(new DataStream(dataStreamName, typeof (double), "n/a", sensor.SensorId, 0) {Source = sensor});
             }
-            lock (_availableDataStreams)
-            {
-                _availableDataStreams[sensor] = sensorDataStream;
-            }
+            sensor.AddNewDataStreams(sensorDataStream);
         }
     }
 }
