@@ -4,7 +4,7 @@
  * while it rocks in pitch (10 deg, 20 s period) and roll (15 deg, 15 s); a VN-200/300 also drives
  * with its heading at 10 m/s, so on a circle. Magnetic field and specific force are the reference
  * vectors of register 90 (and the circle's acceleration) turned into the body frame, the angular
- * rate is the body rate of that attitude; the gyro's raw output has a small bias, the magnetic
+ * rate is the body rate of that attitude (rad/s); the gyro's raw output has a small bias, the magnetic
  * output is C * (raw - B) with C and B of register 30. Attitudes are yaw-pitch-roll 3-2-1 from
  * north-east-down to the body in degrees, the Dcm maps north-east-down into the body, quaternions
  * are scalar-last.
@@ -116,7 +116,7 @@ namespace SensorDevice
         {
             Update();
             double dt = 1.0 / Rate;
-            double[] dTheta = gyro.Select(v => v * dt).ToArray(), dVel = acc.Select(v => v * dt).ToArray();
+            double[] dTheta = gyro.Select(v => Deg(v) * dt).ToArray(), dVel = acc.Select(v => v * dt).ToArray();
             double[] magNed = Times(att, mag, true), accelNed = Times(att, acc, true);
             double[] linNed = accelNed.Select((v, i) => v - Reference[3 + i]).ToArray();
             string[] lla12 = Precise(lla), ecef = Precise(Ecef());
@@ -148,8 +148,8 @@ namespace SensorDevice
             double pitchRate = 10 * w / 20 * Math.Cos(w * t / 20), rollRate = 15 * w / 15 * Math.Cos(w * t / 15);
             double sp = Math.Sin(Rad(pitch)), cp = Math.Cos(Rad(pitch)), sr = Math.Sin(Rad(roll)), cr = Math.Cos(Rad(roll));
             double[] c = raw = Dcm(yaw, pitch, roll);
-            gyro = new[] { rollRate - YawRate * sp, pitchRate * cr + YawRate * sr * cp, YawRate * cr * cp - pitchRate * sr };
-            rawGyro = gyro.Select((v, i) => v + GyroBias[i]).ToArray();
+            gyro = new[] { rollRate - YawRate * sp, pitchRate * cr + YawRate * sr * cp, YawRate * cr * cp - pitchRate * sr }.Select(Rad).ToArray();
+            rawGyro = gyro.Select((v, i) => v + Rad(GyroBias[i])).ToArray();
 
             double speed = model == 100 ? 0 : Speed, turn = Rad(YawRate), heading = Rad(yaw);
             velNed = new[] { speed * Math.Cos(heading), speed * Math.Sin(heading), 0 };

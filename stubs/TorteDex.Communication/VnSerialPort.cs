@@ -146,8 +146,8 @@ namespace TorteDex.Communication
                 }
                 catch (Exception)
                 {
-                    // The port was closed under the read.
-                    break;
+                    // A read error, or the port was closed under the read (then the loop ends).
+                    continue;
                 }
                 var handler = DataReceived;
                 if (count > 0 && handler != null)

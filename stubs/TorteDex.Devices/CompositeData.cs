@@ -1,5 +1,5 @@
 // Stand-in for the maker's CompositeData: one sample of sensor output; a value the message did not
-// carry stays null. Units as in Protocol.md (degrees, Gauss, m/s^2, deg/s, C, kPa, m, s, ns).
+// carry stays null. Units as in Protocol.md (degrees, Gauss, m/s^2, rad/s, C, kPa, m, s, ns).
 using System;
 using TorteDex.Maths.Kinematics;
 using TorteDex.Maths.LinearAlgebra;

@@ -25,6 +25,14 @@ namespace TorteDex.Devices
             get { return new[] { RegGpsSolution, RegGpsAntennaOffset, RegGpsCompassBaseline, RegInsBasicConfiguration, RegStartupFilterBias }; }
         }
 
+        /// <summary>
+        /// A Vn300 that takes over the stream (and listening) of a device of unknown model.
+        /// </summary>
+        public static VnDevice Upconvert(VnDevice vnDevice)
+        {
+            return Upconvert(vnDevice, stream => new Vn300(stream));
+        }
+
         public void GetGpsCompassBaselineConfiguration(out Vector3 position, out Vector3 uncertainty)
         {
             var r = ReadRegister(RegGpsCompassBaseline);

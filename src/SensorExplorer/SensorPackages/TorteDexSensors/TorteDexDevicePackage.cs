@@ -307,6 +307,8 @@ namespace TorteDex.SensorExplorer.SensorPackages.TorteDexSensors
 				newDevice = Vn100.Upconvert(vnDevice);
 			else if (VnDevice.IsDeviceTypeVn200(deviceType))
 				newDevice = Vn200.Upconvert(vnDevice);
+			else if (VnDevice.IsDeviceTypeVn300(deviceType))
+				newDevice = Vn300.Upconvert(vnDevice);
 			else
 				throw new NotSupportedException("Unknown device type encountered.");
 
@@ -331,6 +333,8 @@ namespace TorteDex.SensorExplorer.SensorPackages.TorteDexSensors
 				dstsPresent = GetStandardDataStreamsForVn100(newDevice.GetFirmwareVersion());
 			else if (newDevice.IsVn200)
 				dstsPresent = GetStandardDataStreamsForVn200();
+			else if (newDevice.IsVn300)
+				dstsPresent = GetStandardDataStreamsForVn300();
 			else
 				throw new NotSupportedException("Unknown device type encountered.");
 
@@ -597,6 +601,7 @@ namespace TorteDex.SensorExplorer.SensorPackages.TorteDexSensors
 				case VnDeviceType.Vn220T:
 				case VnDeviceType.Vn230T:
 				case VnDeviceType.Vn250T:
+				case VnDeviceType.Vn300:
 					return Resources.Vn200RuggedIcon;
 				case VnDeviceType.Unknown:
 					return Resources.UnknownTorteDexDeviceIcon;

@@ -625,10 +625,10 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
 
                     string[] list = val.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
 
-                    rc.SerialCount = int.Parse(list[0]);
-                    rc.SerialStatus = int.Parse(list[1]);
-                    rc.SpiCount = int.Parse(list[2]);
-                    rc.SpiStatus = int.Parse(list[3]);
+                    rc.SerialCount = (int)Enum.Parse(typeof(VnDevice.CountMode), list[0]);
+                    rc.SerialStatus = (int)Enum.Parse(typeof(VnDevice.StatusMode), list[1]);
+                    rc.SpiCount = (int)Enum.Parse(typeof(VnDevice.CountMode), list[2]);
+                    rc.SpiStatus = (int)Enum.Parse(typeof(VnDevice.StatusMode), list[3]);
                     rc.SerialChecksum = (VnDevice.ChecksumMode)Enum.Parse(typeof(VnDevice.ChecksumMode), list[4]);
                     rc.SpiChecksum = (VnDevice.ChecksumMode)Enum.Parse(typeof(VnDevice.ChecksumMode), list[5]);
                     rc.ErrorMode = (VnDevice.ErrorMode)Enum.Parse(typeof(VnDevice.ErrorMode), list[6]);

@@ -20,7 +20,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
     }
 
     public Sensor VnSensor { get; private set; }
-    public UiPropertyMode Mode { get { return UiPropertyMode.PropertyGrid; } }
+    public UiPropertyMode Mode { get { return UiPropertyMode.CustomView; } }
     public Control CustomView { get { return this; } }
     private int _comBaudratePropertyId = -1;
 
@@ -69,6 +69,10 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
       if (RequestEnableSensorQuerying != null)
       {
         RequestEnableSensorQuerying(this, EventArgs.Empty);
+      }
+      if (RepopulatePropertyGridRequired != null)
+      {
+        RepopulatePropertyGridRequired(this, EventArgs.Empty);
       }
     }
     public event EventHandler RepopulatePropertyGridRequired;

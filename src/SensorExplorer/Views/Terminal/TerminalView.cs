@@ -15,7 +15,7 @@ namespace TorteDex.SensorExplorer.Views.Terminal
     /// </summary>
     public class TerminalView : UserControl
     {
-        private const int MaxDisplayedChars = 200000;
+        private const int MaxDisplayedChars = 50000;
 
         private readonly ICustomTerminalCommands _customTerminalCommands;
         private readonly KryptonComboBox _sensors = new KryptonComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Location = new Point(60, 6), Width = 200 };
@@ -117,7 +117,11 @@ namespace TorteDex.SensorExplorer.Views.Terminal
                 _pendingLines.Clear();
             }
             if (_display.TextLength + text.Length > MaxDisplayedChars)
-                _display.Text = _display.Text.Substring(Math.Min(_display.TextLength, _display.TextLength + text.Length - MaxDisplayedChars / 2));
+            {
+                // the oldest text is cut away in place: setting Text lays out the whole text anew (seconds under Mono)
+                _display.Select(0, Math.Min(_display.TextLength, _display.TextLength + text.Length - MaxDisplayedChars / 2));
+                _display.SelectedText = string.Empty;
+            }
             _display.AppendText(text);
         }
 

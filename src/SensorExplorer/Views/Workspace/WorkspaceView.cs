@@ -20,6 +20,7 @@ using System.Xml.Linq;
 using ComponentFactory.Krypton.Docking;
 using ComponentFactory.Krypton.Navigator;
 using ComponentFactory.Krypton.Toolkit;
+using TorteDex.SensorExplorer.Controllers.Windowing;
 using TorteDex.SensorExplorer.Model;
 using TorteDex.SensorExplorer.User;
 
@@ -521,7 +522,14 @@ namespace TorteDex.SensorExplorer.Views.Workspace
 
             foreach (var page in _pages.Values.ToList())
             {
+                // a shown 3D view goes back to the center area: no layout names it (its name is new
+                // each run), and a view left out of sight is never disposed, so its draw thread would outlive Exit
+                bool isShownView = page is WindowPage && page.Parent != null;
                 Detach(page);
+                if (isShownView)
+                {
+                    DisplayPage(page.UniqueName, Area.CenterArea);
+                }
             }
 
             if (WindowState == FormWindowState.Normal)
