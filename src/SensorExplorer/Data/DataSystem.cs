@@ -239,6 +239,14 @@ namespace TorteDex.SensorExplorer.Data
         public void RemoveDataSet(IDataSet dataSet)
         {
             this._elementRepo.UnregisterElement(dataSet);
+            if (dataSet == LoadedPlaybackData)
+            {
+                if (State == PlaybackState.Playing)
+                    Stop();
+                _loadedPlaybackData = null;
+                _dataPlaybackEnumerator = null;
+                State = PlaybackState.NoData;
+            }
 
             if (dataSet is FileBackedDataSet_v0_1)
                 (dataSet as FileBackedDataSet_v0_1).Delete();
@@ -477,6 +485,7 @@ namespace TorteDex.SensorExplorer.Data
 
             LoadedPlaybackData = dataRecording;
             CurrentPlaybackPosition = LoadedPlaybackData.StartTime;
+            _dataPlaybackEnumerator = null;
             State = PlaybackState.Loaded;
         }
 
@@ -663,7 +672,7 @@ namespace TorteDex.SensorExplorer.Data
 
             var dataStreamList = new List<DataStream>();
             var dataList = new List<object>();
-            for (int i = 0; i < LoadedPlaybackData.DataStreams.Length; i++)
+            for (int i = 0; currentRecord != null && i < LoadedPlaybackData.DataStreams.Length; i++)
             {
                 if (currentRecord.Data[i] == null)
                     continue;

@@ -223,7 +223,8 @@ namespace TorteDex.SensorExplorer.Graphics
 			var dataStreams = 
 					new List<DataStream>(
 					_graphicsViews
-					.Select(x => x.AttitudeDataStream));
+					.Select(x => x.AttitudeDataStream)
+					.Distinct());
 
 			for (int i = 0; i < dataStreams.Count; ++i)
 			{

@@ -115,6 +115,12 @@ namespace TorteDex.SensorExplorer.Graphing
                 CreateNewPlotWithDataStreamTransformer(dataStream, typeof(double), dataStream.Name + ".Y", (x => ((Vector3)x).Y));
                 CreateNewPlotWithDataStreamTransformer(dataStream, typeof(double), dataStream.Name + ".Z", (x => ((Vector3)x).Z));
             }
+            else if (justDataType == typeof(Location))
+            {
+                CreateNewPlotWithDataStreamTransformer(dataStream, typeof(double), dataStream.Name + ".Latitude", (x => ((Location)x).Lla.X));
+                CreateNewPlotWithDataStreamTransformer(dataStream, typeof(double), dataStream.Name + ".Longitude", (x => ((Location)x).Lla.Y));
+                CreateNewPlotWithDataStreamTransformer(dataStream, typeof(double), dataStream.Name + ".Altitude", (x => ((Location)x).Lla.Z));
+            }
             else if (justDataType == typeof (TorteDex.Maths.Kinematics.Attitude))
             {
                 CreateNewPlotWithDataStreamTransformer(dataStream, typeof(double), dataStream.Name + ".Yaw", (x => 
@@ -372,9 +378,9 @@ namespace TorteDex.SensorExplorer.Graphing
                     yAxis.Name = "degs / sec";
                 else if (plotName.StartsWith("Pressure"))
                     yAxis.Name = "kPa";
-                else if (plotName.StartsWith("LatitudeLongitudeAltitude"))
+                else if (plotName.StartsWith("EstimatedPositionLla") || plotName.StartsWith("Position."))
                     yAxis.Name = "deg, deg, m";
-                else if (plotName.StartsWith("PositionAccuracy") ||
+                else if (plotName.StartsWith("PositionAccuracy") || plotName.StartsWith("EstimatedPositionUncertainty") ||
                          plotName.StartsWith("AttitudeAccuracy") ||
                          plotName.StartsWith("LocationAccuracy"))
                     yAxis.Name = "m, deg, m / s";

@@ -412,6 +412,21 @@ namespace TorteDex.SensorExplorer.ProgramSystem
             #region Load Google Earth
             IMap map = _mapSystem.CreateNewMapAndWaitForLoad();
             #endregion
+
+            DataStream[] dataStreams = _sensorSystem.GetAllDataStreamsForSensor(sensor);
+            Control nullControl = new Control();
+            nullControl.CreateControl();
+            GeNavObject model = new GeNavObject(_dataSystem, "http://www.sensormaker.example/Downloads/SensorExplorer/temp/plane.kmz", nullControl);
+
+            model.Attitude = Attitude.NoRotation;
+
+            model.AttitudeDataStream = dataStreams.Where(ds => ds.Name == "Attitude").First();
+            model.LocationDataStream = dataStreams.Where(ds => ds.Name == "Position").First();
+
+            var camera = new GeCamera();
+            map.AddModel(model);
+            map.MainCamera = camera;
+            camera.StartFollowingModel(model, null);
         }
 
         public void AddNewCameraToMap(IMap map)

@@ -52,7 +52,10 @@ namespace TorteDex.SensorExplorer.Controllers.Project
                                         { "Pressure", _program.ShowPressureGraph },
                                         { "Position", _program.ShowLocationGraph },
                                         { "EstimatedPositionLla", _program.ShowLocationGraph },
-                                        { "EstimatedVelocityNed", _program.ShowVelocityGraph }
+                                        { "EstimatedVelocityNed", _program.ShowVelocityGraph },
+                                        { "EstimatedPositionUncertainty", (ds, name) => _program.ShowAccuracyGraph(name, ds) },
+                                        { "EstimatedAttitudeUncertainty", (ds, name) => _program.ShowAccuracyGraph(name, ds) },
+                                        { "EstimatedVelocityUncertainty", (ds, name) => _program.ShowAccuracyGraph(name, ds) }
                                     };
 
             _view.NodeMenu.Opening += NodeMenuOpening;
@@ -92,6 +95,8 @@ namespace TorteDex.SensorExplorer.Controllers.Project
                 menu.Items.Add(new ToolStripSeparator());
                 Add("3D View", () => _program.Show3DView(sensor));
                 Add("Attitude Graph", () => _program.ShowAttitudeGraph(sensor));
+                if (_program.IsExtraFeaturesEnabled)
+                    Add("INS Development Graphs", () => _program.DisplayInsDevelopmentGraphs(_sensorSystem.GetAllDataStreamsForSensor(sensor)));
                 Add("Terminal", () => _program.DisplayTerminalTool(sensor));
                 Add("Disconnect", () => _program.DisconnectSensorFromSystem(sensor));
             }

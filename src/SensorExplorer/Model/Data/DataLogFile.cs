@@ -47,20 +47,28 @@ namespace TorteDex.SensorExplorer.Model.Data
             var dataSet = FileBackedDataSet_v0_1_3.CreateNew(streams, Path.Combine(dataSetStorageLocation, Guid.NewGuid() + ".log"));
             var start = DateTimePrecise.Now;
             DateTime last = start;
-            for (int row = 1; row < lines.Length; row++)
+            try
             {
-                var cells = lines[row].Split('\t');
-                DateTime time;
-                if (!DateTime.TryParse(cells[0], CultureInfo.CurrentCulture, DateTimeStyles.None, out time))
-                    time = start.AddSeconds(CultureTools.CultureParseDouble(cells[0]));
-                if (row == 1)
-                    dataSet.StartTime = time;
-                var values = new object[streams.Length];
-                for (int i = 1; i < cells.Length && i <= streams.Length; i++)
-                    if (cells[i].Trim().Length > 0)
-                        values[i - 1] = CultureTools.CultureParseDouble(cells[i]);
-                dataSet.AppendRecord(new DataRecord(time, values));
-                last = time;
+                for (int row = 1; row < lines.Length; row++)
+                {
+                    var cells = lines[row].Split('\t');
+                    DateTime time;
+                    if (!DateTime.TryParse(cells[0], CultureInfo.CurrentCulture, DateTimeStyles.None, out time))
+                        time = start.AddSeconds(CultureTools.CultureParseDouble(cells[0]));
+                    if (row == 1)
+                        dataSet.StartTime = time;
+                    var values = new object[streams.Length];
+                    for (int i = 1; i < cells.Length && i <= streams.Length; i++)
+                        if (cells[i].Trim().Length > 0)
+                            values[i - 1] = CultureTools.CultureParseDouble(cells[i]);
+                    dataSet.AppendRecord(new DataRecord(time, values));
+                    last = time;
+                }
+            }
+            catch (FormatException e)
+            {
+                dataSet.Delete();
+                throw new IOException(filePath + " is not a data log: " + e.Message, e);
             }
             if (lines.Length == 1)
                 dataSet.StartTime = start;

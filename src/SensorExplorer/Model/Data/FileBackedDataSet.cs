@@ -82,6 +82,8 @@ namespace TorteDex.SensorExplorer.Model.Data
         protected void CreateFile(DataStream[] dataStreams)
         {
             DataStreams = dataStreams;
+            foreach (var ds in dataStreams)
+                ds.Source = ds.Source ?? this;
             _writer = new BinaryWriter(new FileStream(_path, FileMode.CreateNew, FileAccess.Write, FileShare.Read));
             _writer.Write(FormatName);
             _writer.Write(VersionNames[_version]);

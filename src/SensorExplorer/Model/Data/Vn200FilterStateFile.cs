@@ -23,7 +23,7 @@ namespace TorteDex.SensorExplorer.Model.Data
             var rows = File.ReadAllLines(filePath)
                 .Select(l => l.Split(new[] { ' ', '\t', ',', ';' }, StringSplitOptions.RemoveEmptyEntries))
                 .Where(cells => cells.Length > 0)
-                .Select(cells => cells.Select(c => double.Parse(c, NumberStyles.Float, CultureInfo.InvariantCulture)).ToArray())
+                .Select(cells => cells.Select(c => double.TryParse(c, NumberStyles.Float, CultureInfo.InvariantCulture, out var value) ? value : throw new IOException(filePath + " holds \"" + c + "\", not a number.")).ToArray())
                 .ToList();
             CreateDataSet(rows, "State", dataSetStorageLocation, sampleRate);
         }

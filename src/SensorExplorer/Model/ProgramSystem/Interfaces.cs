@@ -84,6 +84,8 @@ namespace TorteDex.SensorExplorer.Model.ProgramSystem
         void ShowPressureGraph(DataStream dataStream, string sourceName);
         void ShowLocationGraph(DataStream dataStream, string sourceName);
         void ShowVelocityGraph(DataStream dataStream, string sourceName);
+        void ShowAccuracyGraph(string sourceName, params DataStream[] dataStreamsToDisplay);
+        void DisplayInsDevelopmentGraphs(DataStream[] dataStreams);
 
         void PerformHardSoftIronCalibration(Sensor sensor);
         void Perform2DHardSoftIronCalibration(Sensor sensor);

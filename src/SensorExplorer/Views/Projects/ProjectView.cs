@@ -59,11 +59,11 @@ namespace TorteDex.SensorExplorer.Views.Projects
             _tree = new TreeView { Dock = DockStyle.Fill, HideSelection = false, ContextMenuStrip = NodeMenu };
             _tree.AfterSelect += TreeAfterSelect;
             _tree.ItemDrag += TreeItemDrag;
-            _tree.NodeMouseClick += (s, e) =>
+            _tree.MouseDown += (s, e) =>
                                         {
                                             if (e.Button == MouseButtons.Right)
                                             {
-                                                _tree.SelectedNode = e.Node;
+                                                _tree.SelectedNode = _tree.GetNodeAt(e.Location);
                                             }
                                         };
             Controls.Add(_tree);
