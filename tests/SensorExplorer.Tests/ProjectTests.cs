@@ -24,6 +24,7 @@ namespace TorteDex.SensorExplorer.Tests
             using (var se = new Explorer())
                 Assert.Equal("Saved graph", se.Get<GraphingSystem>("_graphingSystem").Graphs.First().Name);
             Properties.Settings.Default.LastLoadedProjectFile = "";
+            Properties.Settings.Default.Save();
         }
     }
 }
