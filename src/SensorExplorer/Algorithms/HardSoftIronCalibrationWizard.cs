@@ -321,7 +321,9 @@ namespace TorteDex.SensorExplorer.Algorithms
         private void FinalizeStep2()
         {
             _newCal.StopProcessing();
-            var hsiParameters = new List<double>(_newCal.CalibrationParameters);
+            var p = _newCal.CalibrationParameters;
+            // Stored column by column, as the other wizards store it and Write Last Computed reads it.
+            var hsiParameters = new[] { 0, 3, 6, 1, 4, 7, 2, 5, 8, 9, 10, 11 }.Select(i => p[i]).ToList();
             _mvSoftIron.DisplayedMatrix = _newCal.CurrentHsiMatrix;
             _mvHardIron.DisplayedMatrix = new Matrix(3, 1, _newCal.CurrentHsiVector.ToArray(), true);
             if (_saveHsiParameters != null)
