@@ -16,11 +16,11 @@ namespace TorteDex.SensorExplorer.Tests
 {
     public class ConnectTests
     {
-        /// <summary>The stand-in sensor of the model behind a new pseudo-terminal.</summary>
-        internal static Pty SensorOnPty(string model)
+        /// <summary>The stand-in sensor of the model behind a new pseudo-terminal, its saved settings in that file (a new one by default).</summary>
+        internal static Pty SensorOnPty(string model, string settings = null)
         {
             string exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/SensorDevice/bin/Debug/net48/SensorDevice.exe"));
-            return new Pty(null, "mono " + exe + " " + model + " " + Path.GetTempFileName());
+            return new Pty(null, "mono " + exe + " " + model + " " + (settings ?? Path.GetTempFileName()));
         }
 
         /// <summary>Connects the sensor on the port as Sensor > Connect does, with querying on.</summary>

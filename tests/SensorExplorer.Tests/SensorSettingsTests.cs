@@ -14,13 +14,6 @@ namespace TorteDex.SensorExplorer.Tests
 {
     public class SensorSettingsTests
     {
-        /// <summary>The stand-in sensor on a new pseudo-terminal, its saved settings in that file.</summary>
-        static Pty SensorOnPty(string model, string settings)
-        {
-            string exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/SensorDevice/bin/Debug/net48/SensorDevice.exe"));
-            return new Pty(null, "mono " + exe + " " + model + " " + settings);
-        }
-
         /// <summary>The sensor that the command line connected, once it is there.</summary>
         internal static Sensor Connected(Explorer se)
         {
@@ -79,7 +72,7 @@ namespace TorteDex.SensorExplorer.Tests
             string settings = Path.GetTempFileName();
             try
             {
-                using (var device = SensorOnPty("VN-200", settings))
+                using (var device = ConnectTests.SensorOnPty("VN-200", settings))
                 using (var se = new Explorer(device.ProgramSide, "115200"))
                 {
                     Connected(se);
