@@ -17,6 +17,7 @@ namespace TorteDex.Communication
         private const int ScanReplyWaitMs = 300;
 
         private SerialPort _port;
+        private volatile Thread _reader;
         private int _portBaudrate = 115200;
 
         public class DevicePortPair
@@ -69,11 +70,20 @@ namespace TorteDex.Communication
             var port = new SerialPort(PortName, PortBaudrate) { ReadTimeout = 100 };
             port.Open();
             _port = port;
-            new Thread(() => ReadLoop(port)) { IsBackground = true, Name = "VnSerialPort " + PortName }.Start();
+            _reader = new Thread(() => ReadLoop(port)) { IsBackground = true, Name = "VnSerialPort " + PortName };
+            _reader.Start();
         }
 
+        /// <summary>
+        /// Lets the reading thread end first (within its read timeout): a read under the close would
+        /// read whatever file is opened next under the closed port's descriptor.
+        /// </summary>
         public void Close()
         {
+            var reader = _reader;
+            _reader = null;
+            if (reader != null && reader != Thread.CurrentThread)
+                reader.Join(1000);
             if (_port != null)
                 _port.Close();
         }
@@ -133,7 +143,7 @@ namespace TorteDex.Communication
         private void ReadLoop(SerialPort port)
         {
             var buffer = new byte[4096];
-            while (port.IsOpen)
+            while (port.IsOpen && _reader == Thread.CurrentThread)
             {
                 int count;
                 try

@@ -513,11 +513,11 @@ namespace TorteDex.SensorExplorer.Data
                 OnPlayBackStarted();
             }
 
-            _playbackTimer.Change(0, -1);
-            State = PlaybackState.Playing;
-
             if (DataMode != DataMode.Playback)
                 DataMode = DataMode.Playback;
+
+            _playbackTimer.Change(0, -1);
+            State = PlaybackState.Playing;
 
             _statusBarNotify.UpdateStatusBar(LoadedPlaybackData.Name + " playback started");
         }

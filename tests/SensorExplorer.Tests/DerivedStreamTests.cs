@@ -1,0 +1,39 @@
+using System.Linq;
+using System.Windows.Forms;
+using TorteDex.Maths.LinearAlgebra;
+using TorteDex.SensorExplorer.Controllers.DataLogger;
+using TorteDex.SensorExplorer.Data;
+using TorteDex.SensorExplorer.Model;
+using TorteDex.SensorExplorer.Views.CreateDataStream;
+using Xunit;
+
+namespace TorteDex.SensorExplorer.Tests
+{
+    public class DerivedStreamTests
+    {
+        [Fact]
+        public void AVectorMagnitudeStreamMadeFromTheMenuGivesTheMagnitudeOfItsInput()
+        {
+            using (var se = new Explorer())
+            {
+                var dataSystem = se.Get<DataSystem>("_dataSystem");
+                var acceleration = new DataStream("Acceleration", typeof(Vector3), "m/s^2", "Test");
+                dataSystem.RegisterDataStreams(new[] { acceleration });
+
+                se.Menu("Create Derived Data Stream...");
+                var view = Explorer.Controls<CreateDataStreamView>().Single();
+                Explorer.Controls<ListBox>().Single(l => view.Contains(l) && !(l is CheckedListBox)).SelectedItem = "Vector Magnitude";
+                var inputs = Explorer.Controls<CheckedListBox>().Single(l => view.Contains(l));
+                inputs.SetItemChecked(inputs.Items.IndexOf("Test - Acceleration"), true);
+                RecordingTests.Click(view, "Create");
+                var magnitude = dataSystem.DataStreams.Single(d => d.Name == "VectorMagnitude");
+                object output = null;
+                dataSystem.AddDataStreamListener((DataStreamListener)((id, values) => output = values[0]), this, new[] { magnitude });
+                dataSystem.ReceiveDataStreamData(new[] { acceleration }, new object[] { new Vector3(3, 4, 12) });
+
+                Assert.Equal("m/s^2", magnitude.Units);
+                Assert.Equal(13.0, output);
+            }
+        }
+    }
+}

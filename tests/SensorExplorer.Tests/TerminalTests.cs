@@ -1,0 +1,30 @@
+using System.Linq;
+using System.Windows.Forms;
+using TorteDex.SensorExplorer.Views.Terminal;
+using Xunit;
+
+namespace TorteDex.SensorExplorer.Tests
+{
+    public class TerminalTests
+    {
+        [Fact]
+        public void TheSensorsTerminalShowsTheReplyToARegisterRead()
+        {
+            using (var device = ConnectTests.SensorOnPty("VN-200"))
+            using (var se = new Explorer())
+            {
+                ConnectTests.Connect(se, device.ProgramSide);
+                se.Menu("Terminal");
+                var terminal = Explorer.Controls<TerminalView>().Single();
+                var command = Explorer.Controls<TextBox>().Single(t => terminal.Contains(t) && !t.ReadOnly);
+                var display = Explorer.Controls<TextBox>().Single(t => terminal.Contains(t) && t.ReadOnly);
+
+                command.Text = "VNRRG,5";
+                RecordingTests.Click(command.Parent, "Send");
+
+                Assert.True(Explorer.Pump(() => display.Text.Contains("<< $VNRRG,5,1.1.0.0*")));
+                Assert.Contains(">> $VNRRG,5*", display.Text);
+            }
+        }
+    }
+}
