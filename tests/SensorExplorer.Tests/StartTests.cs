@@ -10,16 +10,6 @@ namespace TorteDex.SensorExplorer.Tests
 {
     public class StartTests
     {
-        static IEnumerable<Control> All(Control parent)
-        {
-            foreach (Control c in parent.Controls)
-            {
-                yield return c;
-                foreach (Control d in All(c))
-                    yield return d;
-            }
-        }
-
         static IEnumerable<ToolStripItem> All(ToolStripItemCollection items)
         {
             foreach (ToolStripItem item in items)
@@ -38,17 +28,17 @@ namespace TorteDex.SensorExplorer.Tests
             var workspace = se.Workspace;
 
             Assert.Equal("Ready", se.Windowing.StatusLine);
-            var pages = All(workspace).OfType<KryptonPage>().Select(p => p.TextTitle).ToList();
+            var pages = Explorer.Controls<KryptonPage>().Select(p => p.TextTitle).ToList();
             Assert.Contains("Data Logger", pages);
             Assert.Contains("Playback", pages);
             Assert.Contains("Project", pages);
             Assert.Contains("Properties", pages);
             Assert.Contains(pages, p => p.StartsWith("3D View"));
-            var menu = All(workspace).OfType<MenuStrip>().Single();
+            var menu = Explorer.Controls<MenuStrip>().Single();
             var items = All(menu.Items).Select(x => x.Text.Replace("&", "")).ToList();
             foreach (var job in new[] { "Connect", "Disconnect", "Terminal", "CRC Calculator", "Options", "About", "Exit" })
                 Assert.Contains(items, x => x.StartsWith(job));
-            Assert.Contains(All(workspace).OfType<ToolStrip>(), t => !(t is MenuStrip) && t.Items.Count > 0);
+            Assert.Contains(Explorer.Controls<ToolStrip>(), t => !(t is MenuStrip) && t.Items.Count > 0);
 
             se.Dispose();
             Assert.True(workspace.IsDisposed || !workspace.Visible);
