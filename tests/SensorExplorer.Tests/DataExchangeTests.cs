@@ -59,7 +59,7 @@ namespace TorteDex.SensorExplorer.Tests
                         ChooseFile(form, capture);
                     else
                     {
-                        Explorer.Controls<ComboBox>().Single(c => c.FindForm() == form && c.Items.Contains("VN-200")).SelectedItem = "VN-200";
+                        Explorer.Inside<ComboBox>(form, c => c.Items.Contains("VN-200")).SelectedItem = "VN-200";
                         RecordingTests.Click(form, "Import");
                     }
                 });

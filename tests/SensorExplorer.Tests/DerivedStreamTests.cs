@@ -22,8 +22,8 @@ namespace TorteDex.SensorExplorer.Tests
 
                 se.Menu("Create Derived Data Stream...");
                 var view = Explorer.Controls<CreateDataStreamView>().Single();
-                Explorer.Controls<ListBox>().Single(l => view.Contains(l) && !(l is CheckedListBox)).SelectedItem = "Vector Magnitude";
-                var inputs = Explorer.Controls<CheckedListBox>().Single(l => view.Contains(l));
+                Explorer.Inside<ListBox>(view, l => !(l is CheckedListBox)).SelectedItem = "Vector Magnitude";
+                var inputs = Explorer.Inside<CheckedListBox>(view);
                 inputs.SetItemChecked(inputs.Items.IndexOf("Test - Acceleration"), true);
                 RecordingTests.Click(view, "Create");
                 var magnitude = dataSystem.DataStreams.Single(d => d.Name == "VectorMagnitude");

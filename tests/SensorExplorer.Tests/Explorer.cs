@@ -57,6 +57,12 @@ namespace TorteDex.SensorExplorer.Tests
             return Application.OpenForms.Cast<Form>().ToList().SelectMany(all).OfType<T>().ToList();
         }
 
+        /// <summary>The one control of that type (and condition) inside the parent.</summary>
+        public static T Inside<T>(Control parent, Func<T, bool> which = null) where T : Control
+        {
+            return Controls<T>().Single(c => parent.Contains(c) && (which == null || which(c)));
+        }
+
         /// <summary>Processes window messages until the condition holds or the time is up.</summary>
         public static bool Pump(Func<bool> until, int milliseconds = 10000)
         {

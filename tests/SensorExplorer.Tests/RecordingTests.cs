@@ -30,7 +30,7 @@ namespace TorteDex.SensorExplorer.Tests
             for (var c = panel; c.Parent != null; c = c.Parent)
                 if (c is TabPage)
                     ((TabControl)c.Parent).SelectedTab = (TabPage)c;
-            Explorer.Controls<Button>().Single(b => b.Text == text && b.FindForm() == panel.FindForm() && panel.Contains(b)).PerformClick();
+            Explorer.Inside<Button>(panel, b => b.Text == text).PerformClick();
         }
 
         /// <summary>
@@ -87,7 +87,7 @@ namespace TorteDex.SensorExplorer.Tests
                 se.Get<SensorSystem>("_sensorSystem").DisconnectAllSensors();
                 var playback = Explorer.Controls<PlaybackView>().Single();
 
-                Explorer.Controls<ComboBox>().Single(l => playback.Contains(l)).SelectedItem = recorded.Name;
+                Explorer.Inside<ComboBox>(playback).SelectedItem = recorded.Name;
                 Click(playback, "Play");
                 var plotted = new List<object>();
                 se.Get<GraphingSystem>("_graphingSystem").Graphs.Single(g => g.Name == "Dynamic Graph - Attitude")

@@ -21,16 +21,11 @@ namespace TorteDex.SensorExplorer.Tests
             return menu.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "&Tools").DropDownItems;
         }
 
-        static T Inside<T>(Control parent, Func<T, bool> which = null) where T : Control
-        {
-            return Explorer.Controls<T>().Single(c => parent.Contains(c) && (which == null || which(c)));
-        }
-
         [Fact]
         public void AnOptionSavedInTheOptionsDialogIsShownAtTheNextStart()
         {
             bool before = Settings.Default.DisplaySensorConnectOnStartup;
-            Func<Form, CheckBox> option = form => Inside<CheckBox>(form, c => c.Text.StartsWith("Show the sensor connect window"));
+            Func<Form, CheckBox> option = form => Explorer.Inside<CheckBox>(form, c => c.Text.StartsWith("Show the sensor connect window"));
             try
             {
                 using (var se = new Explorer())
@@ -58,7 +53,7 @@ namespace TorteDex.SensorExplorer.Tests
                 using (var se = new Explorer())
                     Explorer.Answering(() => se.Menu("About"), about =>
                     {
-                        typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Inside<PictureBox>(about), new object[] { EventArgs.Empty });
+                        typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Explorer.Inside<PictureBox>(about), new object[] { EventArgs.Empty });
                         about.Close();
                     });
                 Settings.Default.Reload();
@@ -86,7 +81,7 @@ namespace TorteDex.SensorExplorer.Tests
                 using (var se = new Explorer())
                 {
                     Tools(se).OfType<ToolStripItem>().Single(i => i.Text == "&Terminal").PerformClick();
-                    var add = Inside<Button>(Explorer.Controls<TerminalView>().Single(), b => b.Text == "Add");
+                    var add = Explorer.Inside<Button>(Explorer.Controls<TerminalView>().Single(), b => b.Text == "Add");
                     Explorer.Answering(add.PerformClick, form =>
                     {
                         var boxes = Explorer.Controls<TextBox>().Where(b => form.Contains(b)).ToList();
@@ -99,7 +94,7 @@ namespace TorteDex.SensorExplorer.Tests
                 using (var se = new Explorer())
                 {
                     Tools(se).OfType<ToolStripItem>().Single(i => i.Text == "&Terminal").PerformClick();
-                    var listed = Inside<ListBox>(Explorer.Controls<TerminalView>().Single()).Items.Cast<CustomCommand>().Single();
+                    var listed = Explorer.Inside<ListBox>(Explorer.Controls<TerminalView>().Single()).Items.Cast<CustomCommand>().Single();
                     Assert.Equal("Model", listed.Name);
                     Assert.Equal("$VNRRG,01*XX", listed.CommandToSend);
                 }

@@ -16,8 +16,8 @@ namespace TorteDex.SensorExplorer.Tests
                 ConnectTests.Connect(se, device.ProgramSide);
                 se.Menu("Terminal");
                 var terminal = Explorer.Controls<TerminalView>().Single();
-                var command = Explorer.Controls<TextBox>().Single(t => terminal.Contains(t) && !t.ReadOnly);
-                var display = Explorer.Controls<TextBox>().Single(t => terminal.Contains(t) && t.ReadOnly);
+                var command = Explorer.Inside<TextBox>(terminal, t => !t.ReadOnly);
+                var display = Explorer.Inside<TextBox>(terminal, t => t.ReadOnly);
 
                 command.Text = "VNRRG,5";
                 RecordingTests.Click(command.Parent, "Send");
