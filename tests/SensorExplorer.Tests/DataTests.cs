@@ -63,6 +63,25 @@ namespace TorteDex.SensorExplorer.Tests
             Assert.Equal(PlaybackState.NoData, dataSystem.State);
         }
 
+        [Fact]
+        public void PlayAndExportOnTheToolStripAfterTheSelectedSetIsDeletedDoNothing()
+        {
+            using (var se = new Explorer())
+            {
+                var dataSystem = se.Get<DataSystem>("_dataSystem");
+                se.Get<IElementRepository>("_programElementsRepository").RequestChangePrimarySelectedElement(Recorded(dataSystem, DateTime.Now, 1.0));
+                var buttons = Explorer.Controls<ToolStrip>().Where(t => !(t is MenuStrip)).SelectMany(t => t.Items.Cast<ToolStripItem>()).ToList();
+
+                buttons.Single(b => b.Text == "Delete").PerformClick();
+                buttons.Single(b => b.Text == "Play").PerformClick();
+                var dialogs = Explorer.Answering(() => buttons.Single(b => b.Text == "Export").PerformClick());
+
+                Assert.Equal(PlaybackState.NoData, dataSystem.State);
+                Assert.Empty(dialogs);
+                Assert.Equal("Select a data set first", se.Windowing.StatusLine);
+            }
+        }
+
         [Theory]
         [InlineData("Sensor Explorer 2.xx data log", "Time\tVN-200 - Temperature (C)\n0\t21.5\n0.1\tabc\n")]
         [InlineData("Internal file:", "Time\tVN-200 - Temperature (C)\n0\t21.5\n")]

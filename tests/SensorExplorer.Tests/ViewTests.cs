@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using ComponentFactory.Krypton.Navigator;
 using TorteDex.Maths.Kinematics;
 using TorteDex.Maths.LinearAlgebra;
 using TorteDex.Maths.Navigation;
@@ -8,6 +12,7 @@ using TorteDex.SensorExplorer.Data;
 using TorteDex.SensorExplorer.Graphics;
 using TorteDex.SensorExplorer.Graphing;
 using TorteDex.SensorExplorer.Model;
+using TorteDex.SensorExplorer.Views.Workspace;
 using Xunit;
 
 namespace TorteDex.SensorExplorer.Tests
@@ -46,6 +51,21 @@ namespace TorteDex.SensorExplorer.Tests
             Assert.Same(attitudeA, views[0].CurrentAttitude);
             Assert.Same(attitudeA, views[1].CurrentAttitude);
             Assert.Same(attitudeB, views[2].CurrentAttitude);
+        }
+
+        [Fact]
+        public void ExitAfterTheThreeDViewTabIsClosedEndsItsDrawThread()
+        {
+            var page = Explorer.Controls<KryptonPage>().First(p => p.TextTitle.StartsWith("3D View"));
+            var drawThread = (Thread)typeof(GraphicsView).GetField("_drawThread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Explorer.Inside<GraphicsView>(page));
+            var tabMenu = (ContextMenuStrip)typeof(WorkspaceView).GetField("_tabMenu", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_se.Workspace);
+            tabMenu.Tag = page.UniqueName;
+
+            tabMenu.Items.Cast<ToolStripItem>().Single(i => i.Text == "Close").PerformClick();
+            Assert.Null(page.Parent);
+            _se.Menu("Exit");
+
+            Assert.True(drawThread.Join(2000));
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
@@ -37,8 +38,8 @@ namespace TorteDex.SensorExplorer.Data
         private readonly EnhancedObservableCollection<IBuiltInFunction> _builtInFunctions = new EnhancedObservableCollection<IBuiltInFunction>(enableModifying: true, ignoreDuplicates: false);
         private object _activeRecordingSessionLockObject = new object();
 
-        private readonly Dictionary<Tuple<DataStreamListener, object>, IEnumerable<DataStream>> _listeners = new Dictionary<Tuple<DataStreamListener, object>, IEnumerable<DataStream>>();
-        private readonly Dictionary<Tuple<DataStreamTimeStampedListener, object>, IEnumerable<DataStream>> _timestampedlisteners = new Dictionary<Tuple<DataStreamTimeStampedListener, object>, IEnumerable<DataStream>>();
+        private readonly ConcurrentDictionary<Tuple<DataStreamListener, object>, IEnumerable<DataStream>> _listeners = new ConcurrentDictionary<Tuple<DataStreamListener, object>, IEnumerable<DataStream>>();
+        private readonly ConcurrentDictionary<Tuple<DataStreamTimeStampedListener, object>, IEnumerable<DataStream>> _timestampedlisteners = new ConcurrentDictionary<Tuple<DataStreamTimeStampedListener, object>, IEnumerable<DataStream>>();
 
         private readonly List<DataExportViewOption> _exportOptions = new List<DataExportViewOption>();
         private readonly Dictionary<DataExportViewOption, IDataExporter> _exportOptionsMapper = new Dictionary<DataExportViewOption, IDataExporter>();
@@ -141,22 +142,22 @@ namespace TorteDex.SensorExplorer.Data
             if (_listeners.ContainsKey(tuple))
                 return; // Tuple already exists, therefore we must not have gotten an unregister request last time
 
-            _listeners.Add(tuple, requestedDataStreams);
+            _listeners.TryAdd(tuple, requestedDataStreams);
         }
 
         public void AddDataStreamListener(DataStreamTimeStampedListener dataStreamListener, object listenId, IEnumerable<DataStream> requestedDataStreams)
         {
-            _timestampedlisteners.Add(new Tuple<DataStreamTimeStampedListener, object>(dataStreamListener, listenId), requestedDataStreams);
+            _timestampedlisteners.TryAdd(new Tuple<DataStreamTimeStampedListener, object>(dataStreamListener, listenId), requestedDataStreams);
         }
 
         public void RemoveDataStreamListener(DataStreamListener dataStreamListener, object listenId)
         {
-            _listeners.Remove(new Tuple<DataStreamListener, object>(dataStreamListener, listenId));
+            _listeners.TryRemove(new Tuple<DataStreamListener, object>(dataStreamListener, listenId), out _);
         }
 
         public void RemoveDataStreamListener(DataStreamTimeStampedListener dataStreamListener, object listenId)
         {
-            _timestampedlisteners.Remove(new Tuple<DataStreamTimeStampedListener, object>(dataStreamListener, listenId));
+            _timestampedlisteners.TryRemove(new Tuple<DataStreamTimeStampedListener, object>(dataStreamListener, listenId), out _);
         }
 
         public void ReceiveDataStreamData(IEnumerable<DataStream> dataStreams, IEnumerable<object> data)

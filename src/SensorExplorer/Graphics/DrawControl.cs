@@ -1,7 +1,7 @@
 /*
  * The base of the 3D views: a control whose picture a graphics library draws. Initialize runs once
  * the control has its window handle and Draw on every paint; GraphicsSystemInitializedSuccessfully
- * tells whether Initialize went through.
+ * tells whether Initialize went through. Invalidate may be called from any thread.
  */
 using System;
 using System.Windows.Forms;
@@ -32,6 +32,22 @@ namespace TorteDex.SensorExplorer.Graphics
             catch (Exception)
             {
                 GraphicsSystemInitializedSuccessfully = false;
+            }
+        }
+
+        /// <summary>
+        /// Invalidates the control on its UI thread, from whichever thread asks (the views' draw threads).
+        /// </summary>
+        public new void Invalidate()
+        {
+            try
+            {
+                if (IsHandleCreated)
+                    BeginInvoke((Action)base.Invalidate);
+            }
+            catch (InvalidOperationException)
+            {
+                // the handle went away (disposed) after the check
             }
         }
 

@@ -28,6 +28,8 @@ namespace TorteDex.SensorExplorer.Model.Data
         {
             var result = new DataLogFile();
             var lines = File.ReadAllLines(filePath).Where(l => l.Trim().Length > 0).ToArray();
+            if (lines.Length == 0)
+                throw new IOException(filePath + " is not a data log: it is empty");
             var headers = lines[0].Split('\t');
             var streams = new DataStream[headers.Length - 1];
             for (int i = 1; i < headers.Length; i++)

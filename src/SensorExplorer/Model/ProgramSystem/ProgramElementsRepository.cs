@@ -50,6 +50,8 @@ namespace TorteDex.SensorExplorer.Model.ProgramSystem
                 Notify(kvp.Key, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, element, index));
             }
             _uiProperties.Remove(element);
+            if (Equals(_primarySelectedElement, element))
+                RequestChangePrimarySelectedElement(null);
         }
 
         /// <summary>A copy of the elements of this type, in the order they were registered.</summary>

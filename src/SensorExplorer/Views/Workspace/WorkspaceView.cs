@@ -434,6 +434,21 @@ namespace TorteDex.SensorExplorer.Views.Workspace
             }
         }
 
+        /// <summary>
+        /// The pages the user closed are hidden, not disposed: the workspace disposes them with itself.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                foreach (var page in _pages.Values.Where(p => p.Parent == null).ToList())
+                {
+                    page.Dispose();
+                }
+            }
+            base.Dispose(disposing);
+        }
+
         private void WindowFormClosing(object sender, FormClosingEventArgs e)
         {
             var window = (Form)sender;
