@@ -157,6 +157,13 @@ namespace TorteDex.Communication
                 catch (Exception)
                 {
                     // A read error, or the port was closed under the read (then the loop ends).
+                    count = 0;
+                }
+                if (count == 0)
+                {
+                    // A read that failed, or that returned at once with nothing (the device is gone): wait a
+                    // read timeout before the next, so that a vanished device is not read in a busy loop.
+                    Thread.Sleep(port.ReadTimeout);
                     continue;
                 }
                 var handler = DataReceived;

@@ -26,5 +26,23 @@ namespace TorteDex.SensorExplorer.Tests
                 Assert.Contains(">> $VNRRG,5*", display.Text);
             }
         }
+
+        [Fact]
+        public void MoreLinesThanTheDisplayKeepsAreShownAsTheNewestOnes()
+        {
+            using (var se = new Explorer())
+            {
+                se.Menu("Terminal");
+                var terminal = Explorer.Controls<TerminalView>().Single();
+                var display = Explorer.Inside<TextBox>(terminal, t => t.ReadOnly);
+                var lines = Enumerable.Range(0, 3000).Select(i => "<< line " + i + new string('.', 20)).ToList();
+
+                terminal.AppendLines(System.DateTime.Now, lines);
+
+                Assert.True(Explorer.Pump(() => display.TextLength > 0));
+                Assert.InRange(display.TextLength, 1, 50000);
+                Assert.EndsWith(lines.Last() + System.Environment.NewLine, display.Text);
+            }
+        }
     }
 }

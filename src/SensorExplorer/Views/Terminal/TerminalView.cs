@@ -20,7 +20,8 @@ namespace TorteDex.SensorExplorer.Views.Terminal
         private readonly ICustomTerminalCommands _customTerminalCommands;
         private readonly KryptonComboBox _sensors = new KryptonComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Location = new Point(60, 6), Width = 200 };
         private readonly KryptonButton _btnClear = new KryptonButton { Text = "Clear", Location = new Point(270, 5), Size = new Size(70, 23) };
-        private readonly KryptonTextBox _display = new KryptonTextBox { Multiline = true, ReadOnly = true, WordWrap = false, ScrollBars = ScrollBars.Both, Font = new Font(FontFamily.GenericMonospace, 9), Dock = DockStyle.Fill };
+        // 10 pt: under Mono a text box lays out 9 pt text about ten times slower, too slow for the fastest outputs
+        private readonly KryptonTextBox _display = new KryptonTextBox { Multiline = true, ReadOnly = true, WordWrap = false, ScrollBars = ScrollBars.Both, Font = new Font(FontFamily.GenericMonospace, 10), Dock = DockStyle.Fill };
         private readonly KryptonTextBox _command = new KryptonTextBox { Dock = DockStyle.Fill };
         private readonly ListBox _customCommands = new ListBox { Dock = DockStyle.Fill, IntegralHeight = false };
         private readonly List<Tuple<DateTime, string>> _pendingLines = new List<Tuple<DateTime, string>>();
@@ -115,6 +116,11 @@ namespace TorteDex.SensorExplorer.Views.Terminal
                     return;
                 text = string.Join(Environment.NewLine, _pendingLines.OrderBy(x => x.Item1).Select(x => x.Item2)) + Environment.NewLine;
                 _pendingLines.Clear();
+            }
+            if (text.Length > MaxDisplayedChars)
+            {
+                // the display keeps no more than that: older lines are left out, so that one tick's work stays bounded
+                text = text.Substring(text.IndexOf('\n', text.Length - MaxDisplayedChars) + 1);
             }
             if (_display.TextLength + text.Length > MaxDisplayedChars)
             {
