@@ -190,7 +190,7 @@ namespace TorteDex.SensorExplorer.Tests
                         break;
                 }
             },
-            // reported magnetic = C (raw - B), C = diag(1.25, 0.8, 1), B = (0.1, -0.05, 0.02)
+            // reported magnetic = C (raw - B), C = diag(1.25, 0.8, 1), B = (0.1, -0.05, 0.02); the wizard corrects raw, undistorted on the stand-in
             vn => vn.SetMagnetometerCompensation(new Matrix(3, 3, new[] { 1.25, 0, 0, 0, 0.8, 0, 0, 0, 1 }, true), new Vector(new[] { 0.1, -0.05, 0.02 })),
             (se, vn) =>
             {
@@ -217,7 +217,7 @@ namespace TorteDex.SensorExplorer.Tests
                 AssertNear(se.Get<IProgram>("_program").LastComputedHsiCalibrationParameters, written, 1e-5);
             });
             Assert.Equal(1, _stored);
-            AssertNear(new[] { 0.8, 0, 0, 0, 1.25, 0, 0, 0, 1, -0.125, 0.04, -0.02 }, p, 0.01);
+            AssertNear(NoCompensation, p, 0.01);
         }
     }
 }

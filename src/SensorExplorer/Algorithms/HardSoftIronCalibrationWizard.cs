@@ -14,6 +14,7 @@ using nic = NationalInstruments.UI;
 using vnm = vnse.Math;
 using devices = TorteDex.Devices;
 using TorteDex.Algorithms;
+using TorteDex.Algorithms.Matlab;
 using TorteDex.Maths.LinearAlgebra;
 using TorteDex.SensorExplorer.Model.Tools.Terminal;
 
@@ -60,6 +61,8 @@ namespace TorteDex.SensorExplorer.Algorithms
         private int _prevAsyncFreq;
         private int _prevBaudRate;
         private bool _isCollectingData;
+        private Matrix _curSoftIronCompensation;
+        private Vector _curHardIronCompensation;
         private double _latitude;
         private double _longitude;
         private readonly vnm.vec3f _initialGrayedColor = new vnm.vec3f(173f / 255f, 173f / 255f, 173f / 255f);
@@ -276,6 +279,7 @@ namespace TorteDex.SensorExplorer.Algorithms
             _wizardPages.SelectedIndex = 0;
             _withinZoneDelta = (_cmbDivisions.SelectedItem as Tuple<uint, float>).Item2;
             _btnNext.Enabled = false;
+            BtnStartCollectingDataClick(null, EventArgs.Empty);
         }
 
         private bool DoesSensorHasGpsModule()
@@ -338,11 +342,16 @@ namespace TorteDex.SensorExplorer.Algorithms
         private void BtnStartCollectingDataClick(object sender, EventArgs e)
         {
             _isCollectingData = true;
+            // Save presaved compensation values and collect without compensation
+            _vnDevice.GetMagnetometerCompensation(out _curSoftIronCompensation, out _curHardIronCompensation);
+            _vnDevice.SetMagnetometerCompensation(Matrix.CreateIdentity(3), new Vector(3));
         }
 
         private void BtnStopCollectingDataClick(object sender, EventArgs e)
         {
             _isCollectingData = false;
+            // Restore sensor to previous settings
+            _vnDevice.SetMagnetometerCompensation(_curSoftIronCompensation, _curHardIronCompensation);
         }
 
         private void BtnClearCollectedDataClick(object sender, EventArgs e)
@@ -515,7 +524,9 @@ namespace TorteDex.SensorExplorer.Algorithms
             {
                 _btnStartStop.Enabled = false;
                 _collectMeasurements = false;
-                _btnNext.Enabled = _newCal.NumberOfMeasurementsProcessed > 0;
+                BtnStopCollectingDataClick(null, EventArgs.Empty);
+                // The fit needs a measurement for each of the estimator's parameters.
+                _btnNext.Enabled = _newCal.NumberOfMeasurementsProcessed >= HardSoftIronCalibration3d.X0Size;
             }
             else
             {
