@@ -375,6 +375,14 @@ namespace TorteDex.SensorExplorer.Algorithms
             Close();
         }
 
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            // Closed in another way than Cancel (the close box): the same steps as Cancel.
+            if (_keepReadingSensorData)
+                BtnCancelClick(this, EventArgs.Empty);
+            base.OnFormClosing(e);
+        }
+
         private void BtnRerunWizardClick(object sender, EventArgs e)
         {
             BtnClearCollectedDataClick(this, EventArgs.Empty);

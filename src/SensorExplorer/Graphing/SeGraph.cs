@@ -513,6 +513,8 @@ namespace TorteDex.SensorExplorer.Graphing
         {
             if (disposing)
             {
+                DataSystem.RemoveDataStreamListener(DataStreamListener, null);
+                DataSystem.RemoveDataStreamListener(DataStreamListenerTimestamped, null);
                 if (ModelObject.UiView != null)
                 {
                     var view = ModelObject.UiView as IGraphView;
