@@ -84,7 +84,23 @@ namespace TorteDex.SensorExplorer.Graphing
 
             DataSystem.DataStreams.CollectionChanged += new NotifyCollectionChangedEventHandler(DataStreamsCollectionChanged);
             DataSystem.PropertyChanged += new PropertyChangedEventHandler(DataSystemPropertyChanged);
-            _playbackSystem.PlayBackStarted += (s, e) => UpdateDynamicGraphDisplay();
+            _playbackSystem.PlayBackStarted += PlaybackSystemPlayBackStarted;
+        }
+
+        void PlaybackSystemPlayBackStarted(object sender, EventArgs e)
+        {
+            UpdateDynamicGraphDisplay();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                DataSystem.DataStreams.CollectionChanged -= DataStreamsCollectionChanged;
+                DataSystem.PropertyChanged -= DataSystemPropertyChanged;
+                _playbackSystem.PlayBackStarted -= PlaybackSystemPlayBackStarted;
+            }
+            base.Dispose(disposing);
         }
 
         void DataSystemPropertyChanged(object sender, PropertyChangedEventArgs e)
