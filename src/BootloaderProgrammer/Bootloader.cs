@@ -4,8 +4,8 @@
  * banner and, if none comes, sends a switch command at the firmware rate and looks again. It then
  * sends each record inside a "$VNBLD,...*CRC" frame and passes every reply line to ParseCommand,
  * which returns the device's error code. Failures are counted in three separate tallies that
- * decide whether a record is resent, skipped or the run is stopped, and a VNRST frame is sent at
- * the end whenever a banner was found.
+ * decide whether a record is resent or the run is stopped, and a VNRST frame is sent at the end
+ * whenever a banner was found.
  */
 using System;
 using System.Collections.Generic;
@@ -66,7 +66,16 @@ namespace BootloaderProgrammer
             // Writing spaces at bootloaderBaud is the first attempt to enter the bootloader. Only
             // one line is read afterwards, so the banner must be the first line that arrives
             // within 250 ms.
-            serial.Write("                ");
+            try
+            {
+                serial.Write("                ");
+            }
+            catch
+            {
+                p("Exception encountered on serial write...aborting", 1);
+                serial.Close();
+                return;
+            }
 
             try
             {
@@ -149,7 +158,8 @@ namespace BootloaderProgrammer
 
                 bool success = true;
                 // i moves forward only at the end of the loop body; the continue taken on a device
-                // error skips that step, and so the same record is sent again.
+                // error, a bad reply or a missing reply skips that step, and so the same record is
+                // sent again.
                 int i = 0;
                 int blockNum = 0;
                 bool sendingData = false;
@@ -255,27 +265,28 @@ namespace BootloaderProgrammer
                         }
                         catch (System.ArgumentException)
                         {
-                            // A bad reply is counted, then control falls through to i++, so that
-                            // record is not resent.
+                            // A bad reply is counted, then the same record is resent.
                             if (++commFailureCount > commFailureCountLimit)
                             {
                                 p("Communication error count exceeded...aborting", 1);
                                 success = false;
                                 break;
                             }
+                            continue;
                         }
 
                     }
                     catch (System.TimeoutException)
                     {
-                        // A missing reply is also counted and then skipped to the next record;
-                        // only an exception of another type stops the run at once.
+                        // A missing reply is also counted and the same record resent; only an
+                        // exception of another type stops the run at once.
                         if (++timoutCount > timoutCountLimit)
                         {
                             p("Timeout count exceeded...aborting", 1);
                             success = false;
                             break;
                         }
+                        continue;
                     }
                     catch (System.Exception)
                     {
@@ -297,9 +308,14 @@ namespace BootloaderProgrammer
                 }
 
                 // The reset frame is sent after programming whether it succeeded or not, but only
-                // when a bootloader banner was found.
-                serial.Write(VNUtil.CommandString("VNRST",
-                    VNUtil.ChecksumType.CRC_16bit));
+                // when a bootloader banner was found. A failed write is not reported again: the
+                // outcome above stands, and the port is closed below.
+                try
+                {
+                    serial.Write(VNUtil.CommandString("VNRST",
+                        VNUtil.ChecksumType.CRC_16bit));
+                }
+                catch { }
             }
             else
             {
@@ -311,9 +327,9 @@ namespace BootloaderProgrammer
         }
 
         /// <summary>
-        /// Returns the valid lines with the ':' removed. Any line that fails a check, or whose hex
-        /// digits do not parse, is skipped without notice, so the list can be shorter than the file
-        /// and is empty when no line is valid.
+        /// Returns the lines with the ':' removed, blank lines skipped. Any line that fails a check,
+        /// or whose hex digits do not parse, rejects the whole file with an ArgumentException that
+        /// names its line, so that no firmware is programmed with records missing.
         /// </summary>
         public static List<string> LoadRecordStrings(string fileName)
         {
@@ -392,9 +408,10 @@ namespace BootloaderProgrammer
 
                     hexLines.Add(line);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-                    continue;
+                    sr.Close();
+                    throw new System.ArgumentException("Line " + lineNumber + ": " + ex.Message);
                 }
             }
 

@@ -83,6 +83,7 @@ namespace BootloaderProgrammer
             if (File.Exists(textBoxFile.Text) == false)
             {
                 MessageBox.Show("Selected file does not exist.");
+                this.buttonProgram.Enabled = true;
                 return;
             }
 

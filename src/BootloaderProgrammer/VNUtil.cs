@@ -127,9 +127,9 @@ namespace BootloaderProgrammer
         {
             // Removes a leading '$' and a trailing '*', so the bare content and the framed form
             // give the same checksum.
-            if (s[0] == '$')
+            if (s.Length > 0 && s[0] == '$')
                 s = s.Substring(1);
-            if (s[s.Length - 1] == '*')
+            if (s.Length > 0 && s[s.Length - 1] == '*')
                 s = s.Substring(0, s.Length - 1);
 
             // convert to byte array

@@ -56,7 +56,7 @@ namespace BootloaderProgrammer.Tests
         [Fact]
         public void OpeningAFileKeepsItsValidRecordsAndEnablesProgram()
         {
-            string file = WriteFile(Records[0], ":0600000610", "", Records[3]);
+            string file = WriteFile(Records[0], "", Records[3]);
             Form1 form = new Form1();
             TextBox fileBox = Field<TextBox>(form, "textBoxFile");
             Button program = Field<Button>(form, "buttonProgram");
@@ -76,9 +76,9 @@ namespace BootloaderProgrammer.Tests
         [InlineData(":01000000FF")]     // byte count does not match the data
         [InlineData(":00000001FE")]     // checksum
         [InlineData(":0000000GFF")]     // not hex
-        public void EveryRecordCheckSkipsItsLine(string bad)
+        public void EveryRecordCheckRejectsTheFile(string bad)
         {
-            Assert.Equal(new[] { "00000001FF" }, Bootloader.LoadRecordStrings(WriteFile(bad, ":00000001FF")));
+            Assert.Throws<ArgumentException>(() => Bootloader.LoadRecordStrings(WriteFile(":00000001FF", bad)));
         }
 
         [Fact]
@@ -129,7 +129,7 @@ namespace BootloaderProgrammer.Tests
         }
 
         [Fact]
-        public void ADeviceErrorResendsTheRecordAndABadReplyDoesNot()
+        public void ADeviceErrorABadReplyOrNoReplyResendsTheRecord()
         {
             List<string> alerts = new List<string>();
             int frames = 0;
@@ -143,6 +143,7 @@ namespace BootloaderProgrammer.Tests
                     {
                         case 1: return VNUtil.CommandString("VNBLD,03", VNUtil.ChecksumType.CRC_16bit);
                         case 2: return "$VNBLD,00*0000\n";
+                        case 3: return null;
                         default: return VNUtil.CommandString("VNBLD,00", VNUtil.ChecksumType.CRC_16bit);
                     }
                 });
@@ -154,11 +155,28 @@ namespace BootloaderProgrammer.Tests
                 {
                     VNUtil.CommandString("VNBLD,0300000000000000", VNUtil.ChecksumType.CRC_16bit).Trim(),
                     VNUtil.CommandString("VNBLD,0300000000000000", VNUtil.ChecksumType.CRC_16bit).Trim(),
+                    VNUtil.CommandString("VNBLD,0300000000000000", VNUtil.ChecksumType.CRC_16bit).Trim(),
+                    VNUtil.CommandString("VNBLD,0300000000000000", VNUtil.ChecksumType.CRC_16bit).Trim(),
                     VNUtil.CommandString("VNBLD,00000001FF", VNUtil.ChecksumType.CRC_16bit).Trim(),
                     VNUtil.CommandString("VNRST", VNUtil.ChecksumType.CRC_16bit).Trim(),
                 }, device.Received.Where(l => l.StartsWith("$VN")));
                 Assert.Equal("Program CRC verification succeeded", status[status.Count - 2]);
+                Assert.Equal("All data programmed successfully", status.Last());
             }
+        }
+
+        [Fact]
+        public void ADeviceThatGoesAwayEndsTheRunWithAnAlert()
+        {
+            List<string> alerts = new List<string>();
+            using (Pty pty = new Pty())
+            {
+                new ScriptedDevice(pty.DeviceSide, line => null);
+                new Thread(() => { Thread.Sleep(300); pty.Dispose(); }).Start();
+                Program(pty.ProgramSide, new List<string> { "00000001FF" }, alerts);
+            }
+
+            Assert.Equal(new[] { "Exception encountered on serial write...aborting" }, alerts);
         }
 
         [Fact]
