@@ -154,9 +154,12 @@ namespace TorteDex.Algorithms
                 return;
             }
 
-            // Save it for end of cal processing
-            _storedMagForEndProcessing.Add(new Vector3(data[MagXLoc], data[MagYLoc], data[MagZLoc]));
-            _storedYprForEndProcessing.Add(currentYpr);
+            // Save it for end of cal processing, under the lock that StopProcessing copies them in
+            lock (_storedYprForEndProcessing)
+            {
+                _storedMagForEndProcessing.Add(new Vector3(data[MagXLoc], data[MagYLoc], data[MagZLoc]));
+                _storedYprForEndProcessing.Add(currentYpr);
+            }
 
             var g = new double[3];
             HardSoftIronCalibration3d.ComputeGravityFromYpr(currentYpr.ToArray(), g);

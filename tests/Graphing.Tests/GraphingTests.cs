@@ -78,6 +78,11 @@ namespace Graphing.Tests
             Assert.Equal("Distance", native.Caption);
             Assert.Equal(-3.0, native.Range.Minimum);
             Assert.Equal(7.0, native.Range.Maximum);
+
+            // A range of one value still gives the control a range that is not empty.
+            x.Range = new Range<double>(5.0, 5.0);
+            Assert.Equal(5.0, native.Range.Minimum);
+            Assert.True(native.Range.Maximum > 5.0);
         }
 
         [Fact]

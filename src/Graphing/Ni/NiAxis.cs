@@ -151,8 +151,10 @@ namespace TorteDex.Graphing.Ni
                 var min = (double)(object)Range.Minimum;
                 var max = (double)(object)Range.Maximum;
 
+                // The step to the next double above max: double.Epsilon alone is lost on any
+                // non-zero max.
                 if (min == max)
-                    max += double.Epsilon;
+                    max += Math.Max(double.Epsilon, Math.Abs(max) * 2.2204460492503131E-16);
 
                 return new NationalInstruments.UI.Range(min, max);
             }

@@ -93,7 +93,13 @@ namespace TorteDex.Graphing.Ni
 
         private void Plots_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            if (e.Action != NotifyCollectionChangedAction.Add)
+            // A cleared collection names no old items, so the native plots are cleared with it.
+            if (e.Action == NotifyCollectionChangedAction.Reset)
+                _scatterGraph.Plots.Clear();
+            if (e.OldItems != null)
+                foreach (NiPlot<T, U> plot in e.OldItems)
+                    _scatterGraph.Plots.Remove(plot.GetNativePlot(_scatterGraph));
+            if (e.NewItems == null)
                 return;
 
             foreach (NiPlot<T, U> plot in e.NewItems)
@@ -201,8 +207,6 @@ namespace TorteDex.Graphing.Ni
                     base.Dispose(disposing);
                 }
             }
-
-            base.Dispose(disposing);
         }
 
         public override ICollection<Axis<T>> XAxes
