@@ -62,12 +62,12 @@ namespace BootloaderProgrammer
             bool foundBootloader = false;
 
             // Try to enter bootloader at bootloader baud...
-            serial.BaudRate = bootloaderBaud;
             // Writing spaces at bootloaderBaud is the first attempt to enter the bootloader. Only
             // one line is read afterwards, so the banner must be the first line that arrives
             // within 250 ms.
             try
             {
+                serial.BaudRate = bootloaderBaud;
                 serial.Write("                ");
             }
             catch
@@ -100,29 +100,38 @@ namespace BootloaderProgrammer
             // If that fails, try to enter bootloader at the firmware baud
             if (foundBootloader == false)
             {
-                serial.BaudRate = firmwareBaud;
                 // The 100 ms pauses around the write give the port time after the baud change and
-                // give the device time after the command.
-                System.Threading.Thread.Sleep(100);
-
-                // Sends "$VNFWU*" followed by two hex digits of XOR checksum and a newline, at the
-                // firmware rate.
-                serial.Write(VNUtil.CommandString("VNFWU", VNUtil.ChecksumType.Checksum_8bit));
-                System.Threading.Thread.Sleep(100);
-
-                // Clear out response...
+                // give the device time after the command. A port that goes away here ends the run.
                 try
                 {
-                    // Reads and throws away lines until 250 ms pass with no line, so that the
-                    // firmware's reply is not taken for a banner later.
-                    while (true)  // iterate until exception
-                        str = serial.ReadLine().Trim();
-                }
-                catch (System.TimeoutException) { }
+                    serial.BaudRate = firmwareBaud;
+                    System.Threading.Thread.Sleep(100);
 
-                // Try reading for a response...
-                serial.BaudRate = bootloaderBaud;
-                serial.Write("                ");
+                    // Sends "$VNFWU*" followed by two hex digits of XOR checksum and a newline, at
+                    // the firmware rate.
+                    serial.Write(VNUtil.CommandString("VNFWU", VNUtil.ChecksumType.Checksum_8bit));
+                    System.Threading.Thread.Sleep(100);
+
+                    // Clear out response...
+                    try
+                    {
+                        // Reads and throws away lines until 250 ms pass with no line, so that the
+                        // firmware's reply is not taken for a banner later.
+                        while (true)  // iterate until exception
+                            str = serial.ReadLine().Trim();
+                    }
+                    catch (System.TimeoutException) { }
+
+                    // Try reading for a response...
+                    serial.BaudRate = bootloaderBaud;
+                    serial.Write("                ");
+                }
+                catch
+                {
+                    p("Exception encountered on serial write...aborting", 1);
+                    serial.Close();
+                    return;
+                }
 
                 try
                 {

@@ -175,8 +175,14 @@ namespace BootloaderProgrammer.Tests
                 new Thread(() => { Thread.Sleep(300); pty.Dispose(); }).Start();
                 Program(pty.ProgramSide, new List<string> { "00000001FF" }, alerts);
             }
+            // A device that goes away before any banner came, while the firmware rate is tried.
+            using (Pty pty = new Pty())
+            {
+                new Thread(() => { Thread.Sleep(100); pty.Dispose(); }).Start();
+                Program(pty.ProgramSide, new List<string> { "00000001FF" }, alerts);
+            }
 
-            Assert.Equal(new[] { "Exception encountered on serial write...aborting" }, alerts);
+            Assert.Equal(new[] { "Exception encountered on serial write...aborting", "Exception encountered on serial write...aborting" }, alerts);
         }
 
         [Fact]
