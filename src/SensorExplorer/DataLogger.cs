@@ -126,7 +126,7 @@ namespace TorteDex.SensorExplorer
         /// </summary>
         public IList<DataRecord> LoggedData
         {
-            get { return _records.ToList(); }
+            get { lock (_records) return _records.ToList(); }
         }
 
         /// <summary>
@@ -137,7 +137,7 @@ namespace TorteDex.SensorExplorer
         /// </returns>
         public IList<DataRecord> DataSet
         {
-            get { return _records.ToArray(); }
+            get { lock (_records) return _records.ToArray(); }
         }
 
         /// <summary>
@@ -145,7 +145,7 @@ namespace TorteDex.SensorExplorer
         /// </summary>
         public IList<DataRecord> Records
         {
-            get { return _records.ToArray(); }
+            get { lock (_records) return _records.ToArray(); }
         }
 
         #endregion
@@ -219,6 +219,7 @@ namespace TorteDex.SensorExplorer
 
             _currentRecordingSessionStartTime = DateTimePrecise.Now;
 
+            IsDataSetSaved = false;
             IsRecording = true;
         }
 
@@ -238,11 +239,13 @@ namespace TorteDex.SensorExplorer
         /// </summary>
         public void Reset()
         {
-            _records.Clear();
+            lock (_records)
+                _records.Clear();
             NumberOfDataBytesCollected = 0;
             NumberOfRecordsCollected = 0;
             _currentRecordingSessionStartTime = DateTime.MinValue;
             _runningRecordingTimeAccumulation = TimeSpan.Zero;
+            IsDataSetSaved = false;
         }
 
         /// <summary>
@@ -282,11 +285,12 @@ namespace TorteDex.SensorExplorer
         public void LoadDataSet(string filename)
         {
             // Clear out the current data.
-            _records.Clear();
+            lock (_records)
+                _records.Clear();
 
             // Open the file and create the stream reader and associated input queue.
             var fs = File.Open(filename, FileMode.Open, FileAccess.Read);
-            var reader = new StreamReader(fs);
+            using var reader = new StreamReader(fs);
 
             // Skip the header line.
             reader.ReadLine();
@@ -324,7 +328,8 @@ namespace TorteDex.SensorExplorer
 
                 // add the set to the data set.
                 dr.Data = data.ToArray();
-                _records.Enqueue(dr);
+                lock (_records)
+                    _records.Enqueue(dr);
             }
             reader.Close();
 

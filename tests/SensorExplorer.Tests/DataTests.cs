@@ -64,6 +64,20 @@ namespace TorteDex.SensorExplorer.Tests
         }
 
         [Fact]
+        public void ALoadedLogIsNoLongerSavedOnceReset()
+        {
+            var path = Path.GetTempFileName();
+            File.WriteAllText(path, "Time\tYaw\tPitch\tRoll\n" + DateTime.Now.ToString("o") + "\t1\t2\t3\n");
+            var logger = new DataLogger();
+            logger.LoadDataSet(path);
+            File.Delete(path);
+
+            logger.Reset();
+
+            Assert.False(logger.IsDataSetSaved);
+        }
+
+        [Fact]
         public void PlayAndExportOnTheToolStripAfterTheSelectedSetIsDeletedDoNothing()
         {
             using (var se = new Explorer())
