@@ -58,10 +58,17 @@ namespace TorteDex.SensorExplorer.BuiltInFunctions
             _inputDataStreams.Clear();
 
             _inputDataStreams.PushNotificationsAndDisableModifying();
+
+            _outputDataStreams.DelayNotificationsAndEnableModifying();
+            _outputDataStreams.Clear();
+            _outputDataStreams.PushNotificationsAndDisableModifying();
         }
 
         public void AddInputDataStream(DataStream ds)
         {
+            if (ds.Type != typeof(double))
+                throw new NotSupportedException("Only data types of double are allowed.");
+
             // If this is the first addition then go ahead and create the output data stream.
             if (_inputDataStreams.Count == 0)
             {
@@ -83,6 +90,10 @@ namespace TorteDex.SensorExplorer.BuiltInFunctions
 
         public object[] ProcessNewData(object[] newData)
         {
+            // An input without a new value this time leaves nothing to add.
+            if (newData.Contains(null))
+                return new object[1];
+
             var sum = newData.Cast<double>().Sum();
 
             return new object[] { sum };

@@ -57,6 +57,10 @@ namespace TorteDex.SensorExplorer.BuiltInFunctions
             _inputDataStreams.Clear();
 
             _inputDataStreams.PushNotificationsAndDisableModifying();
+
+            _outputDataStreams.DelayNotificationsAndEnableModifying();
+            _outputDataStreams.Clear();
+            _outputDataStreams.PushNotificationsAndDisableModifying();
         }
         #endregion
 
@@ -82,6 +86,11 @@ namespace TorteDex.SensorExplorer.BuiltInFunctions
             if(_inputDataStreams.Count == 2)
             {
                 throw new NotSupportedException("Can only support two input DataStreams for this built-in function.");
+            }
+
+            if(_inputDataStreams.Count == 1 && ds.Type != _inputDataStreams.First().Type)
+            {
+                throw new NotSupportedException("Both input DataStreams must be of the same type.");
             }
 
             // Grab the output DataStream type.

@@ -54,6 +54,10 @@ namespace TorteDex.SensorExplorer.BuiltInFunctions
             _inputDataStreams.Clear();
 
             _inputDataStreams.PushNotificationsAndDisableModifying();
+
+            _outputDataStreams.DelayNotificationsAndEnableModifying();
+            _outputDataStreams.Clear();
+            _outputDataStreams.PushNotificationsAndDisableModifying();
         }
         #endregion
 

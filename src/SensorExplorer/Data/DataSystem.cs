@@ -343,6 +343,7 @@ namespace TorteDex.SensorExplorer.Data
             this._builtInFunctions.DelayNotifications();
 
             this.RemoveDataStreamListener(this.ProcessDataForBuiltInFunction, builtInFunction);
+            this.UnregisterDataStreams(builtInFunction.OutputDataStreams);
 
             this._builtInFunctions.Remove(builtInFunction);
 
