@@ -100,6 +100,23 @@ namespace TorteDex.SensorExplorer.Tests
         }
 
         [Fact]
+        public void TheKmlPathFollowsTheGivenPositionStream()
+        {
+            var positions = new[] { new DataStream("Position", typeof(Location), "n/a", "A"), new DataStream("Position", typeof(Location), "n/a", "B") };
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".log");
+            var dataSet = FileBackedDataSet_v0_1_3.CreateNew(positions, path);
+            dataSet.AppendRecord(new DataRecord(DateTime.Now, new object[] { Location.CreateFromLla(10, 20, 30), Location.CreateFromLla(40, 50, 60) }));
+            dataSet.FinalizeRecording();
+            var kml = new MemoryStream();
+
+            SeKmlGenerator.GenerateKmlPath(dataSet, positions[1], kml);
+            dataSet.Delete();
+
+            var coordinates = XDocument.Load(new MemoryStream(kml.ToArray())).Descendants().Single(e => e.Name.LocalName == "coordinates").Value;
+            Assert.Equal("50,40,60", coordinates.Trim());
+        }
+
+        [Fact]
         public void ViewPathOnEarthShowsTheRecordedPathAndTheKmlWrittenHoldsIt()
         {
             using (var device = ConnectTests.SensorOnPty("VN-200"))

@@ -16,14 +16,14 @@ namespace TorteDex.SensorExplorer.GoogleEarth
             int positionIndex = -1;
             for (int i = 0; i < dataSet.DataStreams.Length; i++)
             {
-                if (dataSet.DataStreams[i].Name == "Position")
+                if (dataSet.DataStreams[i] == pathDataStream)
                 {
                     positionIndex = i;
                     break;
                 }
             }
             if (positionIndex == -1)
-                throw new InvalidOperationException("The provided DataSet does not contain a Position DataStream.");
+                throw new InvalidOperationException("The provided DataSet does not contain the path DataStream.");
 
             List<Vector3> llaPoints = new List<Vector3>();
             foreach (DataRecord dataRecord in dataSet)
