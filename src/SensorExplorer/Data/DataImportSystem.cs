@@ -153,6 +153,7 @@ namespace TorteDex.SensorExplorer.Data
                     {
                         fileDataImportProgress.StartOperationUpdater(ImportMatlabRawSensorDataFile, new object[] { vn200FilterStateFile, diwf.ImportFilePath, diwf.SelectedAsyncCaptureFrequency }, vn200FilterStateFile);
                     }
+                    _importedDataSet = vn200FilterStateFile.Data;
                 }
                 else
                 {
@@ -392,6 +393,10 @@ namespace TorteDex.SensorExplorer.Data
                 }
             }
             sr.Close();
+            if (sensor100 != null)
+                sensor100.Disconnect();
+            if (sensor200 != null)
+                sensor200.Disconnect();
 
             // build data streams
             var importDataStreams = new System.Collections.Generic.List<Model.DataStream>();
