@@ -518,8 +518,8 @@ namespace TorteDex.SensorExplorer.Data
             if (DataMode != DataMode.Playback)
                 DataMode = DataMode.Playback;
 
-            _playbackTimer.Change(0, -1);
             State = PlaybackState.Playing;
+            _playbackTimer.Change(0, -1);
 
             _statusBarNotify.UpdateStatusBar(LoadedPlaybackData.Name + " playback started");
         }
@@ -694,8 +694,11 @@ namespace TorteDex.SensorExplorer.Data
         {
             lock (_lockForDataPlayback)
             {
+                if (State != PlaybackState.Playing)
+                    return;
                 var value = SendOutNextPlaybackValue();
-                _playbackTimer.Change((int)value, 1000);
+                if (State == PlaybackState.Playing)
+                    _playbackTimer.Change((int)value, -1);
             }
         }
 
