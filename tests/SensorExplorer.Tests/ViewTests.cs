@@ -69,6 +69,31 @@ namespace TorteDex.SensorExplorer.Tests
         }
 
         [Fact]
+        public void ARemovedGraphStopsListeningToItsStreams()
+        {
+            var graphing = Field<GraphingSystem>("_graphingSystem");
+            var listeners = (System.Collections.ICollection)typeof(DataSystem).GetField("_listeners", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Field<DataSystem>("_dataSystem"));
+            int before = listeners.Count;
+            var graph = graphing.CreateNewGraph();
+            graphing.AddDataStreamToGraph(graph, new DataStream("Pressure", typeof(double), "kPa", "A"));
+
+            graphing.RemoveGraph(graph);
+
+            Assert.Equal(before, listeners.Count);
+        }
+
+        [Fact]
+        public void SeveralGraphsAreShownInTheRowsAndColumnsAsked()
+        {
+            var graphing = Field<GraphingSystem>("_graphingSystem");
+            using (var form = _se.Windowing.DisplayNewGraphs(new[] { graphing.CreateNewGraph(), graphing.CreateNewGraph() }, 2, 1))
+            {
+                var grid = form.Controls.OfType<TableLayoutPanel>().Single();
+                Assert.Equal(new[] { 2, 1 }, new[] { grid.RowCount, grid.ColumnCount });
+            }
+        }
+
+        [Fact]
         public void ThePositionGraphPlotsLatitudeLongitudeAndAltitude()
         {
             var graphing = Field<GraphingSystem>("_graphingSystem");

@@ -435,7 +435,8 @@ namespace TorteDex.SensorExplorer.Graphing
         /// <remarks>Must be called from the UI thread</remarks>
         public void PurgeData()
         {
-            _dataToProcess.Clear();
+            lock (_dataToProcess)
+                _dataToProcess.Clear();
             if (PlottingEngine == PlottingEngine.WinFormsZedGraph)
                 return;
             if (PlottingEngine == PlottingEngine.NiGraphs)

@@ -315,7 +315,7 @@ namespace TorteDex.SensorExplorer.Windowing
                 tempPages.Add(new GraphPage(graph));
             }
 
-            var pageMatrix = new WindowMatrix(tempPages.Cast<KryptonPage>().ToArray(), 3, 3);
+            var pageMatrix = new WindowMatrix(tempPages.Cast<KryptonPage>().ToArray(), numOfRows, numOfColumns);
             pageMatrix.Show();
 
             return pageMatrix;
