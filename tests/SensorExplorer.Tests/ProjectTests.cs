@@ -18,7 +18,8 @@ namespace TorteDex.SensorExplorer.Tests
                 se.Get<GraphingSystem>("_graphingSystem").Graphs.First().Name = "Saved graph";
                 Assert.True(se.Get<ProjectSystem>("_projectSystem").SaveAs(file));
                 se.Get<GraphingSystem>("_graphingSystem").Graphs.First().Name = "Changed graph";
-                se.Get<ProjectSystem>("_projectSystem").Load(file);
+                for (int i = 0; i < 6; i++)
+                    se.Get<ProjectSystem>("_projectSystem").Load(file);
                 Assert.Equal("Saved graph", se.Get<GraphingSystem>("_graphingSystem").Graphs.First().Name);
             }
             using (var se = new Explorer())

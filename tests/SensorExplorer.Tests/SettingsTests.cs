@@ -72,6 +72,16 @@ namespace TorteDex.SensorExplorer.Tests
         }
 
         [Fact]
+        public void ExtraFeaturesTurnedOnInTheWindowingShowTheirMenuItems()
+        {
+            using (var se = new Explorer())
+            {
+                se.Windowing.IsExtraFeaturesEnabled = true;
+                Assert.True(Tools(se).OfType<ToolStripItem>().Single(i => i.Text == "Calibration &Parameters...").Available);
+            }
+        }
+
+        [Fact]
         public void ACustomTerminalCommandAddedInTheTerminalIsListedAtTheNextStart()
         {
             string before = Settings.Default.CustomSettings;
