@@ -111,6 +111,8 @@ namespace TorteDex.SensorExplorer.Graphics
             }
             set
             {
+                if (value != _associatedSensor)
+                    InvertOrientation = false;
                 _associatedSensor = value;
                 var dev = value.LowLevelAccess as VnDevice;
                 if (dev.IsExpressCard && TorteDexDevicePackage.HasReferenceFrameSetForExpressCard(dev))
@@ -279,7 +281,7 @@ namespace TorteDex.SensorExplorer.Graphics
                 Controls.Add(_backupLabel);
             }
 
-            _drawThread = new Thread(WorkerThread);
+            _drawThread = new Thread(WorkerThread) { IsBackground = true };
             _drawThread.Start();
         }
 
@@ -288,7 +290,7 @@ namespace TorteDex.SensorExplorer.Graphics
         }
 
         private Thread _drawThread;
-        private bool _keepRunning = true;
+        private volatile bool _keepRunning = true;
 
         private void WorkerThread()
         {

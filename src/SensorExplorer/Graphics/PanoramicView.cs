@@ -56,6 +56,8 @@ namespace TorteDex.SensorExplorer.Graphics
             get { return _associatedSensor; }
             set
             {
+                if (value != _associatedSensor)
+                    InvertOrientation = false;
                 _associatedSensor = value;
                 VnDevice device = value == null ? null : value.LowLevelAccess as VnDevice;
                 if (device != null && device.IsExpressCard && TorteDexDevicePackage.HasReferenceFrameSetForExpressCard(device))
@@ -98,7 +100,7 @@ namespace TorteDex.SensorExplorer.Graphics
 
         private Texture2D _coordFrame;
 
-        private bool _keepRunning = true;
+        private volatile bool _keepRunning = true;
         private Thread _drawThread;
         private bool _disposed;
 
@@ -142,7 +144,7 @@ namespace TorteDex.SensorExplorer.Graphics
         protected override void Initialize()
         {
             LoadContent();
-            _drawThread = new Thread(WorkerThread);
+            _drawThread = new Thread(WorkerThread) { IsBackground = true };
             _drawThread.Start();
         }
 

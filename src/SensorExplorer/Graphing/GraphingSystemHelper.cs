@@ -14,7 +14,7 @@ namespace TorteDex.SensorExplorer.Graphing
     class GraphingSystemHelper
     {
         #region Private Members
-        private GraphingSystemHelper _instance;
+        private static GraphingSystemHelper _instance;
         #endregion
 
         #region Constructors
@@ -25,7 +25,7 @@ namespace TorteDex.SensorExplorer.Graphing
         #endregion
 
         #region Public Interface
-        public GraphingSystemHelper GetInstance()
+        public static GraphingSystemHelper GetInstance()
         {
             if (_instance == null)
                 _instance = new GraphingSystemHelper();

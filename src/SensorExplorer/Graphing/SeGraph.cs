@@ -224,7 +224,7 @@ namespace TorteDex.SensorExplorer.Graphing
                 return;
 
             #region create destination plot
-            var matchTypeAxes = ModelObject.YAxes.Where(x => x.DataType == ds.Type);
+            var matchTypeAxes = ModelObject.YAxes.Where(x => x.DataType == typeof(double));
             Axis yAxis;
             if (matchTypeAxes.Any())
                 yAxis = matchTypeAxes.First();

@@ -51,6 +51,7 @@ namespace TorteDex.SensorExplorer.Printing
                 PrintPreviewDialog previewDlg = new PrintPreviewDialog();
                 previewDlg.Document = printDocument;
                 previewDlg.ShowDialog();
+                previewDlg.Dispose();
             }
         }
 

@@ -203,8 +203,9 @@ namespace TorteDex.SensorExplorer.Projects
                 xmlConfigFile = XDocument.Load(reader);
             }
 
-            // Wipe out all previously held config sections.
+            // Wipe out all previously held config sections and their dirty flags.
             _sections.Clear();
+            _sectionsDirtyStatus.Clear();
 
             XElement configElement = xmlConfigFile.Element(RootElementName);
             IEnumerable<XElement> configSectionList = configElement.Elements();
