@@ -224,7 +224,7 @@ namespace TorteDex.SensorExplorer.Graphing
                 return;
 
             #region create destination plot
-            var matchTypeAxes = ModelObject.YAxes.Where(x => x.DataType == ds.Type);
+            var matchTypeAxes = ModelObject.YAxes.Where(x => x.DataType == typeof(double));
             Axis yAxis;
             if (matchTypeAxes.Any())
                 yAxis = matchTypeAxes.First();
@@ -435,7 +435,8 @@ namespace TorteDex.SensorExplorer.Graphing
         /// <remarks>Must be called from the UI thread</remarks>
         public void PurgeData()
         {
-            _dataToProcess.Clear();
+            lock (_dataToProcess)
+                _dataToProcess.Clear();
             if (PlottingEngine == PlottingEngine.WinFormsZedGraph)
                 return;
             if (PlottingEngine == PlottingEngine.NiGraphs)
