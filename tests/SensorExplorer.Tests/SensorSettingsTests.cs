@@ -66,6 +66,28 @@ namespace TorteDex.SensorExplorer.Tests
             }
         }
 
+        [Theory]
+        [InlineData("VN-100", "Filter Basic Control", "1,2,3", "(1, 2, 3)", "GyroscopeLimit")]
+        [InlineData("VN-300", "Synchronization Control", "500000", "500000", "SyncOutPulseWidth")]
+        public void ARowTypedAsTextTakesItsLastPartAndShowsThatPartAloneAsChanged(string model, string name, string last, string shown, string part)
+        {
+            using (var device = ConnectTests.SensorOnPty(model))
+            using (var se = new Explorer())
+            {
+                var sensor = ConnectTests.Connect(se, device.ProgramSide);
+                se.Get<ProgramSystem.Program>("_program").IsExtraFeaturesEnabled = true;
+                var grid = new VisualHint.SmartPropertyGrid.PropertyGrid();
+                sensor.UiProperties.PopulatePropertyGrid(grid);
+                var row = TypeDescriptor.GetProperties(grid.SelectedObject)[name];
+                var text = row.Converter.ConvertToString(row.GetValue(grid.SelectedObject));
+
+                row.SetValue(grid.SelectedObject, row.Converter.ConvertFromString(text.Substring(0, text.LastIndexOf('|') + 2) + last));
+                Assert.EndsWith("| " + shown, row.Converter.ConvertToString(row.GetValue(grid.SelectedObject)));
+                Assert.Equal(new[] { part }, row.Converter.GetProperties(row.GetValue(grid.SelectedObject)).Cast<PropertyDescriptor>()
+                    .Where(p => p.ShouldSerializeValue(grid.SelectedObject)).Select(p => p.Name));
+            }
+        }
+
         [Fact]
         public void WriteSettingsAmongTheSensorCommandsSavesTheSensorsSettings()
         {

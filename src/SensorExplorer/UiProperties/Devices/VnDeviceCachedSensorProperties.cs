@@ -1651,6 +1651,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
                 InSyncSyncControl = value;
                 InSyncSyncControl.IsVn100 = VnCommonDevice.IsVn100;
                 InSyncSyncControl.IsVn200 = VnCommonDevice.IsVn200;
+                InSyncSyncControl.IsVn300 = VnCommonDevice.IsVn300;
                 IsRevertingPropertyValue = true;
                 syncControlProperty.Value.SetValue(InSyncSyncControl);
                 IsRevertingPropertyValue = false;
@@ -2183,7 +2184,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
             try
             {
                 VnCommonDevice.SetFilterBasicControl(value.MagneticMode, value.ExternalMagnetometerMode, value.ExternalAccelerometerMode, value.ExternalGyroscopeMode, value.GyroscopeLimit.GetVector3(), true);
-                InSyncFilterBasicControl = value;
+                InSyncFilterBasicControl = new VnFilterBasicControl(value.MagneticMode, value.ExternalMagnetometerMode, value.ExternalAccelerometerMode, value.ExternalGyroscopeMode, value.GyroscopeLimit, VnCommonDevice);
                 InSyncFilterBasicControl.GyroscopeLimit.DefaultValues = VnCommonDevice.FactoryDefaultGyroLimit;
                 InSyncFilterBasicControl.FactoryDefaultGyroscopeLimit = VnCommonDevice.FactoryDefaultGyroLimit;
                 InSyncFilterBasicControl.GyroscopeLimit.MaxAbsoluteDifferentForSimiliarity = 0.001;

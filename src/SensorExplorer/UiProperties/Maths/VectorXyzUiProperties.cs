@@ -72,7 +72,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Maths
                     VectorXyz result = new VectorXyz();
 
                     double x;
-                    if (double.TryParse(v, out x))
+                    if (double.TryParse(v, NumberStyles.Float, CultureInfo.CurrentCulture, out x))
                     {
                         result.X = x;
                         result.Y = x;
