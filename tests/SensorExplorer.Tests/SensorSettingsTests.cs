@@ -89,6 +89,32 @@ namespace TorteDex.SensorExplorer.Tests
         }
 
         [Fact]
+        public void ASensorThatStopsAnsweringLeavesTheTagAsItWasAndItsListsAndTuningUsable()
+        {
+            using (var device = ConnectTests.SensorOnPty("VN-200"))
+            using (var se = new Explorer())
+            {
+                var sensor = ConnectTests.Connect(se, device.ProgramSide);
+                var properties = (UiProperties.Devices.VnDeviceCachedSensorProperties)sensor.UiProperties;
+                var grid = new VisualHint.SmartPropertyGrid.PropertyGrid();
+                properties.PopulatePropertyGrid(grid);
+                var rows = TypeDescriptor.GetProperties(grid.SelectedObject);
+                // The sensor stops answering: the line to it is held, and the program waits no time for replies.
+                var line = (System.Diagnostics.Process)typeof(Pty).GetField("socat", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(device);
+                System.Diagnostics.Process.Start("kill", "-STOP " + line.Id).WaitForExit();
+                ((VnDevice)sensor.LowLevelAccess).ResponseTimeout = 0;
+
+                Assert.Single(Explorer.Answering(() => rows["User Tag"].SetValue(grid.SelectedObject, "tag")));
+                Assert.Equal("", rows["User Tag"].GetValue(grid.SelectedObject));
+                properties.ResyncVpeMagnetometerTuning();
+                properties.ResyncProperties();
+                Assert.Contains((int)VnDevice.AsyncOutputType.Ypr, rows["Async Data Output Type"].Converter.GetStandardValues().Cast<object>());
+                var sync = rows["Synchronization Control"];
+                Assert.Contains((int)VnDevice.SyncInMode.Count, sync.Converter.GetProperties(sync.GetValue(grid.SelectedObject))["SyncInMode"].Converter.GetStandardValues().Cast<object>());
+            }
+        }
+
+        [Fact]
         public void WriteSettingsAmongTheSensorCommandsSavesTheSensorsSettings()
         {
             string settings = Path.GetTempFileName();

@@ -98,13 +98,13 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
                 {
                     if (VnCommonDevice.IsVn100)
                     {
-                        var binOutControl = new Vn100BinaryOutputControl(InSyncBinaryOutputConfig[id]);
+                        var binOutControl = InSyncBinaryOutputConfig[id] == null ? null : new Vn100BinaryOutputControl(InSyncBinaryOutputConfig[id]);
                         var binOutProp = _propertyGrid.AppendManagedProperty(systemModuleCategory, propertyId++, string.Format("Binary Output {0}", id + 1), typeof(Vn100BinaryOutputControl), binOutControl, "Allows definition of custom binary output messages.", new DefaultValueAttribute(new Vn100BinaryOutputControl(TorteDex.Devices.VnDevice.FactoryDefaultBinaryOutputConfig)));
                         binOutProp.Property.Tag = id;
                     }
                     else if (VnCommonDevice.IsVn200 || VnCommonDevice.IsVn300)
                     {
-                        var binOutControl = new Vn200BinaryOutputControl(InSyncBinaryOutputConfig[id]);
+                        var binOutControl = InSyncBinaryOutputConfig[id] == null ? null : new Vn200BinaryOutputControl(InSyncBinaryOutputConfig[id]);
                         var binOutProp = _propertyGrid.AppendManagedProperty(systemModuleCategory, propertyId++, string.Format("Binary Output {0}", id + 1), typeof(Vn200BinaryOutputControl), binOutControl, "Allows definition of custom binary output messages.", new DefaultValueAttribute(new Vn200BinaryOutputControl(TorteDex.Devices.VnDevice.FactoryDefaultBinaryOutputConfig)));
                         binOutProp.Property.Tag = id;
                     }
@@ -223,7 +223,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
 
             if (VnCommonDevice.SupportsFilterMeasurementsVarianceParameters)
             {
-                if (Program.IsExtraFeaturesEnabled || (VnCommonDevice.IsVn100 && InSyncFirmwareVersion <= new Version("1.0.0.1")))
+                if (Program.IsExtraFeaturesEnabled || (VnCommonDevice.IsVn100 && InSyncFirmwareVersion != null && InSyncFirmwareVersion <= new Version("1.0.0.1")))
                 {
                     _filterMeasVarParamsPropertyId = propertyId;
                     propertyGrid.AppendManagedProperty(attitudeCategory, propertyId++, "Filter Measurements Variance Parameters", typeof(VnFilterMeasurementsVarianceParameters), InSyncFilterMeasVarParams, "Register values for the attitude Kalman filter measurement uncertainty variances.", new DefaultValueAttribute(new VnFilterMeasurementsVarianceParameters(VnCommonDevice.FactoryDefaultVarianceAngularWalk, new VectorXyz(VnCommonDevice.FactoryDefaultAngularRateVariance), new VectorXyz(VnCommonDevice.FactoryDefaultMagneticVariance), new VectorXyz(VnCommonDevice.FactoryDefaultAccelerationVariance), VnCommonDevice)));
@@ -231,7 +231,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
             }
             if (VnCommonDevice.SupportsFilterActiveTuningParameters)
             {
-                if (Program.IsExtraFeaturesEnabled || (VnCommonDevice.IsVn100 && InSyncFirmwareVersion <= new Version("1.0.0.1")))
+                if (Program.IsExtraFeaturesEnabled || (VnCommonDevice.IsVn100 && InSyncFirmwareVersion != null && InSyncFirmwareVersion <= new Version("1.0.0.1")))
                 {
                     _filterActiveTuningParamsPropertyId = propertyId;
                     propertyGrid.AppendManagedProperty(attitudeCategory, propertyId++, "Filter Active Tuning Parameters", typeof(VnFilterActiveTuningParameters), InSyncFilterActiveTuningParams, "Legacy active tuning parameters. Supported for reverse compatibility. For new designs it is recommended to use the adaptive tuning feature in VPE Magnetometer Basic Tuning Register and the VPE Accelerometer Basic Tuning Register.", new DefaultValueAttribute(new VnFilterActiveTuningParameters(VnCommonDevice.FactoryDefaultMagGain, VnCommonDevice.FactoryDefaultAccGain, VnCommonDevice.FactoryDefaultMagMemory, VnCommonDevice.FactoryDefaultAccMemory, VnCommonDevice)));
@@ -315,9 +315,12 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
         public void ResyncVpeMagnetometerTuning()
         {
             SyncVpeMagnetometerBasicTuning();
-            InSyncVpeMagBasicTuning.BaseTuning.DefaultValues = VnCommonDevice.FactoryDefaultVpeMagnetometerBaseTuning;
-            InSyncVpeMagBasicTuning.AdaptiveTuning.DefaultValues = VnDevice.FactoryDefaultMagnetometerAdaptiveTuning;
-            InSyncVpeMagBasicTuning.AdaptiveFiltering.DefaultValues = VnDevice.FactoryDefaultMagnetometerAdaptiveFiltering;
+            if (InSyncVpeMagBasicTuning != null)
+            {
+                InSyncVpeMagBasicTuning.BaseTuning.DefaultValues = VnCommonDevice.FactoryDefaultVpeMagnetometerBaseTuning;
+                InSyncVpeMagBasicTuning.AdaptiveTuning.DefaultValues = VnDevice.FactoryDefaultMagnetometerAdaptiveTuning;
+                InSyncVpeMagBasicTuning.AdaptiveFiltering.DefaultValues = VnDevice.FactoryDefaultMagnetometerAdaptiveFiltering;
+            }
             IsRevertingPropertyValue = true;
             _vpeMagnetometerBasicTuningProperty.Value.SetValue(InSyncVpeMagBasicTuning);
             IsRevertingPropertyValue = false;
@@ -2284,7 +2287,18 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
             else if (changedProperty.Id == _userTagPropId)
             {
                 string value = (string)changedProperty.Value.GetValue();
-                VnCommonDevice.SetUserTag(value, true);
+                try
+                {
+                    VnCommonDevice.SetUserTag(value, true);
+                    InSyncUserTag = value;
+                }
+                catch (TimeoutException)
+                {
+                    this.ReportUnableToCommunicateWithSensorError();
+                    IsRevertingPropertyValue = true;
+                    changedProperty.Value.SetValue(InSyncUserTag);
+                    IsRevertingPropertyValue = false;
+                }
             }
             else if (changedProperty.Id == _asyncOutputTypePropertyId)
             {
@@ -2618,13 +2632,13 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
                 removeHiddenTypesList.Remove(VnDevice.AsyncOutputType.GpsPres);
                 asyncOutputTypes = removeHiddenTypesList;
             }
-            if (InSyncFirmwareVersion.CompareTo(new Version(0, 1, 9, 0)) <= 0 && InSyncFirmwareVersion.CompareTo(CustomFirmwareVersionForLbit) != 0 && asyncOutputTypes.Contains(VnDevice.AsyncOutputType.Gps) && VnCommonDevice.IsVn200)
+            if (InSyncFirmwareVersion != null && InSyncFirmwareVersion <= new Version(0, 1, 9, 0) && InSyncFirmwareVersion != CustomFirmwareVersionForLbit && asyncOutputTypes.Contains(VnDevice.AsyncOutputType.Gps) && VnCommonDevice.IsVn200)
             {
                 var removeGpsList = new List<VnDevice.AsyncOutputType>(asyncOutputTypes);
                 removeGpsList.Remove(VnDevice.AsyncOutputType.Gps);
                 asyncOutputTypes = removeGpsList;
             }
-            if (InSyncFirmwareVersion.CompareTo(CustomFirmwareVersionForLbit) != 0 && asyncOutputTypes.Contains(VnDevice.AsyncOutputType.GpsPres) && VnCommonDevice.IsVn200)
+            if (InSyncFirmwareVersion != CustomFirmwareVersionForLbit && asyncOutputTypes.Contains(VnDevice.AsyncOutputType.GpsPres) && VnCommonDevice.IsVn200)
             {
                 var removeGpsPresList = new List<VnDevice.AsyncOutputType>(asyncOutputTypes);
                 removeGpsPresList.Remove(VnDevice.AsyncOutputType.GpsPres);
@@ -2698,7 +2712,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
                 }
                 else if (VnCommonDevice.IsVn200)
                 {
-                    if (InSyncFirmwareVersion.CompareTo(new Version("1.0")) >= 0)
+                    if (InSyncFirmwareVersion != null && InSyncFirmwareVersion.CompareTo(new Version("1.0")) >= 0)
                     {
                         displayedValues.Add((int)VnDevice.SyncInMode.Count);
                         displayedValues.Add("Count");
