@@ -2420,7 +2420,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
             {
                 AttemptUpdatingGpsConfiguration(e.PropertyEnum.Parent.Property);
             }
-            if (changedProperty.Id == _gpsAntennaOffsetPropertyId)
+            else if (changedProperty.Id == _gpsAntennaOffsetPropertyId)
             {
                 AttemptUpdatingGpsAntennaOffset(changedProperty);
             }

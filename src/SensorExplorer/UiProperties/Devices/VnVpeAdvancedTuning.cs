@@ -27,7 +27,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
     [System.ComponentModel.Description("Width of the disturbance window.")]
     public double DisturbanceWindow { get; set; }
     public bool ShouldSerializeDisturbanceWindow() { return DisturbanceWindow != _defaultDisturbanceWindow; }
-    [SortedProperty(3)]
+    [SortedProperty(4)]
     [System.ComponentModel.DisplayName("Maximum Tuning")]
     [System.ComponentModel.Description("Maximum allowed estimated measurement variance.")]
     public double MaximumTuning { get; set; }

@@ -42,6 +42,10 @@ namespace TorteDex.SensorExplorer.UiProperties.Maths
         public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value,
                                          Type destinationType)
         {
+            if (destinationType == typeof(VectorXyz) && value is VectorXyz)
+            {
+                return value;
+            }
             return base.ConvertTo(context, culture, value, destinationType);
         }
 
