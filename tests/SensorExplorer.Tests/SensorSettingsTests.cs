@@ -66,6 +66,54 @@ namespace TorteDex.SensorExplorer.Tests
             }
         }
 
+        [Theory]
+        [InlineData("VN-100", "Filter Basic Control", "1,2,3", "(1, 2, 3)", "GyroscopeLimit")]
+        [InlineData("VN-300", "Synchronization Control", "500000", "500000", "SyncOutPulseWidth")]
+        public void ARowTypedAsTextTakesItsLastPartAndShowsThatPartAloneAsChanged(string model, string name, string last, string shown, string part)
+        {
+            using (var device = ConnectTests.SensorOnPty(model))
+            using (var se = new Explorer())
+            {
+                var sensor = ConnectTests.Connect(se, device.ProgramSide);
+                se.Get<ProgramSystem.Program>("_program").IsExtraFeaturesEnabled = true;
+                var grid = new VisualHint.SmartPropertyGrid.PropertyGrid();
+                sensor.UiProperties.PopulatePropertyGrid(grid);
+                var row = TypeDescriptor.GetProperties(grid.SelectedObject)[name];
+                var text = row.Converter.ConvertToString(row.GetValue(grid.SelectedObject));
+
+                row.SetValue(grid.SelectedObject, row.Converter.ConvertFromString(text.Substring(0, text.LastIndexOf('|') + 2) + last));
+                Assert.EndsWith("| " + shown, row.Converter.ConvertToString(row.GetValue(grid.SelectedObject)));
+                Assert.Equal(new[] { part }, row.Converter.GetProperties(row.GetValue(grid.SelectedObject)).Cast<PropertyDescriptor>()
+                    .Where(p => p.ShouldSerializeValue(grid.SelectedObject)).Select(p => p.Name));
+            }
+        }
+
+        [Fact]
+        public void ASensorThatStopsAnsweringLeavesTheTagAsItWasAndItsListsAndTuningUsable()
+        {
+            using (var device = ConnectTests.SensorOnPty("VN-200"))
+            using (var se = new Explorer())
+            {
+                var sensor = ConnectTests.Connect(se, device.ProgramSide);
+                var properties = (UiProperties.Devices.VnDeviceCachedSensorProperties)sensor.UiProperties;
+                var grid = new VisualHint.SmartPropertyGrid.PropertyGrid();
+                properties.PopulatePropertyGrid(grid);
+                var rows = TypeDescriptor.GetProperties(grid.SelectedObject);
+                // The sensor stops answering: the line to it is held, and the program waits no time for replies.
+                var line = (System.Diagnostics.Process)typeof(Pty).GetField("socat", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(device);
+                System.Diagnostics.Process.Start("kill", "-STOP " + line.Id).WaitForExit();
+                ((VnDevice)sensor.LowLevelAccess).ResponseTimeout = 0;
+
+                Assert.Single(Explorer.Answering(() => rows["User Tag"].SetValue(grid.SelectedObject, "tag")));
+                Assert.Equal("", rows["User Tag"].GetValue(grid.SelectedObject));
+                properties.ResyncVpeMagnetometerTuning();
+                properties.ResyncProperties();
+                Assert.Contains((int)VnDevice.AsyncOutputType.Ypr, rows["Async Data Output Type"].Converter.GetStandardValues().Cast<object>());
+                var sync = rows["Synchronization Control"];
+                Assert.Contains((int)VnDevice.SyncInMode.Count, sync.Converter.GetProperties(sync.GetValue(grid.SelectedObject))["SyncInMode"].Converter.GetStandardValues().Cast<object>());
+            }
+        }
+
         [Fact]
         public void WriteSettingsAmongTheSensorCommandsSavesTheSensorsSettings()
         {

@@ -42,6 +42,10 @@ namespace TorteDex.SensorExplorer.UiProperties.Maths
         public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value,
                                          Type destinationType)
         {
+            if (destinationType == typeof(VectorXyz) && value is VectorXyz)
+            {
+                return value;
+            }
             return base.ConvertTo(context, culture, value, destinationType);
         }
 
@@ -72,7 +76,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Maths
                     VectorXyz result = new VectorXyz();
 
                     double x;
-                    if (double.TryParse(v, out x))
+                    if (double.TryParse(v, NumberStyles.Float, CultureInfo.CurrentCulture, out x))
                     {
                         result.X = x;
                         result.Y = x;
