@@ -29,6 +29,12 @@ namespace BootloaderProgrammer.Tests
                 Process.Start(new ProcessStartInfo("stty", "-F " + DeviceSide + " raw -echo") { UseShellExecute = false }).WaitForExit();
         }
 
+        /// <summary>Holds the line: socat is stopped, so nothing passes either way until Dispose.</summary>
+        public void Hold()
+        {
+            Process.Start(new ProcessStartInfo("kill", "-STOP " + socat.Id) { UseShellExecute = false }).WaitForExit();
+        }
+
         public void Dispose()
         {
             if (!socat.HasExited)

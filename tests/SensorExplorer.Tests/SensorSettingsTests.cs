@@ -100,8 +100,7 @@ namespace TorteDex.SensorExplorer.Tests
                 properties.PopulatePropertyGrid(grid);
                 var rows = TypeDescriptor.GetProperties(grid.SelectedObject);
                 // The sensor stops answering: the line to it is held, and the program waits no time for replies.
-                var line = (System.Diagnostics.Process)typeof(Pty).GetField("socat", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(device);
-                System.Diagnostics.Process.Start("kill", "-STOP " + line.Id).WaitForExit();
+                device.Hold();
                 ((VnDevice)sensor.LowLevelAccess).ResponseTimeout = 0;
 
                 Assert.Single(Explorer.Answering(() => rows["User Tag"].SetValue(grid.SelectedObject, "tag")));
