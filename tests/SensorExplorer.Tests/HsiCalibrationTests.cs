@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
+using BootloaderProgrammer.Tests;
 using TorteDex.Devices;
 using TorteDex.Maths.LinearAlgebra;
 using TorteDex.SensorExplorer.Algorithms;
@@ -45,7 +46,7 @@ namespace TorteDex.SensorExplorer.Tests
         /// answers the wizard it opens with step (every 200 ms, other dialogs are closed) until it
         /// is closed, or cancels it after 90 s; returns the last computed parameters.
         /// </summary>
-        static double[] RunWizard(string menuItem, Action<Form> step, Action<VnDevice> prepare = null, Action<Explorer, VnDevice> after = null)
+        static double[] RunWizard(string menuItem, Action<Form> step, Action<Pty, VnDevice> prepare = null, Action<Explorer, VnDevice> after = null)
         {
             var deadline = DateTime.Now.AddSeconds(90);
             using (var device = ConnectTests.SensorOnPty("VN-100"))
@@ -55,11 +56,11 @@ namespace TorteDex.SensorExplorer.Tests
                 Assert.True(Explorer.Pump(() => repo.RetrieveElementList(Model.Common.SensorTypeId).Any()));
                 var vn = (VnDevice)((Sensor)repo.RetrieveElementList(Model.Common.SensorTypeId).Single()).LowLevelAccess;
                 if (prepare != null)
-                    prepare(vn);
+                    prepare(device, vn);
                 Explorer.Answering(() => se.Menu(menuItem), f =>
                 {
                     if (!f.Text.Contains("Wizard"))
-                        f.Close();
+                        f.BeginInvoke((Action)f.Close); // on the thread that shows it (a calibration's own alert)
                     else if (DateTime.Now < deadline)
                         step(f);
                     else
@@ -83,35 +84,79 @@ namespace TorteDex.SensorExplorer.Tests
                 string.Join(" ", actual.Select(a => a.ToString("F4"))));
         }
 
+        static readonly Matrix SoftIron = new Matrix(3, 3, new[] { 1.25, 0, 0, 0, 0.8, 0, 0, 0, 1 }, true);
+        static readonly Vector HardIron = new Vector(new[] { 0.1, -0.05, 0.02 });
+
+        static void AssertCompensationGivenBack(VnDevice vn)
+        {
+            Matrix c;
+            Vector b;
+            vn.GetMagnetometerCompensation(out c, out b);
+            AssertNear(Enumerable.Range(0, 9).Select(i => SoftIron[i / 3, i % 3]).Concat(HardIron.ToArray()).ToArray(),
+                Enumerable.Range(0, 9).Select(i => c[i / 3, i % 3]).Concat(b.ToArray()).ToArray(), 1e-5);
+        }
+
+        /// <summary>
+        /// One answer to the 2D wizard: the location, then collection started, given to stop once it
+        /// holds that many points, and Next; the pages after collection are given to other.
+        /// </summary>
+        static void Answer2DWizard(Form f, int points, Action<Button> stop, Action<Button> other)
+        {
+            var next = Find<Button>(f, "_btnNext");
+            var stopButton = Find<Button>(f, "_btnStopCollectingData");
+            switch (Find<TabControl>(f, "_wizardPages").SelectedIndex)
+            {
+                case 0:
+                    Find<TextBox>(f, "_txtLatitude").Text = "45";
+                    Find<TextBox>(f, "_txtLongitude").Text = "7";
+                    next.PerformClick();
+                    break;
+                case 1:
+                    if (Find<Button>(f, "_btnStartCollectingData").Enabled && !next.Enabled)
+                        Find<Button>(f, "_btnStartCollectingData").PerformClick();
+                    else if (stopButton.Enabled && int.Parse(Find<Label>(f, "_lblNumberOfDataPointsCollected").Text) >= points)
+                        stop(stopButton);
+                    else if (next.Enabled)
+                        next.PerformClick();
+                    break;
+                default:
+                    other(next);
+                    break;
+            }
+        }
+
         [Fact]
         public void The2DWizardStoresTheCalibrationOfTheSensorTurnedAboutItsVerticalAxis()
         {
-            var p = RunWizard("2D Hard/Soft Iron Calibration...", f =>
-            {
-                var next = Find<Button>(f, "_btnNext");
-                var stop = Find<Button>(f, "_btnStopCollectingData");
-                switch (Find<TabControl>(f, "_wizardPages").SelectedIndex)
-                {
-                    case 0:
-                        Find<TextBox>(f, "_txtLatitude").Text = "45";
-                        Find<TextBox>(f, "_txtLongitude").Text = "7";
-                        next.PerformClick();
-                        break;
-                    case 1:
-                        if (Find<Button>(f, "_btnStartCollectingData").Enabled && !next.Enabled)
-                            Find<Button>(f, "_btnStartCollectingData").PerformClick();
-                        else if (stop.Enabled && int.Parse(Find<Label>(f, "_lblNumberOfDataPointsCollected").Text) >= 30)
-                            stop.PerformClick();
-                        else if (next.Enabled)
-                            next.PerformClick();
-                        break;
-                    case 2:
-                        next.PerformClick();
-                        break;
-                }
-            });
+            var p = RunWizard("2D Hard/Soft Iron Calibration...", f => Answer2DWizard(f, 30, stop => stop.PerformClick(), next => next.PerformClick()),
+            // collected without the sensor's compensation, which is given back when collecting stops
+            (d, vn) => vn.SetMagnetometerCompensation(SoftIron, HardIron),
+            (se, vn) => AssertCompensationGivenBack(vn));
             Assert.Equal(1, _stored);
             AssertNear(NoCompensation, p, 0.01);
+        }
+
+        [Fact]
+        public void The2DWizardShowsAFailedComputationAndClosedWhileCollectingGivesTheSensorItsCompensationBack()
+        {
+            string error = null;
+            // too few points to fit the first time, shown on the error page; closed with the close box while collecting the second
+            RunWizard("2D Hard/Soft Iron Calibration...", f => Answer2DWizard(f, 1, stop =>
+            {
+                if (error == null)
+                    stop.PerformClick();
+                else
+                    f.Close();
+            },
+            next =>
+            {
+                error = Find<TextBox>(f, "_txtErrorMessage").Text;
+                Find<Button>(f, "_btnRerunWizard").PerformClick();
+            }),
+            (d, vn) => vn.SetMagnetometerCompensation(SoftIron, HardIron),
+            (se, vn) => AssertCompensationGivenBack(vn));
+            Assert.StartsWith("At least 5 magnetic measurements are needed", error);
+            Assert.Equal(0, _stored);
         }
 
         [Fact]
@@ -130,6 +175,34 @@ namespace TorteDex.SensorExplorer.Tests
             });
             Assert.Equal(1, _stored);
             AssertNear(NoCompensation, p, 0.01);
+        }
+
+        [Fact]
+        public void The3DWizardWhoseSensorStopsAnsweringReportsItAndCloses()
+        {
+            Pty device = null;
+            VnDevice sensor = null;
+            bool alerted = false;
+            RunWizard("3D Hard/Soft Iron Calibration...", f =>
+            {
+                var start = Find<Button>(f, "_startButton");
+                if (start.Text == "START CALIBRATION")
+                    start.PerformClick();
+                else if (device != null)
+                {
+                    // the sensor stops answering while the wizard collects; Cancel ends the collection
+                    // (after this answer, so that the alert it brings is answered too)
+                    device.Hold();
+                    device = null;
+                    sensor.ResponseTimeout = 0;
+                    f.BeginInvoke((Action)Find<Button>(f, "_cancelButton").PerformClick);
+                }
+                else
+                    alerted |= Application.OpenForms.Cast<Form>().Any(a => a.Text == "Error");
+            },
+            (d, vn) => { device = d; sensor = vn; });
+            Assert.True(alerted);
+            Assert.Equal(0, _stored);
         }
 
         [Fact]
@@ -191,7 +264,7 @@ namespace TorteDex.SensorExplorer.Tests
                 }
             },
             // reported magnetic = C (raw - B), C = diag(1.25, 0.8, 1), B = (0.1, -0.05, 0.02); the wizard corrects raw, undistorted on the stand-in
-            vn => vn.SetMagnetometerCompensation(new Matrix(3, 3, new[] { 1.25, 0, 0, 0, 0.8, 0, 0, 0, 1 }, true), new Vector(new[] { 0.1, -0.05, 0.02 })),
+            (d, vn) => vn.SetMagnetometerCompensation(SoftIron, HardIron),
             (se, vn) =>
             {
                 bool clicked = false;

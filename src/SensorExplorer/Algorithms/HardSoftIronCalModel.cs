@@ -86,7 +86,23 @@ namespace TorteDex.SensorExplorer.Algorithms
                throw new ArgumentException("RFR");
             }
 
-            _calThread = new System.Threading.Thread(CalibrationWorker);
+            _calThread = new System.Threading.Thread(() =>
+            {
+                try
+                {
+                    CalibrationWorker();
+                }
+                catch (Exception ex)
+                {
+                    ErrorSystem.ErrorSystem.AlertUser("Error", "The calibration could not be completed.\n\n" + ex.Message);
+                }
+                finally
+                {
+                    // Also when the worker failed: stop collecting and release whoever waits for it
+                    _sensor.AsyncDataReceived -= Sensor_AsyncDataOuputReceived;
+                    _finishedDataProcessing.Set();
+                }
+            });
             _calThread.Start();
         }
 
@@ -206,7 +222,7 @@ namespace TorteDex.SensorExplorer.Algorithms
                     _sensor.SetMagnetometerBasicCalibrationControl(_curHsiMode, _curHsiOutput, _curHsiConverageRate);
 
             }
-            if (_sensor.IsVn200 || _sensor.IsVn300)
+            if (UseNewMethod && (_sensor.IsVn200 || _sensor.IsVn300))
             {
                 _sensor.SetInsBasicConfiguration(_curScenario, _curAhrsAiding, _curEstBaseline);
             }

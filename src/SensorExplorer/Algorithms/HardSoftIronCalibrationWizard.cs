@@ -424,7 +424,8 @@ namespace TorteDex.SensorExplorer.Algorithms
         private void button1_Click(object sender, EventArgs e)
         {
             SaveFileDialog saveFileDialog = new SaveFileDialog();
-            saveFileDialog.ShowDialog();
+            if (saveFileDialog.ShowDialog() != DialogResult.OK)
+                return;
             var streamWriter = new StreamWriter(saveFileDialog.OpenFile());
             streamWriter.Close();
         }
@@ -432,7 +433,8 @@ namespace TorteDex.SensorExplorer.Algorithms
         private void button2_Click(object sender, EventArgs e)
         {
             OpenFileDialog saveFileDialog = new OpenFileDialog();
-            saveFileDialog.ShowDialog();
+            if (saveFileDialog.ShowDialog() != DialogResult.OK)
+                return;
             var streamReader = new StreamReader(saveFileDialog.OpenFile());
 
             while (!streamReader.EndOfStream)

@@ -32,6 +32,8 @@ namespace TorteDex.SensorExplorer.Algorithms
 		private VnDevice.HsiMode _curHsiMode;
 		private VnDevice.HsiOutput _curHsiOutput;
 		private byte _curHsiConverageRate;
+		private Matrix _curCalibRotMatrix;
+		private Vector _curCalibTransVector;
 		private static readonly Queue<TerminalSystem.SentReceiveData> _sentReceiveDataQueue = new Queue<TerminalSystem.SentReceiveData>();
 		private float[] _lastMagMeas = new float[3];
 		private readonly double[] _gravityVector = new double[3];
@@ -106,7 +108,15 @@ namespace TorteDex.SensorExplorer.Algorithms
 					FinalizeStep1();
 					break;
 				case 1:
-					FinalizeStep2();
+					try
+					{
+						FinalizeStep2();
+					}
+					catch (Exception ex)
+					{
+						_txtErrorMessage.Text = ex.Message;
+						_wizardPages.SelectedIndex = 3;
+					}
 					break;
 				case 2:
 				case 3:
@@ -212,9 +222,7 @@ namespace TorteDex.SensorExplorer.Algorithms
 			_prevBaudRate = _dev.GetSerialBaudrate();
 
 			// Get current magnetometer compensation & HSI settings
-			Matrix curCalibRotMatrix;
-			Vector curCalibTransVector;
-			_dev.GetMagnetometerCompensation(out curCalibRotMatrix, out curCalibTransVector);
+			_dev.GetMagnetometerCompensation(out _curCalibRotMatrix, out _curCalibTransVector);
 
 			_dev.GetMagnetometerBasicCalibrationControl(out _curHsiMode, out _curHsiOutput, out _curHsiConverageRate);
 			_dev.SetMagnetometerBasicCalibrationControl(_curHsiMode, VnDevice.HsiOutput.None, _curHsiConverageRate, true);
@@ -266,6 +274,7 @@ namespace TorteDex.SensorExplorer.Algorithms
 			if (_prevBaudRate < DataCollectionBaudrate)
 				_dev.ChangeBaudrate(_prevBaudRate, true);
 
+			_dev.SetMagnetometerCompensation(_curCalibRotMatrix, _curCalibTransVector, true);
 			_dev.SetAsyncDataOutputType(_prevAsyncOutputType, true);
 
 			if (_collectedData.Count > 0)
@@ -304,6 +313,14 @@ namespace TorteDex.SensorExplorer.Algorithms
 				BtnStopCollectingDataClick(null, EventArgs.Empty);
 
 			Close();
+		}
+
+		protected override void OnFormClosing(FormClosingEventArgs e)
+		{
+			// Closed in another way than Cancel (the close box): the same steps as Cancel.
+			if (_isCollectingData)
+				BtnStopCollectingDataClick(null, EventArgs.Empty);
+			base.OnFormClosing(e);
 		}
 
 		private void BtnRerunWizardClick(object sender, EventArgs e)
@@ -504,7 +521,8 @@ namespace TorteDex.SensorExplorer.Algorithms
 		private void button1_Click(object sender, EventArgs e)
 		{
 			var saveDialog = new SaveFileDialog();
-			saveDialog.ShowDialog();
+			if (saveDialog.ShowDialog() != DialogResult.OK)
+				return;
 			var fileWriter = new System.IO.StreamWriter(saveDialog.OpenFile());
 			foreach (var item in _collectedData)
 			{
@@ -517,7 +535,8 @@ namespace TorteDex.SensorExplorer.Algorithms
 		private void button2_Click(object sender, EventArgs e)
 		{
 			var openDialog = new OpenFileDialog();
-			openDialog.ShowDialog();
+			if (openDialog.ShowDialog() != DialogResult.OK)
+				return;
 			var fileReader = new System.IO.StreamReader(openDialog.OpenFile());
 			_collectedData.Clear();
 			while (!fileReader.EndOfStream)

@@ -1,3 +1,5 @@
+using System;
+
 namespace TorteDex.SensorExplorer.Windows
 {
 	public partial class CalibrationParametersTool
@@ -8,7 +10,15 @@ namespace TorteDex.SensorExplorer.Windows
 		/// </summary>
 		private void WriteCalibrationParametersWorker(object state)
 		{
-			_vn100.SetAllCalibrationParameters(_calParams, true);
+			_workerException = null;
+			try
+			{
+				_vn100.SetAllCalibrationParameters(_calParams, true);
+			}
+			catch (Exception ex)
+			{
+				_workerException = ex;
+			}
 
 			_resetEvent.Set();
 		}

@@ -2,7 +2,8 @@
  * Shows 230 calibration values in a two-column grid and keeps the working copy in _calParams,
  * along with the model number and hardware revision. That copy is filled in one of two ways: by
  * reading the sensor on a pool thread, which signals _resetEvent when done while the UI thread
- * blocks on it, or by loading a file. Both paths then refresh the grid and enable Save and Write.
+ * blocks on it, or by loading a file. Both paths then refresh the grid and enable Save and Write;
+ * a read or write that fails on the sensor is logged and reported instead.
  * Save writes the same three fields back to a file, and every action is reported in the activity
  * log.
  */
@@ -33,6 +34,10 @@ namespace TorteDex.SensorExplorer.Windows
 		private double[] _calParams;
 		private string _modelNumber;
 		private int _hardwareRevision;
+		/// <summary>
+		/// What the last worker failed with, null when it finished; read after its Set.
+		/// </summary>
+		private Exception _workerException;
 
 		/// <summary>
 		/// Constructor to initialize the display and any necessary memory.
@@ -73,6 +78,8 @@ namespace TorteDex.SensorExplorer.Windows
 			// The UI thread blocks here until the worker has filled the shared fields, so the grid
 			// update below reads the finished values.
 			_resetEvent.WaitOne();
+			if (WorkerFailed("Unable to read calibration parameters from VN-100 sensor"))
+				return;
 
 			UpdateCalibrationParametersDisplay();
 
@@ -102,6 +109,8 @@ namespace TorteDex.SensorExplorer.Windows
 			_resetEvent.Reset();
 			ThreadPool.QueueUserWorkItem(WriteCalibrationParametersWorker);
 			_resetEvent.WaitOne();
+			if (WorkerFailed("Unable to write calibration parameters to VN-100 sensor"))
+				return;
 
 			AddLineToLog("Calibration parameters successfully written to VN-100 sensor.");
 			Cursor = Cursors.Default;
@@ -186,20 +195,41 @@ namespace TorteDex.SensorExplorer.Windows
 		{
 			// Runs on a pool thread and writes the shared fields directly; the waiting click
 			// handler reads them only after Set.
-			_modelNumber = _vn100.GetModelNumber();
+			_workerException = null;
 			try
 			{
-				_hardwareRevision = _vn100.GetHardwareRevision();
+				_modelNumber = _vn100.GetModelNumber();
+				try
+				{
+					_hardwareRevision = _vn100.GetHardwareRevision();
+				}
+				catch (Exception)
+				{
+					// If reading the hardware revision throws, the fixed value 4 is used instead, so
+					// the read can still finish and signal.
+					_hardwareRevision = 4;
+				}
+				_calParams = _vn100.GetAllCalibrationParameters();
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
-				// If reading the hardware revision throws, the fixed value 4 is used instead, so
-				// the read can still finish and signal.
-				_hardwareRevision = 4;
+				_workerException = ex;
 			}
-			_calParams = _vn100.GetAllCalibrationParameters();
 
 			_resetEvent.Set();
+		}
+
+		/// <summary>
+		/// After a worker's Set: when it failed, logs and reports the failure and restores the cursor.
+		/// </summary>
+		private bool WorkerFailed(string what)
+		{
+			if (_workerException == null)
+				return false;
+			AddLineToLog(what + ": " + _workerException.Message);
+			Cursor = Cursors.Default;
+			KryptonMessageBox.Show(what + ".\n\n" + _workerException.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+			return true;
 		}
 
 		private static void AlertUser(string message, string title)
