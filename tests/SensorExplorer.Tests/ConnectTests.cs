@@ -23,11 +23,11 @@ namespace TorteDex.SensorExplorer.Tests
             return new Pty(null, "mono " + exe + " " + model + " " + (settings ?? Path.GetTempFileName()));
         }
 
-        /// <summary>Connects the sensor on the port as Sensor > Connect does, with querying on.</summary>
-        internal static Sensor Connect(Explorer se, string port)
+        /// <summary>Connects the sensor on the port as Sensor > Connect does, with querying on (by default).</summary>
+        internal static Sensor Connect(Explorer se, string port, bool query = true)
         {
             var sensorSystem = se.Get<SensorSystem>("_sensorSystem");
-            var parameters = new TorteDexConnectionParameters { SelectedComPort = port, SelectedBaudRate = 115200, ShouldQuerySensorAfterConnecting = true };
+            var parameters = new TorteDexConnectionParameters { SelectedComPort = port, SelectedBaudRate = 115200, ShouldQuerySensorAfterConnecting = query };
             sensorSystem.ConnectToSensor(parameters, (ISensorPackageV1)sensorSystem.VnDevicePackage);
             return se.Get<IElementRepository>("_programElementsRepository").RetrieveElementList(Model.Common.SensorTypeId).Cast<Sensor>().Single();
         }
@@ -67,6 +67,36 @@ namespace TorteDex.SensorExplorer.Tests
                     Assert.Contains("On", texts);
                     Assert.Contains("X 1.000 m, Y 0.000 m, Z 0.000 m", texts);
                 }
+            }
+        }
+
+        [Fact]
+        public void ASensorConnectedWithoutQueryingHasItsGyroBiasSet()
+        {
+            using (var device = SensorOnPty("VN-100"))
+            using (var se = new Explorer())
+            {
+                var sensor = Connect(se, device.ProgramSide, false);
+                se.Get<SensorSystem>("_sensorSystem").GetCommonCommandsForDevice(sensor)["Set Gryo Bias"](sensor, EventArgs.Empty);
+                Assert.Equal(sensor.Name + " - Gyro bias set", se.Windowing.StatusLine);
+            }
+        }
+
+        [Fact]
+        public void ASensorOfAnUnknownModelIsNotConnected()
+        {
+            using (var pty = new Pty())
+            using (var se = new Explorer())
+            {
+                new ScriptedDevice(pty.DeviceSide, line => line.StartsWith("$VNRRG,2*") ? "$VNRRG,2,VN-999*XX\r\n" : null);
+                Assert.Null(SensorStreamTests.Connect(se, "TorteDex Device", p =>
+                {
+                    var parameters = (TorteDexConnectionParameters)p;
+                    parameters.SelectedComPort = pty.ProgramSide;
+                    parameters.SelectedBaudRate = 115200;
+                    parameters.ShouldQuerySensorAfterConnecting = true;
+                }));
+                Assert.Equal("Unable to connect to sensor", se.Windowing.StatusLine);
             }
         }
 

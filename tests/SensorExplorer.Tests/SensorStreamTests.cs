@@ -24,7 +24,7 @@ namespace TorteDex.SensorExplorer.Tests
         /// Sensor > Connect: picks the device type, lets set fill in its connection settings and
         /// presses Connect; returns the sensor added (null if none).
         /// </summary>
-        static Sensor Connect(Explorer se, string deviceType, Action<Control> set)
+        internal static Sensor Connect(Explorer se, string deviceType, Action<Control> set)
         {
             var repo = se.Get<IElementRepository>("_programElementsRepository");
             int count = repo.RetrieveElementList(Model.Common.SensorTypeId).Count;

@@ -170,6 +170,8 @@ namespace TorteDex.SensorExplorer.SensorBanking {
 
           _elementRepo.UnregisterElement(sensorToRemove);
           extension.DisconnectFromDevice(sensorToRemove);
+            _connectedSensors.Remove(sensorToRemove);
+            sensorToRemove.DataStreams.CollectionChanged -= SensorDataStreamsCollectionChanged;
 
             if (_elementRepo.PrimarySelectedElement == sensorToRemove) {
                 _elementRepo.RequestChangePrimarySelectedElement(null);

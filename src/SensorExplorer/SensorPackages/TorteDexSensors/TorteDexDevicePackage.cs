@@ -394,6 +394,8 @@ namespace TorteDex.SensorExplorer.SensorPackages.TorteDexSensors
 				vnDevice = ConnectToTorteDexSensor(vnSerialPort,
 					connParams.SelectedComPort, connParams.SelectedBaudRate, out portNameActuallyUsed,
 					out baudRateActuallyUsed, connParams.ShouldQuerySensorAfterConnecting);
+				if (vnDevice == null)
+					return null;
 
 				// Update the default parameters
 				Settings.Default.DefaultComPort = portNameActuallyUsed;
@@ -653,9 +655,10 @@ namespace TorteDex.SensorExplorer.SensorPackages.TorteDexSensors
 		private void CommandSetGryoBias(object sender, EventArgs args)
 		{
 			Sensor sensor = sender as Sensor;
-			Vn100 vn100 = sensor.LowLevelAccess as Vn100;
+			// A device of unknown type is sent the command by a Vn100 on its stream, which does not listen and so does not wait for the answer
+			Vn100 vn100 = sensor.LowLevelAccess as Vn100 ?? new Vn100((sensor.LowLevelAccess as VnDevice).AssociatedSafeSimpleStream);
 
-			vn100.SetGryoBias(vn100.SupportsResponseToSetGryoBiasCommand);
+			vn100.SetGryoBias(vn100.SupportsResponseToSetGryoBiasCommand && vn100 == sensor.LowLevelAccess);
 
 			StatusBarNotify.UpdateStatusBar(string.Format("{0} - Gyro bias set", sensor.Name));
 		}
@@ -1621,7 +1624,12 @@ namespace TorteDex.SensorExplorer.SensorPackages.TorteDexSensors
 			}
 
 			List<SensorPackageDataStreamListener> listeners;
-			lock (_dataStreamListeners) { listeners = _dataStreamListeners[sensor]; }
+			lock (_dataStreamListeners)
+			{
+				if (!_dataStreamListeners.TryGetValue(sensor, out listeners))
+					return;
+				listeners = listeners.ToList();
+			}
 			foreach (SensorPackageDataStreamListener del in listeners)
 				del(dstsPresent, objs);
 		}

@@ -240,7 +240,7 @@ namespace TorteDex.SensorExplorer.SensorPackages.UbloxSensors
 
             List<SensorPackageDataStreamListener> dataListeners;
             lock (_dataStreamListeners)
-                dataListeners = _dataStreamListeners.First(x => GetAccessObject(x.Key) == sender).Value;
+                dataListeners = _dataStreamListeners.First(x => GetAccessObject(x.Key) == sender).Value.ToList();
 
             foreach (var dataHandler in dataListeners)
                 dataHandler(updatedDataStreams, dataValues.Cast<object>().ToArray());

@@ -131,7 +131,7 @@ namespace TorteDex.SensorExplorer.SensorPackages.UdpPortSensors
             lock (_dataStreamListeners)
             {
                 var sensorAndListener = _dataStreamListeners.Where(x => GetAccessObject(x.Key) == sender).First();
-                dataStreamListenerList = sensorAndListener.Value;
+                dataStreamListenerList = sensorAndListener.Value.ToList();
                 dataStream = sensorAndListener.Key.DataStreams;
             }
 
