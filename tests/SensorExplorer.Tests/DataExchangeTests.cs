@@ -21,6 +21,8 @@ namespace TorteDex.SensorExplorer.Tests
         static void ChooseFile(Form dialog, string path)
         {
             Explorer.Controls<ComboBox>().First(c => c.FindForm() == dialog && c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+            // a dialog whose remembered folder is gone shows the desktop, and refuses any name while that is missing
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory));
             ((IButtonControl)dialog.AcceptButton).PerformClick();
         }
 

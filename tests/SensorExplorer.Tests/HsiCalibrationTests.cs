@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using BootloaderProgrammer.Tests;
@@ -57,10 +58,16 @@ namespace TorteDex.SensorExplorer.Tests
                 var vn = (VnDevice)((Sensor)repo.RetrieveElementList(Model.Common.SensorTypeId).Single()).LowLevelAccess;
                 if (prepare != null)
                     prepare(device, vn);
+                var closing = new HashSet<Form>();
                 Explorer.Answering(() => se.Menu(menuItem), f =>
                 {
                     if (!f.Text.Contains("Wizard"))
-                        f.BeginInvoke((Action)f.Close); // on the thread that shows it (a calibration's own alert)
+                    {
+                        // once, on the thread that shows it (a calibration's own alert): a second close, run
+                        // after that thread has ended, waits for the window to vanish again
+                        if (closing.Add(f))
+                            f.BeginInvoke((Action)f.Close);
+                    }
                     else if (DateTime.Now < deadline)
                         step(f);
                     else

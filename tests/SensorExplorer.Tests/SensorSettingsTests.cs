@@ -30,6 +30,8 @@ namespace TorteDex.SensorExplorer.Tests
                 var name = form.Controls.OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
                 if (name != null)
                     name.Text = file;
+                // a dialog whose remembered folder is gone shows the desktop, and refuses any name while that is missing
+                Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory));
                 if (name != null || form is WhichSerialPort)
                     ((Button)form.AcceptButton).PerformClick();
                 else
