@@ -18,7 +18,7 @@ namespace TorteDex.SensorExplorer.Tests
     public class DataExchangeTests
     {
         /// <summary>Types the path into an open or save file dialog and accepts it.</summary>
-        static void ChooseFile(Form dialog, string path)
+        internal static void ChooseFile(Form dialog, string path)
         {
             Explorer.Controls<ComboBox>().First(c => c.FindForm() == dialog && c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
             // a dialog whose remembered folder is gone shows the desktop, and refuses any name while that is missing

@@ -27,12 +27,9 @@ namespace TorteDex.SensorExplorer.Tests
         {
             return form =>
             {
-                var name = form.Controls.OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
-                if (name != null)
-                    name.Text = file;
-                // a dialog whose remembered folder is gone shows the desktop, and refuses any name while that is missing
-                Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory));
-                if (name != null || form is WhichSerialPort)
+                if (form.Controls.OfType<ComboBox>().Any(c => c.DropDownStyle == ComboBoxStyle.DropDown))
+                    DataExchangeTests.ChooseFile(form, file);
+                else if (form is WhichSerialPort)
                     ((Button)form.AcceptButton).PerformClick();
                 else
                     form.Close();
