@@ -19,38 +19,38 @@ namespace BootloaderProgrammer
     class Bootloader
     {
         /// <summary>
-        /// p takes a message and a level (0 is status, 1 is alert) and p2 takes a percentage. The
-        /// method reports through these callbacks and never throws for open, write or read
-        /// failures.
+        /// print takes a message and a level (0 is status, 1 is alert) and progress takes a
+        /// percentage. The method reports through these callbacks and never throws for open, write
+        /// or read failures.
         /// </summary>
-        static public void ProgramRecords(string port, int bootloaderBaud, int firmwareBaud, List<string> records, Printer p, Progress p2)
+        static public void ProgramRecords(string port, int bootloaderBaud, int firmwareBaud, List<string> records, Printer print, Progress progress)
         {
             SerialPort serial = new SerialPort(port, bootloaderBaud);
 
             /* Set progress bar to 0% */
-            p2(0.0f);
+            progress(0.0f);
 
             try
             {
                 serial.Open();
-                p("Opened " + port, 0);
+                print("Opened " + port, 0);
             }
             catch
             {
-                p("Unable to open port " + port, 1);
+                print("Unable to open port " + port, 1);
                 return;
             }
 
             // Every ReadLine gives up after 250 ms; the read loops further down depend on this
             // timeout to end.
             serial.ReadTimeout = 250;
-            int timoutCount = 0;
+            int timeoutCount = 0;
             int errorCount = 0;
             int commFailureCount = 0;
             // The three counters run for the whole session and are never reset, so the eleventh
             // timeout, device error or bad reply in total stops the run, no matter which records
             // they came from.
-            int timoutCountLimit = 10;
+            int timeoutCountLimit = 10;
             int errorCountLimit = 10;
             int commFailureCountLimit = 10;
 
@@ -72,7 +72,7 @@ namespace BootloaderProgrammer
             }
             catch
             {
-                p("Exception encountered on serial write...aborting", 1);
+                print("Exception encountered on serial write...aborting", 1);
                 serial.Close();
                 return;
             }
@@ -92,7 +92,7 @@ namespace BootloaderProgrammer
                     bl_revision = byte.Parse(m.Groups[4].Value);
                     foundBootloader = true;
 
-                    p(String.Format("Found bootloader version {0}.{1}.{2}.{3}", bl_major, bl_minor, bl_patch, bl_revision), 0);
+                    print(String.Format("Found bootloader version {0}.{1}.{2}.{3}", bl_major, bl_minor, bl_patch, bl_revision), 0);
                 }
             }
             catch (System.TimeoutException) { }
@@ -128,7 +128,7 @@ namespace BootloaderProgrammer
                 }
                 catch
                 {
-                    p("Exception encountered on serial write...aborting", 1);
+                    print("Exception encountered on serial write...aborting", 1);
                     serial.Close();
                     return;
                 }
@@ -150,7 +150,7 @@ namespace BootloaderProgrammer
                             bl_revision = byte.Parse(m.Groups[4].Value);
                             foundBootloader = true;
 
-                            p(String.Format("Found bootloader version {0}.{1}.{2}.{3}", bl_major, bl_minor, bl_patch, bl_revision), 0);
+                            print(String.Format("Found bootloader version {0}.{1}.{2}.{3}", bl_major, bl_minor, bl_patch, bl_revision), 0);
                         }
                     }
                 }
@@ -161,7 +161,7 @@ namespace BootloaderProgrammer
             {
                 System.Threading.Thread.Sleep(500);
 
-                p("Programming...", 0);
+                print("Programming...", 0);
 
                 System.Threading.Thread.Sleep(500);
 
@@ -176,7 +176,7 @@ namespace BootloaderProgrammer
                 while (i < records.Count)
                 {
                     /* Update progress (percent complete) */
-                    p2((i + 1) * 100 / records.Count);
+                    progress((i + 1) * 100 / records.Count);
 
                     string hexRecord = records[i];
 
@@ -190,7 +190,7 @@ namespace BootloaderProgrammer
                     if (recordType == 6)
                     {
                         sendingData = true;
-                        p("Sending block " + (blockNum + 1) + "...", 0);
+                        print("Sending block " + (blockNum + 1) + "...", 0);
                     }
                     else if (sendingData == true)
                     {
@@ -207,7 +207,7 @@ namespace BootloaderProgrammer
                     }
                     catch
                     {
-                        p("Exception encountered on serial write...aborting", 1);
+                        print("Exception encountered on serial write...aborting", 1);
                         success = false;
                         break;
                     }
@@ -230,14 +230,14 @@ namespace BootloaderProgrammer
                             {
                                 if (err != 0)
                                 {
-                                    p("Sending block " + blockNum + "... failed", 0);
+                                    print("Sending block " + blockNum + "... failed", 0);
                                     // Once success is false it stays false for the rest of the
                                     // run, even if the record is resent and then accepted.
                                     success = false;
                                 }
                                 else
                                 {
-                                    p("Sending block " + blockNum + "... success", 0);
+                                    print("Sending block " + blockNum + "... success", 0);
                                     System.Threading.Thread.Sleep(500);
                                 }
                             }
@@ -246,12 +246,12 @@ namespace BootloaderProgrammer
                             {
                                 if (err != 0)
                                 {
-                                    p("Program CRC verification failed", 0);
+                                    print("Program CRC verification failed", 0);
                                     success = false;
                                 }
                                 else
                                 {
-                                    p("Program CRC verification succeeded", 0);
+                                    print("Program CRC verification succeeded", 0);
                                 }
 
                                 // This 500 ms pause follows a type-1 reply whether it passed or
@@ -263,7 +263,7 @@ namespace BootloaderProgrammer
                             {
                                 if (++errorCount > errorCountLimit)
                                 {
-                                    p("Error count exceeded...aborting", 1);
+                                    print("Error count exceeded...aborting", 1);
                                     success = false;
                                     break;
                                 }
@@ -277,7 +277,7 @@ namespace BootloaderProgrammer
                             // A bad reply is counted, then the same record is resent.
                             if (++commFailureCount > commFailureCountLimit)
                             {
-                                p("Communication error count exceeded...aborting", 1);
+                                print("Communication error count exceeded...aborting", 1);
                                 success = false;
                                 break;
                             }
@@ -289,9 +289,9 @@ namespace BootloaderProgrammer
                     {
                         // A missing reply is also counted and the same record resent; only an
                         // exception of another type stops the run at once.
-                        if (++timoutCount > timoutCountLimit)
+                        if (++timeoutCount > timeoutCountLimit)
                         {
-                            p("Timeout count exceeded...aborting", 1);
+                            print("Timeout count exceeded...aborting", 1);
                             success = false;
                             break;
                         }
@@ -299,7 +299,7 @@ namespace BootloaderProgrammer
                     }
                     catch (System.Exception)
                     {
-                        p("Exception encountered on serial read...aborting", 1);
+                        print("Exception encountered on serial read...aborting", 1);
                         success = false;
                         break;
                     }
@@ -309,11 +309,11 @@ namespace BootloaderProgrammer
 
                 if (success == true)
                 {
-                    p("All data programmed successfully", 0);
+                    print("All data programmed successfully", 0);
                 }
                 else
                 {
-                    p("Error encountered during programming", 0);
+                    print("Error encountered during programming", 0);
                 }
 
                 // The reset frame is sent after programming whether it succeeded or not, but only
@@ -328,7 +328,7 @@ namespace BootloaderProgrammer
             }
             else
             {
-                p("Unable to enter bootloader", 1);
+                print("Unable to enter bootloader", 1);
             }
 
             if (serial.IsOpen)

@@ -161,17 +161,17 @@ namespace BootloaderProgrammer
             string[] ports = SerialPort.GetPortNames();
 
             // Each port keeps the name that opens it (COM3 on Windows, /dev/ttyUSB0 under Mono).
-            List<string> numbers = new List<string>(ports);
+            List<string> sortedPorts = new List<string>(ports);
 
             // Shorter names first puts COM2 before COM10; a text sort alone would put COM10 first.
-            numbers.Sort((a, b) => a.Length != b.Length ? a.Length - b.Length : string.CompareOrdinal(a, b));
+            sortedPorts.Sort((a, b) => a.Length != b.Length ? a.Length - b.Length : string.CompareOrdinal(a, b));
 
             //populate combo box with all active serial ports
             comboBoxPort.Items.Clear();
 
             //restore previously selected item
             int newSelectionIndex = -1;
-            foreach (string s in numbers)
+            foreach (string s in sortedPorts)
             {
                 // The index is taken before Add, so it is the position the matching port is about
                 // to take in the rebuilt list.
@@ -181,7 +181,7 @@ namespace BootloaderProgrammer
                 comboBoxPort.Items.Add(s);
             }
             //default to first element if nothing was previously selected; an empty list keeps -1
-            if (newSelectionIndex < 0 && numbers.Count > 0)
+            if (newSelectionIndex < 0 && sortedPorts.Count > 0)
                 newSelectionIndex = 0;
             comboBoxPort.SelectedIndex = newSelectionIndex;
         }
