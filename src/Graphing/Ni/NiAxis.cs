@@ -42,7 +42,7 @@ namespace TorteDex.Graphing.Ni
         }
 
         /// <summary>
-        /// Instantiate a new native x-axis and add it to the _nativeAxis collection.
+        /// Instantiate a new native x-axis and add it to the _allAxes collection.
         /// </summary>
         /// <returns>A new NI x-axis configured to match the NiAxis.</returns>
         private NationalInstruments.UI.XAxis GetNewNativeXAxis()
@@ -56,7 +56,7 @@ namespace TorteDex.Graphing.Ni
         }
 
         /// <summary>
-        /// Instantiate a new native y-axis and add it to the _nativeAxis collection.
+        /// Instantiate a new native y-axis and add it to the _allAxes collection.
         /// </summary>
         /// <returns>A new NI y-axis configured to match the NiAxis.</returns>
         private YAxis GetNewNativeYAxis()

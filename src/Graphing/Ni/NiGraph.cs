@@ -64,11 +64,11 @@ namespace TorteDex.Graphing.Ni
 
         public NiGraph(Axis<T> xAxis, Axis<U> yAxis) : this()
         {
-            var xAxis1 = (NiAxis<T>)(Object)xAxis;
-            var yAxis1 = (NiAxis<U>)(object)yAxis;
+            var niXAxis = (NiAxis<T>)xAxis;
+            var niYAxis = (NiAxis<U>)yAxis;
 
-            var nxAxis = xAxis1.GetNativeXAxis(_scatterGraph);
-            var nyAxis = yAxis1.GetNativeYAxis(_scatterGraph);
+            var nxAxis = niXAxis.GetNativeXAxis(_scatterGraph);
+            var nyAxis = niYAxis.GetNativeYAxis(_scatterGraph);
 
             _scatterGraph.XAxes.Add(nxAxis);
             _scatterGraph.YAxes.Add(nyAxis);
@@ -154,7 +154,7 @@ namespace TorteDex.Graphing.Ni
         {
             base.OnLegendChanged(e);
 
-            var nlegend = (NiLegend)((Object)Legend);
+            var nlegend = (NiLegend)Legend;
             nlegend.LoadNativeLegend(_scatterGraph);
             
             Controls.Add(Legend);
@@ -169,11 +169,8 @@ namespace TorteDex.Graphing.Ni
                 return;
 
             // Set the location and size of the legend
-            var p = new Point();
-
             // Match the graph by moving legend into the plot area
-            var plotAreaBounds = _scatterGraph.PlotAreaBounds;
-            p = plotAreaBounds.Location;
+            var p = _scatterGraph.PlotAreaBounds.Location;
             p.X += 3;
             p.Y += 3;
             Legend.Location = p;

@@ -35,9 +35,9 @@ namespace TorteDex.Graphing.Ni
             nLegend.ItemSize = new Size(10, 10);
 
             // Initially load all legend items
-            foreach (var legendItem1 in Items)
+            foreach (var item in Items)
             {
-                var legendItem = (NiLegendItem)(Object)legendItem1;
+                var legendItem = (NiLegendItem)item;
 
                 var plot = (INiPlot)legendItem.Source;
                 var nLegendItem = new NationalInstruments.UI.LegendItem(plot.GetNativePlot(graph), legendItem.Text);

@@ -18,12 +18,12 @@ namespace TorteDex.Graphing.Ni
 
         public NiAxis<T> NiXAxis
         {
-            get { return (NiAxis<T>)((Object)XAxis); }
+            get { return (NiAxis<T>)XAxis; }
         }
 
         public NiAxis<U> NiYAxis
         {
-            get { return  (NiAxis<U>)((Object)YAxis); }
+            get { return (NiAxis<U>)YAxis; }
         }
         
         public NiPlot() : base(new NiAxis<T>(), new NiAxis<U>())
