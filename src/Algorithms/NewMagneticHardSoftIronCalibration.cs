@@ -163,9 +163,9 @@ namespace TorteDex.Algorithms
 
             var g = new double[3];
             HardSoftIronCalibration3d.ComputeGravityFromYpr(currentYpr.ToArray(), g);
-            var oldX0 = new double[HardSoftIronCalibration3d.X0Size];
-            HardSoftIronCalibration3d.RunFilterStep(new[]{data[MagXLoc], data[MagYLoc], data[MagZLoc]}, g, _x0, _p0, oldX0);
-            _x0 = oldX0;
+            var newX0 = new double[HardSoftIronCalibration3d.X0Size];
+            HardSoftIronCalibration3d.RunFilterStep(new[]{data[MagXLoc], data[MagYLoc], data[MagZLoc]}, g, _x0, _p0, newX0);
+            _x0 = newX0;
 
             lock (_storedYprForEndProcessing)
             {
