@@ -260,7 +260,7 @@ namespace TorteDex.SensorExplorer.SensorPackages.TorteDexSensors
 			commonCommands.Add("Restore Factory Settings", CommandRestoreFactorySettings);
 
 			if (vnDevice.IsVn100 || vnDevice.DeviceType == VnDeviceType.Unknown)
-				commonCommands.Add("Set Gryo Bias", CommandSetGryoBias);
+				commonCommands.Add("Set Gryo Bias", CommandSetGyroBias);
 
 			return commonCommands;
 		}
@@ -652,7 +652,7 @@ namespace TorteDex.SensorExplorer.SensorPackages.TorteDexSensors
 		/// </summary>
 		/// <param name="sender">The command requestor.</param>
 		/// <param name="args">The event arguments.</param>
-		private void CommandSetGryoBias(object sender, EventArgs args)
+		private void CommandSetGyroBias(object sender, EventArgs args)
 		{
 			Sensor sensor = sender as Sensor;
 			// A device of unknown type is sent the command by a Vn100 on its stream, which does not listen and so does not wait for the answer
@@ -1661,7 +1661,7 @@ namespace TorteDex.SensorExplorer.SensorPackages.TorteDexSensors
 		private VnDevice ConnectToTorteDexSensor(
 			VnSerialPort vnSerialPort,
 			string portNameToAttemptConnecting,
-			int baudRateToAttemptConnectiong,
+			int baudRateToAttemptConnecting,
 			out string portNameActuallyConnectedTo,
 			out int baudRateActuallyConnectedAt,
 			bool verifyConnection = false,
@@ -1671,10 +1671,10 @@ namespace TorteDex.SensorExplorer.SensorPackages.TorteDexSensors
 		{
 			VnDevice ret = null;
 
-			if (baudRateToAttemptConnectiong == -2 &&
+			if (baudRateToAttemptConnecting == -2 &&
 				portNameToAttemptConnecting == "Auto Detect")
 				throw new NotSupportedException();
-			else if (baudRateToAttemptConnectiong == -2 &&
+			else if (baudRateToAttemptConnecting == -2 &&
 				portNameToAttemptConnecting != "Auto Detect")
 			{
 				vnSerialPort.PortName = portNameToAttemptConnecting;
@@ -1689,14 +1689,14 @@ namespace TorteDex.SensorExplorer.SensorPackages.TorteDexSensors
 					out portNameActuallyConnectedTo, out baudRateActuallyConnectedAt,
 					verifyConnection, timeout, enableRetransmits);
 			}
-			else if (baudRateToAttemptConnectiong != -2 &&
+			else if (baudRateToAttemptConnecting != -2 &&
 				portNameToAttemptConnecting == "Auto Detect")
 				throw new NotSupportedException();
 
 			// If we get here then we can deal with known connection settings!
 			// Update the items we're attempting to connect to for the out value
 			portNameActuallyConnectedTo = portNameToAttemptConnecting;
-			baudRateActuallyConnectedAt = baudRateToAttemptConnectiong;
+			baudRateActuallyConnectedAt = baudRateToAttemptConnecting;
 
 			if (verifyConnection)
 			{
