@@ -440,9 +440,9 @@ namespace TorteDex.SensorExplorer.SensorPackages.TorteDexSensors
 			}
 			else
 			{
-				string unknownModelNumber = string.Format("Unknown{0}", ++_unknownSensorCount);
+				string unknownSensorId = string.Format("Unknown{0}", ++_unknownSensorCount);
 				sensor =
-					new VnSensor(unknownModelNumber, "Unknown");
+					new VnSensor(unknownSensorId, "Unknown");
 				sensor.Image = DetermineDeviceDisplayIcon(vnDevice.DeviceType, 0);
 			}
 
