@@ -68,7 +68,7 @@ namespace TorteDex.SensorExplorer.Modules
             _combinedSystemModuleState = SystemModuleState.Deinitialize;
         }
 
-        public T[] GetAllAuxillaryFeatures<T>()
+        public T[] GetAllAuxiliaryFeatures<T>()
         {
             List<T> featureList = new List<T>();
 

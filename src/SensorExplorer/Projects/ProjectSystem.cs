@@ -286,7 +286,7 @@ namespace TorteDex.SensorExplorer.Projects
             else
             {
                 // Get the list of all of the loaded modules
-                var modules = _moduleSystem.GetAllAuxillaryFeatures<IModuleConfiguration>();
+                var modules = _moduleSystem.GetAllAuxiliaryFeatures<IModuleConfiguration>();
                 foreach (var mod in modules)
                 {
                     mod.LoadDefaultConfiguration();

@@ -33,7 +33,7 @@ namespace TorteDex.SensorExplorer.Model.SystemModule
     public interface IModuleSystem
     {
         void RegisterSystemModule(ISystemModule systemModule);
-        T[] GetAllAuxillaryFeatures<T>();
+        T[] GetAllAuxiliaryFeatures<T>();
     }
 
     /// <summary>A module whose state is saved in the project and that has a default state.</summary>
