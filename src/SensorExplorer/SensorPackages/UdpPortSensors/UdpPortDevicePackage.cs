@@ -22,8 +22,7 @@ namespace TorteDex.SensorExplorer.SensorPackages.UdpPortSensors
         {
             get
             {
-                var connectionParameters = new UdpPortConnectionParameters();
-                return connectionParameters;
+                return new UdpPortConnectionParameters();
             }
         }
 
@@ -116,9 +115,7 @@ namespace TorteDex.SensorExplorer.SensorPackages.UdpPortSensors
 
         public IDictionary<string, EventHandler> GetCommonCommandsForDevice(Sensor device)
         {
-            var returnCommands = new Dictionary<string, EventHandler>();
-
-            return returnCommands;
+            return new Dictionary<string, EventHandler>();
         }
 
         private void UdpPortDeviceDataReceived(object sender, UdpPortDeviceDataReceivedEventArgs e)
@@ -138,8 +135,7 @@ namespace TorteDex.SensorExplorer.SensorPackages.UdpPortSensors
             var doubleValues = new List<double>();
             foreach (var dataPoint in floatValues)
             {
-                float value = (float) dataPoint;
-                doubleValues.Add((double) value);
+                doubleValues.Add(dataPoint);
             }
             foreach (var dataStreamListener in dataStreamListenerList)
             {
