@@ -387,7 +387,7 @@ namespace TorteDex.SensorExplorer.SensorPackages.TorteDexSensors
 			{
 
 				vnSerialPort.PortName = connParams.SelectedComPort;
-				if (connParams.SelectedBaudRate != -2)
+				if (connParams.SelectedBaudRate != SerialPortOptions.AutoDetectBaudRate)
 					vnSerialPort.PortBaudrate = connParams.SelectedBaudRate;
 
 				// Connect to the device
@@ -824,7 +824,7 @@ namespace TorteDex.SensorExplorer.SensorPackages.TorteDexSensors
 			if (reconnectionWasSuccessful)
 			{
 				// Tell UI Item Properties to re-sync
-				var frUiItemProperties = (sensor.UiProperties as IUiProperties);
+				var frUiItemProperties = sensor.UiProperties;
 				if (frUiItemProperties != null)
 					frUiItemProperties.ResyncProperties();
 			}
@@ -882,7 +882,7 @@ namespace TorteDex.SensorExplorer.SensorPackages.TorteDexSensors
 			if (reconnectionWasSuccessful)
 			{
 				// Tell UI Item Properties to re-sync
-				var frUiItemProperties = (sensor.UiProperties as IUiProperties);
+				var frUiItemProperties = sensor.UiProperties;
 				if (frUiItemProperties != null)
 					frUiItemProperties.ResyncProperties();
 			}
@@ -1671,10 +1671,10 @@ namespace TorteDex.SensorExplorer.SensorPackages.TorteDexSensors
 		{
 			VnDevice ret = null;
 
-			if (baudRateToAttemptConnecting == -2 &&
+			if (baudRateToAttemptConnecting == SerialPortOptions.AutoDetectBaudRate &&
 				portNameToAttemptConnecting == "Auto Detect")
 				throw new NotSupportedException();
-			else if (baudRateToAttemptConnecting == -2 &&
+			else if (baudRateToAttemptConnecting == SerialPortOptions.AutoDetectBaudRate &&
 				portNameToAttemptConnecting != "Auto Detect")
 			{
 				vnSerialPort.PortName = portNameToAttemptConnecting;
@@ -1689,7 +1689,7 @@ namespace TorteDex.SensorExplorer.SensorPackages.TorteDexSensors
 					out portNameActuallyConnectedTo, out baudRateActuallyConnectedAt,
 					verifyConnection, timeout, enableRetransmits);
 			}
-			else if (baudRateToAttemptConnecting != -2 &&
+			else if (baudRateToAttemptConnecting != SerialPortOptions.AutoDetectBaudRate &&
 				portNameToAttemptConnecting == "Auto Detect")
 				throw new NotSupportedException();
 
