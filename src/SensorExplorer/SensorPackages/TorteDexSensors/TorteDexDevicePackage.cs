@@ -260,7 +260,7 @@ namespace TorteDex.SensorExplorer.SensorPackages.TorteDexSensors
 			commonCommands.Add("Restore Factory Settings", CommandRestoreFactorySettings);
 
 			if (vnDevice.IsVn100 || vnDevice.DeviceType == VnDeviceType.Unknown)
-				commonCommands.Add("Set Gryo Bias", CommandSetGryoBias);
+				commonCommands.Add("Set Gryo Bias", CommandSetGyroBias);
 
 			return commonCommands;
 		}
@@ -387,7 +387,7 @@ namespace TorteDex.SensorExplorer.SensorPackages.TorteDexSensors
 			{
 
 				vnSerialPort.PortName = connParams.SelectedComPort;
-				if (connParams.SelectedBaudRate != -2)
+				if (connParams.SelectedBaudRate != SerialPortOptions.AutoDetectBaudRate)
 					vnSerialPort.PortBaudrate = connParams.SelectedBaudRate;
 
 				// Connect to the device
@@ -440,9 +440,9 @@ namespace TorteDex.SensorExplorer.SensorPackages.TorteDexSensors
 			}
 			else
 			{
-				string unknownModelNumber = string.Format("Unknown{0}", ++_unknownSensorCount);
+				string unknownSensorId = string.Format("Unknown{0}", ++_unknownSensorCount);
 				sensor =
-					new VnSensor(unknownModelNumber, "Unknown");
+					new VnSensor(unknownSensorId, "Unknown");
 				sensor.Image = DetermineDeviceDisplayIcon(vnDevice.DeviceType, 0);
 			}
 
@@ -652,7 +652,7 @@ namespace TorteDex.SensorExplorer.SensorPackages.TorteDexSensors
 		/// </summary>
 		/// <param name="sender">The command requestor.</param>
 		/// <param name="args">The event arguments.</param>
-		private void CommandSetGryoBias(object sender, EventArgs args)
+		private void CommandSetGyroBias(object sender, EventArgs args)
 		{
 			Sensor sensor = sender as Sensor;
 			// A device of unknown type is sent the command by a Vn100 on its stream, which does not listen and so does not wait for the answer
@@ -824,7 +824,7 @@ namespace TorteDex.SensorExplorer.SensorPackages.TorteDexSensors
 			if (reconnectionWasSuccessful)
 			{
 				// Tell UI Item Properties to re-sync
-				var frUiItemProperties = (sensor.UiProperties as IUiProperties);
+				var frUiItemProperties = sensor.UiProperties;
 				if (frUiItemProperties != null)
 					frUiItemProperties.ResyncProperties();
 			}
@@ -882,7 +882,7 @@ namespace TorteDex.SensorExplorer.SensorPackages.TorteDexSensors
 			if (reconnectionWasSuccessful)
 			{
 				// Tell UI Item Properties to re-sync
-				var frUiItemProperties = (sensor.UiProperties as IUiProperties);
+				var frUiItemProperties = sensor.UiProperties;
 				if (frUiItemProperties != null)
 					frUiItemProperties.ResyncProperties();
 			}
@@ -1661,7 +1661,7 @@ namespace TorteDex.SensorExplorer.SensorPackages.TorteDexSensors
 		private VnDevice ConnectToTorteDexSensor(
 			VnSerialPort vnSerialPort,
 			string portNameToAttemptConnecting,
-			int baudRateToAttemptConnectiong,
+			int baudRateToAttemptConnecting,
 			out string portNameActuallyConnectedTo,
 			out int baudRateActuallyConnectedAt,
 			bool verifyConnection = false,
@@ -1671,10 +1671,10 @@ namespace TorteDex.SensorExplorer.SensorPackages.TorteDexSensors
 		{
 			VnDevice ret = null;
 
-			if (baudRateToAttemptConnectiong == -2 &&
+			if (baudRateToAttemptConnecting == SerialPortOptions.AutoDetectBaudRate &&
 				portNameToAttemptConnecting == "Auto Detect")
 				throw new NotSupportedException();
-			else if (baudRateToAttemptConnectiong == -2 &&
+			else if (baudRateToAttemptConnecting == SerialPortOptions.AutoDetectBaudRate &&
 				portNameToAttemptConnecting != "Auto Detect")
 			{
 				vnSerialPort.PortName = portNameToAttemptConnecting;
@@ -1689,14 +1689,14 @@ namespace TorteDex.SensorExplorer.SensorPackages.TorteDexSensors
 					out portNameActuallyConnectedTo, out baudRateActuallyConnectedAt,
 					verifyConnection, timeout, enableRetransmits);
 			}
-			else if (baudRateToAttemptConnectiong != -2 &&
+			else if (baudRateToAttemptConnecting != SerialPortOptions.AutoDetectBaudRate &&
 				portNameToAttemptConnecting == "Auto Detect")
 				throw new NotSupportedException();
 
 			// If we get here then we can deal with known connection settings!
 			// Update the items we're attempting to connect to for the out value
 			portNameActuallyConnectedTo = portNameToAttemptConnecting;
-			baudRateActuallyConnectedAt = baudRateToAttemptConnectiong;
+			baudRateActuallyConnectedAt = baudRateToAttemptConnecting;
 
 			if (verifyConnection)
 			{
