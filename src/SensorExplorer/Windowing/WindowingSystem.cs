@@ -163,7 +163,7 @@ namespace TorteDex.SensorExplorer.Windowing
             _menuView = new MenuView(_printSystem, dataImportSys, _program, _graphingSystem);
             _deviceProgramMenuItem = _menuView.DeviceProgramMenuItem;
             _calParamsMenuItem = _menuView.CalibrationParametersMenuItem;
-            _ws.AddMainMenuStrip(_menuView.MenuStipControl);
+            _ws.AddMainMenuStrip(_menuView.MenuStripControl);
             new MenuController(_menuView, _projectSystem, saveOpen, _program, sensorSystem, dataLogger, _grahicsSystem, _elementRepo);
 
             _ws.SelectedPageChanged += WsSelectedPageChanged;

@@ -34,7 +34,7 @@ namespace TorteDex.SensorExplorer.Views.Menu
             _printSystem = printSystem;
             _program = program;
             _graphingSystem = graphingSystem;
-            MenuStipControl = new MenuStrip();
+            MenuStripControl = new MenuStrip();
 
             var file = Menu("&File");
             Item(file, "&New Project", MenuCommand.NewProject);
@@ -146,7 +146,7 @@ namespace TorteDex.SensorExplorer.Views.Menu
         /// </summary>
         public event EventHandler MenuOpening;
 
-        public MenuStrip MenuStipControl { get; private set; }
+        public MenuStrip MenuStripControl { get; private set; }
 
         /// <summary>
         /// The tools shown only while the program's extra features are enabled.
@@ -170,7 +170,7 @@ namespace TorteDex.SensorExplorer.Views.Menu
                                                 MenuOpening(this, EventArgs.Empty);
                                             }
                                         };
-            MenuStipControl.Items.Add(menu);
+            MenuStripControl.Items.Add(menu);
             return menu;
         }
 
