@@ -94,7 +94,7 @@ namespace TorteDex.SensorExplorer.Windowing
         private IProjectSystem _projectSystem;
         private MenuView _menuView;
         private IProgram _program;
-        private IGraphicsSystem _grahicsSystem;
+        private IGraphicsSystem _graphicsSystem;
         private IGraphingSystem _graphingSystem;
         private IPrintSystem _printSystem;
 
@@ -140,7 +140,7 @@ namespace TorteDex.SensorExplorer.Windowing
             _program = serviceBank.RetrieveService<IProgram>();
             var sensorSystem = serviceBank.RetrieveService<ISensorSystem>();
             var dataLogger = serviceBank.RetrieveService<IDataLogger>();
-            _grahicsSystem = serviceBank.RetrieveService<IGraphicsSystem>();
+            _graphicsSystem = serviceBank.RetrieveService<IGraphicsSystem>();
             _graphingSystem = serviceBank.RetrieveService<IGraphingSystem>();
             var dataSystem = serviceBank.RetrieveService<IDataSystem>();
             var playback = serviceBank.RetrieveService<ISimplePlayback>();
@@ -164,7 +164,7 @@ namespace TorteDex.SensorExplorer.Windowing
             _deviceProgramMenuItem = _menuView.DeviceProgramMenuItem;
             _calParamsMenuItem = _menuView.CalibrationParametersMenuItem;
             _ws.AddMainMenuStrip(_menuView.MenuStripControl);
-            new MenuController(_menuView, _projectSystem, saveOpen, _program, sensorSystem, dataLogger, _grahicsSystem, _elementRepo);
+            new MenuController(_menuView, _projectSystem, saveOpen, _program, sensorSystem, dataLogger, _graphicsSystem, _elementRepo);
 
             _ws.SelectedPageChanged += WsSelectedPageChanged;
         }
@@ -592,7 +592,7 @@ namespace TorteDex.SensorExplorer.Windowing
                 }
 
                 _isExtraFeaturesEnabled = value;
-                ToogleHiddenFeatures(_isExtraFeaturesEnabled);
+                ToggleHiddenFeatures(_isExtraFeaturesEnabled);
             }
         }
 
@@ -717,7 +717,7 @@ namespace TorteDex.SensorExplorer.Windowing
             _finishedShowingMainWorkspace = true;
         }
 
-        private void ToogleHiddenFeatures(bool isEnabled)
+        private void ToggleHiddenFeatures(bool isEnabled)
         {
             _deviceProgramMenuItem.Visible = isEnabled;
             _calParamsMenuItem.Visible = isEnabled;
