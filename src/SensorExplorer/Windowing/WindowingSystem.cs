@@ -144,7 +144,6 @@ namespace TorteDex.SensorExplorer.Windowing
             _graphingSystem = serviceBank.RetrieveService<IGraphingSystem>();
             var dataSystem = serviceBank.RetrieveService<IDataSystem>();
             var playback = serviceBank.RetrieveService<ISimplePlayback>();
-            var playback2 = serviceBank.RetrieveService<ISimplePlayback>();
             _printSystem = serviceBank.RetrieveService<IPrintSystem>();
             var hacks = serviceBank.RetrieveService<IHacks>();
             var dataImportSys = serviceBank.RetrieveService<IDataImportSystem>();
@@ -156,7 +155,7 @@ namespace TorteDex.SensorExplorer.Windowing
             _projectSystem.CurrentProject.PropertyChanged += CurrentProjectPropertyChanged;
             _graphingSystem.Graphs.CollectionChanged += GraphsCollectionChanged;
 
-            _tsMainToolStrip = new ToolStripView(dataSystem, dataLogger, playback2);
+            _tsMainToolStrip = new ToolStripView(dataSystem, dataLogger, playback);
             _ws.AddToolStrip(_tsMainToolStrip.ToolStripControl);
             new ToolStripController(_tsMainToolStrip, sensorSystem, playback, dataSystem, dataLogger, hacks, _elementRepo, programMessage);
 
@@ -569,7 +568,7 @@ namespace TorteDex.SensorExplorer.Windowing
 
             for (int i = 0; i < _graphingSystem.Graphs.Count; i++)
             {
-                var graphPage = new GraphPage((Graph)defaultGraphs[i]);
+                var graphPage = new GraphPage(defaultGraphs[i]);
                 _ws.RegisterPage(graphPage);
                 _ws.DisplayPageInGraphArea(graphPage.UniqueName);
 
