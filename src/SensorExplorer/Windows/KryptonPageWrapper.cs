@@ -14,8 +14,7 @@ namespace TorteDex.SensorExplorer.Windows
         public KryptonPageWrapper()
         {
             Control = new T();
-            var controlAsControl = Control;
-            controlAsControl.Dock = DockStyle.Fill;
+            Control.Dock = DockStyle.Fill;
             Controls.Add(Control);
         }
 
