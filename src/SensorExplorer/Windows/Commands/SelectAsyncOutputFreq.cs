@@ -10,7 +10,7 @@ namespace TorteDex.SensorExplorer.Windows.Commands
 {
     internal partial class SelectAsyncOutputFreq : KryptonForm
 	{
-        public int SelectedAsyncOuputFrequency
+        public int SelectedAsyncOutputFrequency
         {
             // Items are boxed ints, so the cast holds for any selected entry; with nothing
             // selected the unboxing throws.
