@@ -94,7 +94,7 @@ namespace TorteDex.SensorExplorer.Windowing
         private IProjectSystem _projectSystem;
         private MenuView _menuView;
         private IProgram _program;
-        private IGraphicsSystem _grahicsSystem;
+        private IGraphicsSystem _graphicsSystem;
         private IGraphingSystem _graphingSystem;
         private IPrintSystem _printSystem;
 
@@ -140,11 +140,10 @@ namespace TorteDex.SensorExplorer.Windowing
             _program = serviceBank.RetrieveService<IProgram>();
             var sensorSystem = serviceBank.RetrieveService<ISensorSystem>();
             var dataLogger = serviceBank.RetrieveService<IDataLogger>();
-            _grahicsSystem = serviceBank.RetrieveService<IGraphicsSystem>();
+            _graphicsSystem = serviceBank.RetrieveService<IGraphicsSystem>();
             _graphingSystem = serviceBank.RetrieveService<IGraphingSystem>();
             var dataSystem = serviceBank.RetrieveService<IDataSystem>();
             var playback = serviceBank.RetrieveService<ISimplePlayback>();
-            var playback2 = serviceBank.RetrieveService<ISimplePlayback>();
             _printSystem = serviceBank.RetrieveService<IPrintSystem>();
             var hacks = serviceBank.RetrieveService<IHacks>();
             var dataImportSys = serviceBank.RetrieveService<IDataImportSystem>();
@@ -156,15 +155,15 @@ namespace TorteDex.SensorExplorer.Windowing
             _projectSystem.CurrentProject.PropertyChanged += CurrentProjectPropertyChanged;
             _graphingSystem.Graphs.CollectionChanged += GraphsCollectionChanged;
 
-            _tsMainToolStrip = new ToolStripView(dataSystem, dataLogger, playback2);
+            _tsMainToolStrip = new ToolStripView(dataSystem, dataLogger, playback);
             _ws.AddToolStrip(_tsMainToolStrip.ToolStripControl);
             new ToolStripController(_tsMainToolStrip, sensorSystem, playback, dataSystem, dataLogger, hacks, _elementRepo, programMessage);
 
             _menuView = new MenuView(_printSystem, dataImportSys, _program, _graphingSystem);
             _deviceProgramMenuItem = _menuView.DeviceProgramMenuItem;
             _calParamsMenuItem = _menuView.CalibrationParametersMenuItem;
-            _ws.AddMainMenuStrip(_menuView.MenuStipControl);
-            new MenuController(_menuView, _projectSystem, saveOpen, _program, sensorSystem, dataLogger, _grahicsSystem, _elementRepo);
+            _ws.AddMainMenuStrip(_menuView.MenuStripControl);
+            new MenuController(_menuView, _projectSystem, saveOpen, _program, sensorSystem, dataLogger, _graphicsSystem, _elementRepo);
 
             _ws.SelectedPageChanged += WsSelectedPageChanged;
         }
@@ -569,7 +568,7 @@ namespace TorteDex.SensorExplorer.Windowing
 
             for (int i = 0; i < _graphingSystem.Graphs.Count; i++)
             {
-                var graphPage = new GraphPage((Graph)defaultGraphs[i]);
+                var graphPage = new GraphPage(defaultGraphs[i]);
                 _ws.RegisterPage(graphPage);
                 _ws.DisplayPageInGraphArea(graphPage.UniqueName);
 
@@ -592,7 +591,7 @@ namespace TorteDex.SensorExplorer.Windowing
                 }
 
                 _isExtraFeaturesEnabled = value;
-                ToogleHiddenFeatures(_isExtraFeaturesEnabled);
+                ToggleHiddenFeatures(_isExtraFeaturesEnabled);
             }
         }
 
@@ -717,7 +716,7 @@ namespace TorteDex.SensorExplorer.Windowing
             _finishedShowingMainWorkspace = true;
         }
 
-        private void ToogleHiddenFeatures(bool isEnabled)
+        private void ToggleHiddenFeatures(bool isEnabled)
         {
             _deviceProgramMenuItem.Visible = isEnabled;
             _calParamsMenuItem.Visible = isEnabled;
