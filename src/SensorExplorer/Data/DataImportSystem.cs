@@ -400,7 +400,7 @@ namespace TorteDex.SensorExplorer.Data
 
             // build data streams
             var importDataStreams = new System.Collections.Generic.List<Model.DataStream>();
-            var count2 = 0;
+            var processedCount = 0;
             foreach (var asyncImportData in _asyncImportDataHolder)
             {
                 if (importDataStreams.Where(x => x.Name == "Attitude").Any() == false)
@@ -531,8 +531,8 @@ namespace TorteDex.SensorExplorer.Data
                 }
 
                 // increment progress bar display
-                count2++;
-                var progressBarValue = 50.0 + count2 * 10.0 / _asyncImportDataHolder.Count;
+                processedCount++;
+                var progressBarValue = 50.0 + processedCount * 10.0 / _asyncImportDataHolder.Count;
                 if (progressBarValue - previousProgressBarValue > 1)
                 {
                     UpdateProgressBar(progressBarValue);
@@ -545,7 +545,7 @@ namespace TorteDex.SensorExplorer.Data
             var dataSet = Model.Data.FileBackedDataSet_v0_1_3.CreateNew(importDataStreams.ToArray(), dataFilename);
 
             // save data from captured file
-            count2 = 0;
+            processedCount = 0;
             foreach (var asyncImportData in _asyncImportDataHolder)
             {
                 // pack entire line of data
@@ -618,10 +618,10 @@ namespace TorteDex.SensorExplorer.Data
                 dataSet.AppendRecord(importDataRow);
 
                 firstSampleTime = firstSampleTime.AddMilliseconds(currentSampleTimeMillis);
-                count2++;
+                processedCount++;
 
                 // increment progress bar display
-                var progressBarValue = 60.00 + count2 * 40.00 / _asyncImportDataHolder.Count;
+                var progressBarValue = 60.00 + processedCount * 40.00 / _asyncImportDataHolder.Count;
                 if (progressBarValue - previousProgressBarValue > 1)
                 {
                     UpdateProgressBar(progressBarValue);
