@@ -648,13 +648,13 @@ namespace TorteDex.SensorExplorer.Data
         {
             public string AssociatedSensorId { get; set; }
             public Model.DataStream AssociatedDataStream { get; set; }
-            public int[] AssoicatedColumnIndexes { get; private set; }
+            public int[] AssociatedColumnIndexes { get; private set; }
 
             public ImportHelper(string sensorId, Model.DataStream dataStream, int numOfColumnsRequired)
             {
                 AssociatedSensorId = sensorId;
                 AssociatedDataStream = dataStream;
-                AssoicatedColumnIndexes = new int[numOfColumnsRequired];
+                AssociatedColumnIndexes = new int[numOfColumnsRequired];
             }
         }
         #endregion

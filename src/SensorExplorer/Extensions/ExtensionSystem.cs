@@ -75,7 +75,7 @@ namespace TorteDex.SensorExplorer.Extensions
                         IExtension extension = (IExtension)System.Activator.CreateInstance(ext);
                         _extensions.Add(extension);
 
-                        ExtractAllExtentionInterfaces( extension );
+                        ExtractAllExtensionInterfaces( extension );
 
                         _logger.AppendLog(LogLevel.INFO, this, string.Format("Loaded extension {0}.", extension.ExtensionPackageName));
                     }
@@ -91,7 +91,7 @@ namespace TorteDex.SensorExplorer.Extensions
             }
         }
 
-        private void ExtractAllExtentionInterfaces( IExtension extension )
+        private void ExtractAllExtensionInterfaces( IExtension extension )
         {
             //Extract sensor packages
             object[] sensorInterfaces = extension.RetrieveExtensions(typeof(ISensorPackageV1));

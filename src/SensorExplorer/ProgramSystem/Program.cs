@@ -583,10 +583,10 @@ namespace TorteDex.SensorExplorer.ProgramSystem
             Thread.Sleep(1000);
 
             // Check log to see if new baudrate was set, and if so set it in vnDevice
-            Match baudrateMatct = Regex.Match(slcLog.LogText, @"Changed connected port baudrate to (\d*)\.");
-            if (baudrateMatct.Success)
+            Match baudrateMatch = Regex.Match(slcLog.LogText, @"Changed connected port baudrate to (\d*)\.");
+            if (baudrateMatch.Success)
             {
-                vnDevice.SerialPortBaudrate = int.Parse(baudrateMatct.Groups[1].Value);
+                vnDevice.SerialPortBaudrate = int.Parse(baudrateMatch.Groups[1].Value);
             }
 
             vnDevice.Connect();

@@ -17,7 +17,7 @@ namespace TorteDex.SensorExplorer.Projects
     {
         private const string RootElementName = "SensorExplorerProject";
 
-        private const string SensorExplorerProjectFileFitler = "Sensor Explorer Project Files (*.seproj)|*.seproj";
+        private const string SensorExplorerProjectFileFilter = "Sensor Explorer Project Files (*.seproj)|*.seproj";
 
         private readonly Dictionary<string, string> _sections = new Dictionary<string, string>();
 
@@ -99,7 +99,7 @@ namespace TorteDex.SensorExplorer.Projects
         /// <returns> A value indicating if the save succeeded.  Returns false if the user cancelled out of the save dialog box. </returns>
         public bool AttemptSavingProjectAs()
         {
-            string filename = _saveOpen.AskUserForSaveLocation(SensorExplorerProjectFileFitler);
+            string filename = _saveOpen.AskUserForSaveLocation(SensorExplorerProjectFileFilter);
 
             if (filename == null)
             {
@@ -115,7 +115,7 @@ namespace TorteDex.SensorExplorer.Projects
         /// <returns> A value indicating if the open succeeded.  Returns false if the user canceled out of the open dialog box. </returns>
         public bool AttemptOpeningProject()
         {
-            string filename = _saveOpen.AskUserToOpenFile(SensorExplorerProjectFileFitler);
+            string filename = _saveOpen.AskUserToOpenFile(SensorExplorerProjectFileFilter);
 
             if (filename == null)
             {
