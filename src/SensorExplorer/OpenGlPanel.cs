@@ -37,10 +37,10 @@ namespace TorteDex.SensorExplorer
 
         private void OnOpenGlPaintNeeded()
         {
-            if (OpengGlPaintNeeded != null)
-                OpengGlPaintNeeded(this, EventArgs.Empty);
+            if (OpenGlPaintNeeded != null)
+                OpenGlPaintNeeded(this, EventArgs.Empty);
         }
 
-        public event EventHandler OpengGlPaintNeeded;
+        public event EventHandler OpenGlPaintNeeded;
     }
 }

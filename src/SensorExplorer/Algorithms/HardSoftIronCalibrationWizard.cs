@@ -186,7 +186,7 @@ namespace TorteDex.SensorExplorer.Algorithms
 
         protected override void OnLoad(EventArgs e)
         {
-            _view.OpengGlPaintNeeded += ViewOnPaint;
+            _view.OpenGlPaintNeeded += ViewOnPaint;
             _gw.Initialize(_view.Handle);
             _hcv.Initialize();
             _hcv.Resize(_view.Size.Width, _view.Size.Height);
