@@ -7,7 +7,7 @@ namespace TorteDex.SensorExplorer
     /// </summary>
     internal static class CultureTools
     {
-        public static string CultureNumberDecimalSeperator()
+        public static string CultureNumberDecimalSeparator()
         {
             return CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
         }

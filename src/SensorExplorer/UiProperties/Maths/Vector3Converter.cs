@@ -80,7 +80,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Maths
                         splitChar.AddRange(new char[] {'(', ')', ' '});
                         // With a comma decimal separator the list separator becomes ';', so "(1,5;
                         // 2; 3)" keeps "1,5" whole.
-                        if (CultureTools.CultureNumberDecimalSeperator() == ",")
+                        if (CultureTools.CultureNumberDecimalSeparator() == ",")
                         {
 						    splitChar.Add(';');
                         }

@@ -88,7 +88,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Maths
                         splitChar.AddRange(new char[] { '(', ')', ' ' });
                         // Mirrors ToString's separator choice, so a displayed vector can be typed
                         // back unchanged.
-                        if (CultureTools.CultureNumberDecimalSeperator() == ",")
+                        if (CultureTools.CultureNumberDecimalSeparator() == ",")
                         {
                             splitChar.Add(';');
                         }
@@ -221,7 +221,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Maths
             string sep;
             // A comma culture gives "(1,5; 2; 3)", a dot culture "(1.5, 2, 3)"; string.Format also
             // formats the numbers in the current culture, matching how the converter parses them.
-            if (CultureTools.CultureNumberDecimalSeperator() == ",")
+            if (CultureTools.CultureNumberDecimalSeparator() == ",")
             {
                 sep = ";";
             }
