@@ -255,11 +255,11 @@ namespace TorteDex.SensorExplorer.ProgramSystem
 
             var path = new GeLargePath();
             var camera = new GeCamera();
-            var tc = new TempClass(dataSet);
+            var positions = new DataSetPositions(dataSet);
 
             map.AddPath(path);
             progBar.StartOperationUpdater(
-                o => path.LoadIntoGoogleEarth(tc, (int) dataSet.RecordCount, 1000),
+                o => path.LoadIntoGoogleEarth(positions, (int) dataSet.RecordCount, 1000),
                 new object[] {dataSet, path, map, progBar},
                 path);
 
@@ -267,10 +267,10 @@ namespace TorteDex.SensorExplorer.ProgramSystem
             camera.LookAtPath(path);
         }
 
-        private class TempClass : IEnumerable<Vector3>
+        private class DataSetPositions : IEnumerable<Vector3>
         {
             private readonly IDataSet _dataSet;
-            public TempClass(IDataSet dataSet)
+            public DataSetPositions(IDataSet dataSet)
             {
                 _dataSet = dataSet;
             }
@@ -348,11 +348,11 @@ namespace TorteDex.SensorExplorer.ProgramSystem
             var path = new GeLargePath();
 
             var camera = new GeCamera();
-            var tc = new TempClass(dataSet);
+            var positions = new DataSetPositions(dataSet);
 
             map.AddPath(path);
             progBar.StartOperationUpdater(
-                o => path.LoadIntoGoogleEarth(tc, (int) dataSet.RecordCount, 1000),
+                o => path.LoadIntoGoogleEarth(positions, (int) dataSet.RecordCount, 1000),
                 new object[] {dataSet, path, map, progBar},
                 path);
 
