@@ -22,9 +22,7 @@ namespace TorteDex.SensorExplorer
             }
 
             // Combine the assembly path and the app relative location
-            var absPath = System.IO.Path.Combine(assemblyPath, appRelativeLocation);
-
-            return absPath;
+            return System.IO.Path.Combine(assemblyPath, appRelativeLocation);
         }
 
         public static string GetHotSaveFolder(string systemName)
@@ -64,8 +62,7 @@ namespace TorteDex.SensorExplorer
 
         public static string GetHelpSupplementaryFilesLocation()
         {
-            var absLoc = GetAbsolutePath("Supplement");
-            return absLoc;
+            return GetAbsolutePath("Supplement");
         }
 
         private static void EnsureLocalRootSaveLocationExists()

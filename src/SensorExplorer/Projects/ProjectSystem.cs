@@ -236,9 +236,7 @@ namespace TorteDex.SensorExplorer.Projects
         /// </returns>
         public string GetConfigSection(string configSectionName)
         {
-            var configSection = this._sections[configSectionName];
-
-            return configSection;
+            return this._sections[configSectionName];
         }
 
         /// <summary>
