@@ -349,7 +349,7 @@ namespace TorteDex.SensorExplorer.Data
             
             var currentSampleTimeMillis = 1000.0 / asyncCaptureFreq;
             var firstSampleTime = DateTimePrecise.Now;
-            var minDataDuration = firstSampleTime;
+            var startTime = firstSampleTime;
             var newName = "DataImport-" + firstSampleTime.ToLocalTime();
 
             // create a software sensor
@@ -630,7 +630,7 @@ namespace TorteDex.SensorExplorer.Data
             }
             dataSet.Name = _program.NextDefaultItemName(_elementRepo.RetrieveElementList(Model.Common.DataSetTypeId).Cast<Model.Data.IDataSet>().Select(x => x.Name),
                                               "Imported Data");
-            dataSet.Duration = firstSampleTime - minDataDuration;
+            dataSet.Duration = firstSampleTime - startTime;
             dataSet.FinalizeRecording();
 
             _dataLogger.LoadDataSet(dataSet);
