@@ -349,7 +349,7 @@ namespace TorteDex.SensorExplorer.Data
             
             var currentSampleTimeMillis = 1000.0 / asyncCaptureFreq;
             var firstSampleTime = DateTimePrecise.Now;
-            var minDataDuration = firstSampleTime;
+            var startTime = firstSampleTime;
             var newName = "DataImport-" + firstSampleTime.ToLocalTime();
 
             // create a software sensor
@@ -400,7 +400,7 @@ namespace TorteDex.SensorExplorer.Data
 
             // build data streams
             var importDataStreams = new System.Collections.Generic.List<Model.DataStream>();
-            var count2 = 0;
+            var processedCount = 0;
             foreach (var asyncImportData in _asyncImportDataHolder)
             {
                 if (importDataStreams.Where(x => x.Name == "Attitude").Any() == false)
@@ -531,8 +531,8 @@ namespace TorteDex.SensorExplorer.Data
                 }
 
                 // increment progress bar display
-                count2++;
-                var progressBarValue = 50.0 + count2 * 10.0 / _asyncImportDataHolder.Count;
+                processedCount++;
+                var progressBarValue = 50.0 + processedCount * 10.0 / _asyncImportDataHolder.Count;
                 if (progressBarValue - previousProgressBarValue > 1)
                 {
                     UpdateProgressBar(progressBarValue);
@@ -545,7 +545,7 @@ namespace TorteDex.SensorExplorer.Data
             var dataSet = Model.Data.FileBackedDataSet_v0_1_3.CreateNew(importDataStreams.ToArray(), dataFilename);
 
             // save data from captured file
-            count2 = 0;
+            processedCount = 0;
             foreach (var asyncImportData in _asyncImportDataHolder)
             {
                 // pack entire line of data
@@ -618,10 +618,10 @@ namespace TorteDex.SensorExplorer.Data
                 dataSet.AppendRecord(importDataRow);
 
                 firstSampleTime = firstSampleTime.AddMilliseconds(currentSampleTimeMillis);
-                count2++;
+                processedCount++;
 
                 // increment progress bar display
-                var progressBarValue = 60.00 + count2 * 40.00 / _asyncImportDataHolder.Count;
+                var progressBarValue = 60.00 + processedCount * 40.00 / _asyncImportDataHolder.Count;
                 if (progressBarValue - previousProgressBarValue > 1)
                 {
                     UpdateProgressBar(progressBarValue);
@@ -630,7 +630,7 @@ namespace TorteDex.SensorExplorer.Data
             }
             dataSet.Name = _program.NextDefaultItemName(_elementRepo.RetrieveElementList(Model.Common.DataSetTypeId).Cast<Model.Data.IDataSet>().Select(x => x.Name),
                                               "Imported Data");
-            dataSet.Duration = firstSampleTime - minDataDuration;
+            dataSet.Duration = firstSampleTime - startTime;
             dataSet.FinalizeRecording();
 
             _dataLogger.LoadDataSet(dataSet);
@@ -648,13 +648,13 @@ namespace TorteDex.SensorExplorer.Data
         {
             public string AssociatedSensorId { get; set; }
             public Model.DataStream AssociatedDataStream { get; set; }
-            public int[] AssoicatedColumnIndexes { get; private set; }
+            public int[] AssociatedColumnIndexes { get; private set; }
 
             public ImportHelper(string sensorId, Model.DataStream dataStream, int numOfColumnsRequired)
             {
                 AssociatedSensorId = sensorId;
                 AssociatedDataStream = dataStream;
-                AssoicatedColumnIndexes = new int[numOfColumnsRequired];
+                AssociatedColumnIndexes = new int[numOfColumnsRequired];
             }
         }
         #endregion

@@ -255,11 +255,11 @@ namespace TorteDex.SensorExplorer.ProgramSystem
 
             var path = new GeLargePath();
             var camera = new GeCamera();
-            var tc = new TempClass(dataSet);
+            var positions = new DataSetPositions(dataSet);
 
             map.AddPath(path);
             progBar.StartOperationUpdater(
-                o => path.LoadIntoGoogleEarth(tc, (int) dataSet.RecordCount, 1000),
+                o => path.LoadIntoGoogleEarth(positions, (int) dataSet.RecordCount, 1000),
                 new object[] {dataSet, path, map, progBar},
                 path);
 
@@ -267,10 +267,10 @@ namespace TorteDex.SensorExplorer.ProgramSystem
             camera.LookAtPath(path);
         }
 
-        private class TempClass : IEnumerable<Vector3>
+        private class DataSetPositions : IEnumerable<Vector3>
         {
             private readonly IDataSet _dataSet;
-            public TempClass(IDataSet dataSet)
+            public DataSetPositions(IDataSet dataSet)
             {
                 _dataSet = dataSet;
             }
@@ -348,11 +348,11 @@ namespace TorteDex.SensorExplorer.ProgramSystem
             var path = new GeLargePath();
 
             var camera = new GeCamera();
-            var tc = new TempClass(dataSet);
+            var positions = new DataSetPositions(dataSet);
 
             map.AddPath(path);
             progBar.StartOperationUpdater(
-                o => path.LoadIntoGoogleEarth(tc, (int) dataSet.RecordCount, 1000),
+                o => path.LoadIntoGoogleEarth(positions, (int) dataSet.RecordCount, 1000),
                 new object[] {dataSet, path, map, progBar},
                 path);
 
@@ -583,10 +583,10 @@ namespace TorteDex.SensorExplorer.ProgramSystem
             Thread.Sleep(1000);
 
             // Check log to see if new baudrate was set, and if so set it in vnDevice
-            Match baudrateMatct = Regex.Match(slcLog.LogText, @"Changed connected port baudrate to (\d*)\.");
-            if (baudrateMatct.Success)
+            Match baudrateMatch = Regex.Match(slcLog.LogText, @"Changed connected port baudrate to (\d*)\.");
+            if (baudrateMatch.Success)
             {
-                vnDevice.SerialPortBaudrate = int.Parse(baudrateMatct.Groups[1].Value);
+                vnDevice.SerialPortBaudrate = int.Parse(baudrateMatch.Groups[1].Value);
             }
 
             vnDevice.Connect();
