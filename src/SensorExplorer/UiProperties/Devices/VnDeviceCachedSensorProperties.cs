@@ -668,9 +668,9 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
                 Vector3 mr, ar;
                 VnCommonDevice.GetMagneticAndGravityReferenceVectors(out mr, out ar);
                 VectorXyz magRef = new VectorXyz(mr, VnCommonDevice.FactoryDefaultMagneticReferenceVector);
-                magRef.MaxAbsoluteDifferentForSimiliarity = MaxDifferenceForEqualForGravityReferenceVector;
+                magRef.MaxAbsoluteDifferenceForSimilarity = MaxDifferenceForEqualForGravityReferenceVector;
                 VectorXyz accRef = new VectorXyz(ar, VnDevice.FactoryDefaultGravityReferenceVector);
-                accRef.MaxAbsoluteDifferentForSimiliarity = MaxDifferenceForEqualForGravityReferenceVector;
+                accRef.MaxAbsoluteDifferenceForSimilarity = MaxDifferenceForEqualForGravityReferenceVector;
                 this.InSyncMagneticAndGravityReferenceVectors = new VnMagneticAndGravityReferenceVectors(magRef, accRef, VnCommonDevice);
             }
             catch (System.Exception)
@@ -688,7 +688,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
                 Vector3 latLonAlt;
                 VnCommonDevice.GetReferenceVectorConfiguration(out useMag, out useGrav, out recalcThresh, out year, out latLonAlt);
                 VectorXyz latLonAltVec = new VectorXyz(latLonAlt, VnCommonDevice.FactoryDefaultLatitudeLongitudeAltitude);
-                latLonAltVec.MaxAbsoluteDifferentForSimiliarity = 0.000001;
+                latLonAltVec.MaxAbsoluteDifferenceForSimilarity = 0.000001;
                 this.InSyncReferenceVectorConfiguration = new VnReferenceVectorConfiguration(useMag == 1, useGrav == 1, recalcThresh, year, latLonAltVec, VnCommonDevice);
             }
             catch (System.Exception)
@@ -1271,8 +1271,8 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
                 InSyncMagneticAndGravityReferenceVectors = value;
                 InSyncMagneticAndGravityReferenceVectors.MagRef.DefaultValues = VnCommonDevice.FactoryDefaultMagneticReferenceVector;
                 InSyncMagneticAndGravityReferenceVectors.AccRef.DefaultValues = VnDevice.FactoryDefaultGravityReferenceVector;
-                InSyncMagneticAndGravityReferenceVectors.MagRef.MaxAbsoluteDifferentForSimiliarity = MaxDifferenceForEqualForGravityReferenceVector;
-                InSyncMagneticAndGravityReferenceVectors.AccRef.MaxAbsoluteDifferentForSimiliarity = MaxDifferenceForEqualForGravityReferenceVector;
+                InSyncMagneticAndGravityReferenceVectors.MagRef.MaxAbsoluteDifferenceForSimilarity = MaxDifferenceForEqualForGravityReferenceVector;
+                InSyncMagneticAndGravityReferenceVectors.AccRef.MaxAbsoluteDifferenceForSimilarity = MaxDifferenceForEqualForGravityReferenceVector;
                 IsRevertingPropertyValue = true;
                 magneticAndGravityReferenceVectorsProperty.Value.SetValue(InSyncMagneticAndGravityReferenceVectors);
                 IsRevertingPropertyValue = false;
@@ -1299,7 +1299,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
                 VnCommonDevice.SetReferenceVectorConfiguration(value.UseMagModel ? (byte)1 : (byte)0, value.UseGravityModel ? (byte)1 : (byte)0, value.RecalcThreshold, value.Year, value.LatitudeLongitudeAltitude.GetVector3(), true);
                 InSyncReferenceVectorConfiguration = value;
                 InSyncReferenceVectorConfiguration.LatitudeLongitudeAltitude.DefaultValues = VnCommonDevice.FactoryDefaultLatitudeLongitudeAltitude;
-                InSyncReferenceVectorConfiguration.LatitudeLongitudeAltitude.MaxAbsoluteDifferentForSimiliarity = 0.0000001;
+                InSyncReferenceVectorConfiguration.LatitudeLongitudeAltitude.MaxAbsoluteDifferenceForSimilarity = 0.0000001;
                 IsRevertingPropertyValue = true;
                 referenceVectorConfigurationProperty.Value.SetValue(InSyncReferenceVectorConfiguration);
                 IsRevertingPropertyValue = false;
@@ -2190,7 +2190,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
                 InSyncFilterBasicControl = new VnFilterBasicControl(value.MagneticMode, value.ExternalMagnetometerMode, value.ExternalAccelerometerMode, value.ExternalGyroscopeMode, value.GyroscopeLimit, VnCommonDevice);
                 InSyncFilterBasicControl.GyroscopeLimit.DefaultValues = VnCommonDevice.FactoryDefaultGyroLimit;
                 InSyncFilterBasicControl.FactoryDefaultGyroscopeLimit = VnCommonDevice.FactoryDefaultGyroLimit;
-                InSyncFilterBasicControl.GyroscopeLimit.MaxAbsoluteDifferentForSimiliarity = 0.001;
+                InSyncFilterBasicControl.GyroscopeLimit.MaxAbsoluteDifferenceForSimilarity = 0.001;
                 IsRevertingPropertyValue = true;
                 filterBasicControlProperty.Value.SetValue(InSyncFilterBasicControl);
                 IsRevertingPropertyValue = false;

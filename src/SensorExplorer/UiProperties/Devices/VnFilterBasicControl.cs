@@ -45,9 +45,9 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
                 (ExternalMagnetometerMode == other.ExternalMagnetometerMode) &&
                 (ExternalAccelerometerMode == other.ExternalAccelerometerMode) &&
                 (ExternalGyroscopeMode == other.ExternalGyroscopeMode) &&
-                MathUtil.IsSame(GyroscopeLimit.X, other.GyroscopeLimit.X, GyroscopeLimit.MaxAbsoluteDifferentForSimiliarity) &&
-                MathUtil.IsSame(GyroscopeLimit.Y, other.GyroscopeLimit.Y, GyroscopeLimit.MaxAbsoluteDifferentForSimiliarity) &&
-                MathUtil.IsSame(GyroscopeLimit.Z, other.GyroscopeLimit.Z, GyroscopeLimit.MaxAbsoluteDifferentForSimiliarity)
+                MathUtil.IsSame(GyroscopeLimit.X, other.GyroscopeLimit.X, GyroscopeLimit.MaxAbsoluteDifferenceForSimilarity) &&
+                MathUtil.IsSame(GyroscopeLimit.Y, other.GyroscopeLimit.Y, GyroscopeLimit.MaxAbsoluteDifferenceForSimilarity) &&
+                MathUtil.IsSame(GyroscopeLimit.Z, other.GyroscopeLimit.Z, GyroscopeLimit.MaxAbsoluteDifferenceForSimilarity)
                 );
         }
 

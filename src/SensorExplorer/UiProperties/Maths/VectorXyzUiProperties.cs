@@ -136,7 +136,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Maths
             if (DefaultValues == null || double.IsNaN(DefaultValues.X))
                 return true;
 
-            return !MathUtil.IsSame(X, DefaultValues.X, MaxAbsoluteDifferentForSimiliarity);
+            return !MathUtil.IsSame(X, DefaultValues.X, MaxAbsoluteDifferenceForSimilarity);
         }
 
         [SortedProperty(1), Description("The Y-axis component.")]
@@ -147,7 +147,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Maths
             if (DefaultValues == null || double.IsNaN(DefaultValues.Y))
                 return true;
 
-            return !MathUtil.IsSame(Y, DefaultValues.Y, MaxAbsoluteDifferentForSimiliarity);
+            return !MathUtil.IsSame(Y, DefaultValues.Y, MaxAbsoluteDifferenceForSimilarity);
         }
 
         [SortedProperty(2), Description("The Z-axis component.")]
@@ -158,7 +158,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Maths
             if (DefaultValues == null || double.IsNaN(DefaultValues.Z))
                 return true;
 
-            return !MathUtil.IsSame(Z, DefaultValues.Z, MaxAbsoluteDifferentForSimiliarity);
+            return !MathUtil.IsSame(Z, DefaultValues.Z, MaxAbsoluteDifferenceForSimilarity);
         }
 
 
@@ -170,13 +170,13 @@ namespace TorteDex.SensorExplorer.UiProperties.Maths
 
 
         [Browsable(false)]
-        public double MaxAbsoluteDifferentForSimiliarity { get; set; }
+        public double MaxAbsoluteDifferenceForSimilarity { get; set; }
 
         public VectorXyz()
         {
             // Every other constructor chains here, so 1e-7 is the tolerance unless the last
             // overload replaces it.
-            MaxAbsoluteDifferentForSimiliarity = 1e-7;
+            MaxAbsoluteDifferenceForSimilarity = 1e-7;
         }
         /// <summary>
         /// NaN defaults mark each axis as having no default.
@@ -197,10 +197,10 @@ namespace TorteDex.SensorExplorer.UiProperties.Maths
         public VectorXyz(Vector3 vector, Vector3 defaultValues)
             : this(vector[0], vector[1], vector[2], defaultValues[0], defaultValues[1], defaultValues[2]) { }
 
-        public VectorXyz(Vector3 vector, Vector3 defaultValues, double maxAbsoluteDifferenceForSimularity)
+        public VectorXyz(Vector3 vector, Vector3 defaultValues, double maxAbsoluteDifferenceForSimilarity)
             : this(vector, defaultValues)
         {
-            MaxAbsoluteDifferentForSimiliarity = maxAbsoluteDifferenceForSimularity;
+            MaxAbsoluteDifferenceForSimilarity = maxAbsoluteDifferenceForSimilarity;
         }
 
         public Vector3 GetVector3()
@@ -242,7 +242,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Maths
             VectorXyz other = (VectorXyz) obj;
             // Uses this object's tolerance, so a.Equals(b) and b.Equals(a) can disagree when the
             // two tolerances differ.
-            return this.AreEqualEnough(other, this.MaxAbsoluteDifferentForSimiliarity);
+            return this.AreEqualEnough(other, this.MaxAbsoluteDifferenceForSimilarity);
         }
     }
 }
