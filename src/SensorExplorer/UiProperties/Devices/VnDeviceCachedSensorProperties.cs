@@ -182,8 +182,8 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
             }
             if (VnCommonDevice.SupportsGpsCompassBaselineConfiguration)
             {
-                _gpsCompassBaselineConfigurationProtpertyId = propertyId;
-                propertyGrid.AppendManagedProperty(imuCategory, propertyId++, "GPS Compass Baseline", typeof(Vn300GpsCompassBaselineConfiguration), InSyncGpsCompassBaslineConfiguration, "Configures the position offset and measurement uncertainty of the second GPS antenna relative to the first GPS antenna in the vehicle reference frame.", new DefaultValueAttribute(new Vn300GpsCompassBaselineConfiguration(new VectorXyz(TorteDex.Devices.Vn300.FactoryDefaultGpsCompassBaselineConfigurationPosition), new VectorXyz(TorteDex.Devices.Vn300.FactoryDefaultGpsCompassBaselineConfigurationUncertainty), VnCommonDevice)));
+                _gpsCompassBaselineConfigurationPropertyId = propertyId;
+                propertyGrid.AppendManagedProperty(imuCategory, propertyId++, "GPS Compass Baseline", typeof(Vn300GpsCompassBaselineConfiguration), InSyncGpsCompassBaselineConfiguration, "Configures the position offset and measurement uncertainty of the second GPS antenna relative to the first GPS antenna in the vehicle reference frame.", new DefaultValueAttribute(new Vn300GpsCompassBaselineConfiguration(new VectorXyz(TorteDex.Devices.Vn300.FactoryDefaultGpsCompassBaselineConfigurationPosition), new VectorXyz(TorteDex.Devices.Vn300.FactoryDefaultGpsCompassBaselineConfigurationUncertainty), VnCommonDevice)));
             }
 
             var attitudeCategory = imuCategory;
@@ -374,7 +374,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
         private int _oldStyleGpsConfigurationPropertyId = -1;
         private int _gpsConfigurationPropertyId = -1;
         private int _gpsAntennaOffsetPropertyId = -1;
-        private int _gpsCompassBaselineConfigurationProtpertyId = -1;
+        private int _gpsCompassBaselineConfigurationPropertyId = -1;
         private int _vpeBasicControlPropertyId = -1;
         private int _vpeMagBasicTuningPropertyId = -1;
         private int _vpeAccelBasicTuningPropertyId = -1;
@@ -426,7 +426,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
         private VnDeltaThetaAndDeltaVelocityConfiguration InSyncDeltaThetaAndDeltaVelocityConfiguration;
         private Vn200GpsConfigurationPreFirmware1_0 InSyncGpsConfigurationPreFirmware10;
         private Vn200GpsConfiguration InSyncGpsConfiguration;
-        private Vn300GpsCompassBaselineConfiguration InSyncGpsCompassBaslineConfiguration;
+        private Vn300GpsCompassBaselineConfiguration InSyncGpsCompassBaselineConfiguration;
         private VectorXyz InSyncGpsAntennaOffset;
         private VnVpeBasicControl InSyncVpeBasicControl;
         protected VnVpeBasicTuning InSyncVpeMagBasicTuning;
@@ -962,9 +962,9 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
             try
             {
                 Vector3 accMin, accMax;
-                double adaptSpeed, dist, disTuningMax;
-                VnCommonDevice.GetVpeAccelerometerAdvancedTuning(out accMin, out accMax, out adaptSpeed, out dist, out disTuningMax);
-                this.InSyncVpeAccelAdvancedTuning = new VnVpeAdvancedTuning(new VectorXyz(accMin, VnCommonDevice.FactoryDefaultAccelerometerMinFiltering), new VectorXyz(accMax, VnCommonDevice.FactoryDefaultAccelerometerMaxFiltering), adaptSpeed, dist, disTuningMax,
+                double adaptSpeed, dist, distTuningMax;
+                VnCommonDevice.GetVpeAccelerometerAdvancedTuning(out accMin, out accMax, out adaptSpeed, out dist, out distTuningMax);
+                this.InSyncVpeAccelAdvancedTuning = new VnVpeAdvancedTuning(new VectorXyz(accMin, VnCommonDevice.FactoryDefaultAccelerometerMinFiltering), new VectorXyz(accMax, VnCommonDevice.FactoryDefaultAccelerometerMaxFiltering), adaptSpeed, dist, distTuningMax,
                     new VectorXyz(VnCommonDevice.FactoryDefaultAccelerometerMinFiltering), new VectorXyz(VnCommonDevice.FactoryDefaultAccelerometerMaxFiltering), VnCommonDevice.FactoryDefaultAccelerometerMaxAdaptRate, VnCommonDevice.FactoryDefaultAccelerometerDisturbanceWindow, VnCommonDevice.FactoryDefaultAccelerometerMaxTuning);
             }
             catch (System.Exception)
@@ -989,11 +989,11 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
             {
                 Vector3 position, uncertainty;
                 (VnCommonDevice as Vn300).GetGpsCompassBaselineConfiguration(out position, out uncertainty);
-                this.InSyncGpsCompassBaslineConfiguration = new Vn300GpsCompassBaselineConfiguration(new VectorXyz(position, TorteDex.Devices.Vn300.FactoryDefaultGpsCompassBaselineConfigurationPosition), new VectorXyz(uncertainty, TorteDex.Devices.Vn300.FactoryDefaultGpsCompassBaselineConfigurationUncertainty), VnCommonDevice);
+                this.InSyncGpsCompassBaselineConfiguration = new Vn300GpsCompassBaselineConfiguration(new VectorXyz(position, TorteDex.Devices.Vn300.FactoryDefaultGpsCompassBaselineConfigurationPosition), new VectorXyz(uncertainty, TorteDex.Devices.Vn300.FactoryDefaultGpsCompassBaselineConfigurationUncertainty), VnCommonDevice);
             }
             catch (System.Exception)
             {
-                this.InSyncGpsCompassBaslineConfiguration = null;
+                this.InSyncGpsCompassBaselineConfiguration = null;
             }
         }
         protected void SyncFilterBasicControl()
@@ -1856,9 +1856,9 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
             try
             {
                 (VnCommonDevice as TorteDex.Devices.Vn300).SetGpsCompassBaselineConfiguration(value.Position.GetVector3(), value.Uncertainty.GetVector3(), true);
-                InSyncGpsCompassBaslineConfiguration = value;
+                InSyncGpsCompassBaselineConfiguration = value;
                 IsRevertingPropertyValue = true;
-                gpsCompassBaselineConfigurationProperty.Value.SetValue(InSyncGpsCompassBaslineConfiguration);
+                gpsCompassBaselineConfigurationProperty.Value.SetValue(InSyncGpsCompassBaselineConfiguration);
                 IsRevertingPropertyValue = false;
                 revertValue = false;
                 _statusBarNotify.UpdateStatusBar(_sensor.Name + " GPS Compass Baseline Configuration changed");
@@ -1870,7 +1870,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
             if (revertValue)
             {
                 IsRevertingPropertyValue = true;
-                gpsCompassBaselineConfigurationProperty.Value.SetValue(InSyncGpsCompassBaslineConfiguration);
+                gpsCompassBaselineConfigurationProperty.Value.SetValue(InSyncGpsCompassBaselineConfiguration);
                 IsRevertingPropertyValue = false;
             }
         }
@@ -2604,15 +2604,15 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
             {
                 AttemptUpdatingFilterGyroStartupBias(e.PropertyEnum.Parent.Property);
             }
-            else if (changedProperty.Id == _gpsCompassBaselineConfigurationProtpertyId)
+            else if (changedProperty.Id == _gpsCompassBaselineConfigurationPropertyId)
             {
                 AttemptUpdatingGpsCompassBaselineConfiguration(changedProperty);
             }
-            else if (e.PropertyEnum.HasParent && e.PropertyEnum.Parent.Property.Id == _gpsCompassBaselineConfigurationProtpertyId)
+            else if (e.PropertyEnum.HasParent && e.PropertyEnum.Parent.Property.Id == _gpsCompassBaselineConfigurationPropertyId)
             {
                 AttemptUpdatingGpsCompassBaselineConfiguration(e.PropertyEnum.Parent.Property);
             }
-            else if (e.PropertyEnum.HasParent && e.PropertyEnum.Parent.HasParent && e.PropertyEnum.Parent.Parent.Property.Id == _gpsCompassBaselineConfigurationProtpertyId)
+            else if (e.PropertyEnum.HasParent && e.PropertyEnum.Parent.HasParent && e.PropertyEnum.Parent.Parent.Property.Id == _gpsCompassBaselineConfigurationPropertyId)
             {
                 AttemptUpdatingGpsCompassBaselineConfiguration(e.PropertyEnum.Parent.Parent.Property);
             }
@@ -2865,7 +2865,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
                 e.DisplayedValuePairs = displayedValues.ToArray();
                 return;
             }
-            ProperyGridDisplayedValuesNeededSupplment(sender, e);
+            PropertyGridDisplayedValuesNeededSupplement(sender, e);
         }
         #endregion
 
@@ -2908,7 +2908,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
                 _repopulatePropertyGridRequired(this, EventArgs.Empty);
             }
         }
-        protected virtual void ProperyGridDisplayedValuesNeededSupplment(object sender, DisplayedValuesNeededEventArgs e) {}
+        protected virtual void PropertyGridDisplayedValuesNeededSupplement(object sender, DisplayedValuesNeededEventArgs e) {}
         #endregion
         
     }
