@@ -119,8 +119,8 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
                 _invertOrientationPropertyId = propertyId;
                 _propertyGrid.AppendManagedProperty(systemModuleCategory, propertyId++, "Invert 3D View", typeof(bool), InSyncInverse3dView, "Configures whether the 3D view displays the object itself rotation (normal mode) or whether the view should be inverted to rotate the camera around the 3D object.", new DefaultValueAttribute(false));
                 _expressCardLocationPropertyId = propertyId;
-                Property eliCanLocationEnum = _propertyGrid.AppendManagedProperty(systemModuleCategory, propertyId++, "ExpressCard34 Position", typeof(int), (int)InSyncExpressCard34Location, "The location on the laptop where the express card is located.", new DefaultValueAttribute(-1)).Property;
-                eliCanLocationEnum.Feel = _propertyGrid.GetRegisteredFeel("list");
+                Property expressCardLocationPropEnum = _propertyGrid.AppendManagedProperty(systemModuleCategory, propertyId++, "ExpressCard34 Position", typeof(int), (int)InSyncExpressCard34Location, "The location on the laptop where the express card is located.", new DefaultValueAttribute(-1)).Property;
+                expressCardLocationPropEnum.Feel = _propertyGrid.GetRegisteredFeel("list");
             }
 
             var imuCategory = _propertyGrid.AppendRootCategory(categoryId++, "IMU Subsystem");
@@ -240,8 +240,8 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
             if (VnCommonDevice.SupportsAccelerationGain && Program.IsExtraFeaturesEnabled)
             {
                 _accelerometerGainPropertyId = propertyId;
-                Property volAccelPropertyEnum = propertyGrid.AppendManagedProperty(attitudeCategory, propertyId++, "Accelerometer Gain", typeof(Vn100.AccelGain?), InSyncAccelerometerGain, "Controls the accelerometer gain.", new DefaultValueAttribute(Vn100.FactoryDefaultAccelerometerGain)).Property;
-                volAccelPropertyEnum.Feel = propertyGrid.GetRegisteredFeel("list");
+                Property accelerometerGainPropEnum = propertyGrid.AppendManagedProperty(attitudeCategory, propertyId++, "Accelerometer Gain", typeof(Vn100.AccelGain?), InSyncAccelerometerGain, "Controls the accelerometer gain.", new DefaultValueAttribute(Vn100.FactoryDefaultAccelerometerGain)).Property;
+                accelerometerGainPropEnum.Feel = propertyGrid.GetRegisteredFeel("list");
             }
             if (VnCommonDevice.SupportsIndoorHeadingModeControl && Program.IsExtraFeaturesEnabled)
             {
@@ -860,9 +860,9 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
         }
         protected void SyncBinaryOutputControls()
         {
-            for (int idCount = 0; idCount < InSyncBinaryOutputConfig.Length; idCount++)
+            for (int id = 0; id < InSyncBinaryOutputConfig.Length; id++)
             {
-                SyncBinaryOutputControl(idCount);
+                SyncBinaryOutputControl(id);
             }
         }
         protected void SyncBinaryOutputControl(int id)
@@ -1046,10 +1046,10 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
         {
             try
             {
-                Vector3 accMin, accMax;
+                Vector3 magMin, magMax;
                 double adaptSpeed, dist, distTuningMax;
-                VnCommonDevice.GetVpeMagnetometerAdvancedTuning(out accMin, out accMax, out adaptSpeed, out dist, out distTuningMax);
-                this.InSyncVpeMagnetometerAdvancedTuning = new VnVpeAdvancedTuning(new VectorXyz(accMin, VnCommonDevice.FactoryDefaultMagnetometerMinFiltering), new VectorXyz(accMax, VnCommonDevice.FactoryDefaultMagnetometerMaxFiltering), adaptSpeed, dist, distTuningMax,
+                VnCommonDevice.GetVpeMagnetometerAdvancedTuning(out magMin, out magMax, out adaptSpeed, out dist, out distTuningMax);
+                this.InSyncVpeMagnetometerAdvancedTuning = new VnVpeAdvancedTuning(new VectorXyz(magMin, VnCommonDevice.FactoryDefaultMagnetometerMinFiltering), new VectorXyz(magMax, VnCommonDevice.FactoryDefaultMagnetometerMaxFiltering), adaptSpeed, dist, distTuningMax,
                     new VectorXyz(VnCommonDevice.FactoryDefaultMagnetometerMinFiltering), new VectorXyz(VnCommonDevice.FactoryDefaultMagnetometerMaxFiltering), VnCommonDevice.FactoryDefaultMagnetometerMaxAdaptRate, VnCommonDevice.FactoryDefaultMagnetometerDisturbanceWindow, VnCommonDevice.FactoryDefaultMagnetometerMaxTuning);
             }
             catch (System.Exception)
@@ -1166,9 +1166,9 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
         #endregion
 
         #region Back Pressure
-        private void AttemptUpdatingComBaudrate(Property comPortProperty)
+        private void AttemptUpdatingComBaudrate(Property comBaudrateProperty)
         {
-            int newComBaud = (int)comPortProperty.Value.GetValue();
+            int newComBaud = (int)comBaudrateProperty.Value.GetValue();
             bool revertValue = true;
             try
             {
@@ -1193,7 +1193,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
             if (revertValue)
             {
                 IsRevertingPropertyValue = true;
-                comPortProperty.Value.SetValue(VnCommonDevice.SerialPortBaudrate);
+                comBaudrateProperty.Value.SetValue(VnCommonDevice.SerialPortBaudrate);
                 IsRevertingPropertyValue = false;
             }
         }

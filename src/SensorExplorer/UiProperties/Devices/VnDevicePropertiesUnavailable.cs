@@ -26,24 +26,24 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
 
     private void PopulatePropertyGrid()
     {
-      var intIdCounter = 0;
+      var categoryId = 0;
       var id = 0;
       var device = VnSensor.LowLevelAccess as VnDevice;
       _propertyGrid.DisplayedValuesNeeded += PropertyGridDisplayedValuesNeeded;
-      var communicationCategoryEnum = _propertyGrid.AppendRootCategory(intIdCounter++, "Communication");
+      var communicationCategoryEnum = _propertyGrid.AppendRootCategory(categoryId++, "Communication");
       _propertyGrid.AppendManagedProperty(communicationCategoryEnum, id++, "COM Port", typeof(string), device.SerialPortName, "The COM port attached to the device.", new System.ComponentModel.ReadOnlyAttribute(true), new System.ComponentModel.DefaultValueAttribute(device.SerialPortName));
       _comBaudratePropertyId = id;
       var comBaudrate = _propertyGrid.AppendManagedProperty(communicationCategoryEnum, id++, "COM Baudrate", typeof(int), device.SerialPortBaudrate, "The baudrate the TorteDex device is connected at. Since the device is unknown, changing the baudrate will only change the computer's connected baudrate, not the sensor's connected baudrate.", new System.ComponentModel.DefaultValueAttribute(device.FactoryDefaultBaudrate)).Property;
       comBaudrate.Feel = _propertyGrid.GetRegisteredFeel("list");
       _propertyGrid.PropertyChanged += PropertyGridPropertyChanged;
     }
-    private void AttemptUpdatingComBaudrate(Property comPortProperty)
+    private void AttemptUpdatingComBaudrate(Property comBaudrateProperty)
     {
-      var baudrate = (int)comPortProperty.Value.GetValue();
+      var baudrate = (int)comBaudrateProperty.Value.GetValue();
       var device = VnSensor.LowLevelAccess as VnDevice;
       device.ChangeHostConnectionBaudrate(baudrate);
       IsRevertingPropertyValue = true;
-      comPortProperty.Value.SetValue(device.SerialPortBaudrate);
+      comBaudrateProperty.Value.SetValue(device.SerialPortBaudrate);
       IsRevertingPropertyValue = false;
     }
     private void PropertyGridDisplayedValuesNeeded(object sender, DisplayedValuesNeededEventArgs e)
