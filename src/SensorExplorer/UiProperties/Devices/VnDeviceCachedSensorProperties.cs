@@ -119,7 +119,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
                 _invertOrientationPropertyId = propertyId;
                 _propertyGrid.AppendManagedProperty(systemModuleCategory, propertyId++, "Invert 3D View", typeof(bool), InSyncInverse3dView, "Configures whether the 3D view displays the object itself rotation (normal mode) or whether the view should be inverted to rotate the camera around the 3D object.", new DefaultValueAttribute(false));
                 _expressCardLocationPropertyId = propertyId;
-                Property expressCardLocationPropEnum = _propertyGrid.AppendManagedProperty(systemModuleCategory, propertyId++, "ExpressCard34 Position", typeof(int), (int)InSyncExpressCard34Location, "The location on the laptop where the express card is located.", new DefaultValueAttribute(-1)).Property;
+                Property expressCardLocationPropEnum = _propertyGrid.AppendManagedProperty(systemModuleCategory, propertyId++, "ExpressCard34 Position", typeof(int), InSyncExpressCard34Location, "The location on the laptop where the express card is located.", new DefaultValueAttribute(-1)).Property;
                 expressCardLocationPropEnum.Feel = _propertyGrid.GetRegisteredFeel("list");
             }
 
@@ -127,17 +127,17 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
             if (VnCommonDevice.SupportsMagnetometerCompensation)
             {
                 _magnetometerCompensationPropertyId = propertyId;
-                _magnetometerCompensationProperty = propertyGrid.AppendManagedProperty(imuCategory, propertyId++, "Magnetometer Compensation", typeof(VnMagnetometerCompensation), (VnMagnetometerCompensation)InSyncMagnetometerCompensation, "Allows the magnetometer to be compensated for hard/soft iron effects.", new DefaultValueAttribute(new VnMagnetometerCompensation(new Matrix3x3(new Matrix(new TorteDex.Maths.LinearAlgebra.Matrix3x3(1.0, 0.0, 0.0, 0.0, 1.0, 0.0, 0.0, 0.0, 1.0)), new Matrix(new TorteDex.Maths.LinearAlgebra.Matrix3x3(1.0, 0.0, 0.0, 0.0, 1.0, 0.0, 0.0, 0.0, 1.0))), new VectorXyz(0.0, 0.0, 0.0)))).Property;
+                _magnetometerCompensationProperty = propertyGrid.AppendManagedProperty(imuCategory, propertyId++, "Magnetometer Compensation", typeof(VnMagnetometerCompensation), InSyncMagnetometerCompensation, "Allows the magnetometer to be compensated for hard/soft iron effects.", new DefaultValueAttribute(new VnMagnetometerCompensation(new Matrix3x3(new Matrix(new TorteDex.Maths.LinearAlgebra.Matrix3x3(1.0, 0.0, 0.0, 0.0, 1.0, 0.0, 0.0, 0.0, 1.0)), new Matrix(new TorteDex.Maths.LinearAlgebra.Matrix3x3(1.0, 0.0, 0.0, 0.0, 1.0, 0.0, 0.0, 0.0, 1.0))), new VectorXyz(0.0, 0.0, 0.0)))).Property;
             }
             if (VnCommonDevice.SupportsAccelerationCompensation)
             {
                 _accelerationCompensationPropertyId = propertyId;
-                propertyGrid.AppendManagedProperty(imuCategory, propertyId++, "Acceleration Compensation", typeof(VnAccelerationCompensation), (VnAccelerationCompensation)InSyncAccelerationCompensation, "Allows the accelerometer to be further compensated for scale factor, misalignment, and bias errors.", new DefaultValueAttribute(new VnAccelerationCompensation(new Matrix3x3(VnDevice.FactoryDefaultAccelerometerCompensationMatrix), new VectorXyz(VnDevice.FactoryDefaultAccelerometerCompensationVector))));
+                propertyGrid.AppendManagedProperty(imuCategory, propertyId++, "Acceleration Compensation", typeof(VnAccelerationCompensation), InSyncAccelerationCompensation, "Allows the accelerometer to be further compensated for scale factor, misalignment, and bias errors.", new DefaultValueAttribute(new VnAccelerationCompensation(new Matrix3x3(VnDevice.FactoryDefaultAccelerometerCompensationMatrix), new VectorXyz(VnDevice.FactoryDefaultAccelerometerCompensationVector))));
             }
             if (VnCommonDevice.SupportsGyroCompensation)
             {
                 _gyroCompensationPropertyId = propertyId;
-                propertyGrid.AppendManagedProperty(imuCategory, propertyId++, "Gyro Compensation", typeof(VnGyroCompensation), (VnGyroCompensation)InSyncGyroCompensation, "Allows the gyro to be further compensated for scale factor, misalignment, and bias errors.", new DefaultValueAttribute(new VnGyroCompensation(new Matrix3x3(VnDevice.FactoryDefaultGyroCompensationMatrix), new VectorXyz(VnDevice.FactoryDefaultGyroCompensationVector))));
+                propertyGrid.AppendManagedProperty(imuCategory, propertyId++, "Gyro Compensation", typeof(VnGyroCompensation), InSyncGyroCompensation, "Allows the gyro to be further compensated for scale factor, misalignment, and bias errors.", new DefaultValueAttribute(new VnGyroCompensation(new Matrix3x3(VnDevice.FactoryDefaultGyroCompensationMatrix), new VectorXyz(VnDevice.FactoryDefaultGyroCompensationVector))));
             }
             if (VnCommonDevice.SupportsReferenceFrameRotation)
             {
@@ -2785,7 +2785,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
             else if (changedProperty.Id == _expressCardLocationPropertyId)
             {
                 var displayedValues = new List<object>();
-                displayedValues.Add((int)-1);
+                displayedValues.Add(-1);
                 displayedValues.Add("Not Configured");
                 displayedValues.Add((int)TorteDex.SensorExplorer.Model.Graphics.ExpressCardLocation.Left);
                 displayedValues.Add("Left-Side");
