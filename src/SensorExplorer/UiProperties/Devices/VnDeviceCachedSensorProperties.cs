@@ -251,7 +251,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
             if (VnCommonDevice.SupportsFilterBasicControl && Program.IsExtraFeaturesEnabled)
             {
                 _filterBasicControlPropertyId = propertyId;
-                VnFilterBasicControl defaults = new VnFilterBasicControl(VnCommonDevice.FactoryDefaultMagMode, VnCommonDevice.FactoryDefaultExtMagMode, VnCommonDevice.FactoryDefaultExtAccMode, VnCommonDevice.FactoryDefaultExtGyroMode, new VectorXyz(VnCommonDevice.FactoryDefaultGyroLimit, VnCommonDevice.FactoryDefaultGyroLimit, 0.001), VnCommonDevice);
+                VnFilterBasicControl defaults = new VnFilterBasicControl(VnCommonDevice.FactoryDefaultMagMode, VnCommonDevice.FactoryDefaultExtMagMode, VnCommonDevice.FactoryDefaultExtAccMode, VnCommonDevice.FactoryDefaultExtGyroMode, new VectorXyz(VnCommonDevice.FactoryDefaultGyroLimit, VnCommonDevice.FactoryDefaultGyroLimit, VnFilterBasicControl.MaxDifferenceForGyroLimits), VnCommonDevice);
                 defaults.FactoryDefaultGyroscopeLimit = VnCommonDevice.FactoryDefaultGyroLimit;
                 propertyGrid.AppendManagedProperty(attitudeCategory, propertyId++, "Filter Basic Control", typeof(VnFilterBasicControl), InSyncFilterBasicControl, "Register values providing control over various features relating to the onboard attitude filtering algorithm.", new DefaultValueAttribute(defaults));
             }
@@ -1004,7 +1004,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
                 VnDevice.ExternalSensorMode extMagMode, extAccelMode, extGyroMode;
                 Vector3 gyroLimit;
                 VnCommonDevice.GetFilterBasicControl(out magMode, out extMagMode, out extAccelMode, out extGyroMode, out gyroLimit);
-                InSyncFilterBasicControl = new VnFilterBasicControl(magMode, extMagMode, extAccelMode, extGyroMode, new VectorXyz(gyroLimit, VnCommonDevice.FactoryDefaultGyroLimit, 0.001), VnCommonDevice);
+                InSyncFilterBasicControl = new VnFilterBasicControl(magMode, extMagMode, extAccelMode, extGyroMode, new VectorXyz(gyroLimit, VnCommonDevice.FactoryDefaultGyroLimit, VnFilterBasicControl.MaxDifferenceForGyroLimits), VnCommonDevice);
                 InSyncFilterBasicControl.FactoryDefaultGyroscopeLimit = VnCommonDevice.FactoryDefaultGyroLimit;
             }
             catch (System.Exception)
@@ -2190,7 +2190,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
                 InSyncFilterBasicControl = new VnFilterBasicControl(value.MagneticMode, value.ExternalMagnetometerMode, value.ExternalAccelerometerMode, value.ExternalGyroscopeMode, value.GyroscopeLimit, VnCommonDevice);
                 InSyncFilterBasicControl.GyroscopeLimit.DefaultValues = VnCommonDevice.FactoryDefaultGyroLimit;
                 InSyncFilterBasicControl.FactoryDefaultGyroscopeLimit = VnCommonDevice.FactoryDefaultGyroLimit;
-                InSyncFilterBasicControl.GyroscopeLimit.MaxAbsoluteDifferenceForSimilarity = 0.001;
+                InSyncFilterBasicControl.GyroscopeLimit.MaxAbsoluteDifferenceForSimilarity = VnFilterBasicControl.MaxDifferenceForGyroLimits;
                 IsRevertingPropertyValue = true;
                 filterBasicControlProperty.Value.SetValue(InSyncFilterBasicControl);
                 IsRevertingPropertyValue = false;
@@ -2841,9 +2841,9 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
             else if (changedProperty.Id == _accelerometerGainPropertyId)
             {
                 var displayedValues = new List<object>();
-                displayedValues.Add((TorteDex.Devices.Vn100.AccelGain)0);
+                displayedValues.Add(TorteDex.Devices.Vn100.AccelGain.TwoG);
                 displayedValues.Add("±2G");
-                displayedValues.Add((TorteDex.Devices.Vn100.AccelGain)1);
+                displayedValues.Add(TorteDex.Devices.Vn100.AccelGain.SixG);
                 displayedValues.Add("±6G");
                 e.DisplayedValuePairs = displayedValues.ToArray();
                 return;
