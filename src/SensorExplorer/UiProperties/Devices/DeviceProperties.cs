@@ -844,7 +844,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
     /// <summary>
     /// Class used for displaying options for device magnetometer calibration.
     /// </summary>
-    [TypeConverter(typeof (VnMagnetometercCalibrationControlConverter))]
+    [TypeConverter(typeof (VnMagnetometerCalibrationControlConverter))]
     internal class VnMagnetometerCalibrationControl
     {
         private readonly VnDevice _vnDevice;

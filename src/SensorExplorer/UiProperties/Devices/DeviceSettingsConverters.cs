@@ -14,7 +14,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
     {
     }
 
-    class VnMagnetometercCalibrationControlConverter : PartsConverter<VnMagnetometerCalibrationControl>
+    class VnMagnetometerCalibrationControlConverter : PartsConverter<VnMagnetometerCalibrationControl>
     {
     }
 
