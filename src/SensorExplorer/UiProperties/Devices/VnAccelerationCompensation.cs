@@ -44,8 +44,8 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
       {
         return false;
       }
-      var tuning = (VnAccelerationCompensation)obj;
-      return C.AreEqualEnough(tuning.C, 1e-7) && B.AreEqualEnough(tuning.B, 1e-7);
+      var other = (VnAccelerationCompensation)obj;
+      return C.AreEqualEnough(other.C, 1e-7) && B.AreEqualEnough(other.B, 1e-7);
     }
   }
 }

@@ -89,8 +89,8 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
 		{
 			if (!(obj is VnImuFilteringConfiguration))
 				return false;
-			var temp = (VnImuFilteringConfiguration)obj;
-			return (MagWindowSize == temp.MagWindowSize) && (AccelWindowSize == temp.AccelWindowSize) && (GyroWindowSize == temp.GyroWindowSize) && (TempWindowSize == temp.TempWindowSize) && (PresWindowSize == temp.PresWindowSize) && (MagFilterMode == temp.MagFilterMode) && (AccelFilterMode == temp.AccelFilterMode) && (GyroFilterMode == temp.GyroFilterMode) && (TempFilterMode == temp.TempFilterMode) && (PresFilterMode == temp.PresFilterMode);
+			var other = (VnImuFilteringConfiguration)obj;
+			return (MagWindowSize == other.MagWindowSize) && (AccelWindowSize == other.AccelWindowSize) && (GyroWindowSize == other.GyroWindowSize) && (TempWindowSize == other.TempWindowSize) && (PresWindowSize == other.PresWindowSize) && (MagFilterMode == other.MagFilterMode) && (AccelFilterMode == other.AccelFilterMode) && (GyroFilterMode == other.GyroFilterMode) && (TempFilterMode == other.TempFilterMode) && (PresFilterMode == other.PresFilterMode);
 		}
 	}
 }

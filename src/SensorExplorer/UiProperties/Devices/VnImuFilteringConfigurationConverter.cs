@@ -17,8 +17,8 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
 		{
 			if (destinationType == typeof(string) && value is VnImuFilteringConfiguration)
 			{
-				var temp = (VnImuFilteringConfiguration)value;
-				return string.Format("{0} | {1} | {2} | {3} | {4} | {5} | {6} | {7} | {8} | {9}", temp.MagWindowSize, temp.AccelWindowSize, temp.GyroWindowSize, temp.TempWindowSize, temp.PresWindowSize, temp.MagFilterMode, temp.AccelFilterMode, temp.GyroFilterMode, temp.TempFilterMode, temp.PresFilterMode);
+				var configuration = (VnImuFilteringConfiguration)value;
+				return string.Format("{0} | {1} | {2} | {3} | {4} | {5} | {6} | {7} | {8} | {9}", configuration.MagWindowSize, configuration.AccelWindowSize, configuration.GyroWindowSize, configuration.TempWindowSize, configuration.PresWindowSize, configuration.MagFilterMode, configuration.AccelFilterMode, configuration.GyroFilterMode, configuration.TempFilterMode, configuration.PresFilterMode);
 			}
 			return base.ConvertTo(context, culture, value, destinationType);
 		}
@@ -35,19 +35,19 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
 				var val = (string)value;
 				try
 				{
-					var temp = new VnImuFilteringConfiguration();
+					var configuration = new VnImuFilteringConfiguration();
 					var tk = new Queue<string>(val.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries));
-					temp.MagWindowSize = ushort.Parse(tk.Dequeue());
-					temp.AccelWindowSize = ushort.Parse(tk.Dequeue());
-					temp.GyroWindowSize = ushort.Parse(tk.Dequeue());
-					temp.TempWindowSize = ushort.Parse(tk.Dequeue());
-					temp.PresWindowSize = ushort.Parse(tk.Dequeue());
-					temp.MagFilterMode = (VnDevice.ImuFilterMode)Enum.Parse(typeof(VnDevice.ImuFilterMode), tk.Dequeue());
-					temp.AccelFilterMode = (VnDevice.ImuFilterMode)Enum.Parse(typeof(VnDevice.ImuFilterMode), tk.Dequeue());
-					temp.GyroFilterMode = (VnDevice.ImuFilterMode)Enum.Parse(typeof(VnDevice.ImuFilterMode), tk.Dequeue());
-					temp.TempFilterMode = (VnDevice.ImuFilterMode)Enum.Parse(typeof(VnDevice.ImuFilterMode), tk.Dequeue());
-					temp.PresFilterMode = (VnDevice.ImuFilterMode)Enum.Parse(typeof(VnDevice.ImuFilterMode), tk.Dequeue());
-					return temp;
+					configuration.MagWindowSize = ushort.Parse(tk.Dequeue());
+					configuration.AccelWindowSize = ushort.Parse(tk.Dequeue());
+					configuration.GyroWindowSize = ushort.Parse(tk.Dequeue());
+					configuration.TempWindowSize = ushort.Parse(tk.Dequeue());
+					configuration.PresWindowSize = ushort.Parse(tk.Dequeue());
+					configuration.MagFilterMode = (VnDevice.ImuFilterMode)Enum.Parse(typeof(VnDevice.ImuFilterMode), tk.Dequeue());
+					configuration.AccelFilterMode = (VnDevice.ImuFilterMode)Enum.Parse(typeof(VnDevice.ImuFilterMode), tk.Dequeue());
+					configuration.GyroFilterMode = (VnDevice.ImuFilterMode)Enum.Parse(typeof(VnDevice.ImuFilterMode), tk.Dequeue());
+					configuration.TempFilterMode = (VnDevice.ImuFilterMode)Enum.Parse(typeof(VnDevice.ImuFilterMode), tk.Dequeue());
+					configuration.PresFilterMode = (VnDevice.ImuFilterMode)Enum.Parse(typeof(VnDevice.ImuFilterMode), tk.Dequeue());
+					return configuration;
 				}
 				catch (Exception)
 				{
