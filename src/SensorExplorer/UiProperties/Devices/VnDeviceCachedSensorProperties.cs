@@ -119,25 +119,25 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
                 _invertOrientationPropertyId = propertyId;
                 _propertyGrid.AppendManagedProperty(systemModuleCategory, propertyId++, "Invert 3D View", typeof(bool), InSyncInverse3dView, "Configures whether the 3D view displays the object itself rotation (normal mode) or whether the view should be inverted to rotate the camera around the 3D object.", new DefaultValueAttribute(false));
                 _expressCardLocationPropertyId = propertyId;
-                Property eliCanLocationEnum = _propertyGrid.AppendManagedProperty(systemModuleCategory, propertyId++, "ExpressCard34 Position", typeof(int), (int)InSyncExpressCard34Location, "The location on the laptop where the express card is located.", new DefaultValueAttribute(-1)).Property;
-                eliCanLocationEnum.Feel = _propertyGrid.GetRegisteredFeel("list");
+                Property expressCardLocationPropEnum = _propertyGrid.AppendManagedProperty(systemModuleCategory, propertyId++, "ExpressCard34 Position", typeof(int), InSyncExpressCard34Location, "The location on the laptop where the express card is located.", new DefaultValueAttribute(-1)).Property;
+                expressCardLocationPropEnum.Feel = _propertyGrid.GetRegisteredFeel("list");
             }
 
             var imuCategory = _propertyGrid.AppendRootCategory(categoryId++, "IMU Subsystem");
             if (VnCommonDevice.SupportsMagnetometerCompensation)
             {
                 _magnetometerCompensationPropertyId = propertyId;
-                _magnetometerCompensationProperty = propertyGrid.AppendManagedProperty(imuCategory, propertyId++, "Magnetometer Compensation", typeof(VnMagnetometerCompensation), (VnMagnetometerCompensation)InSyncMagnetometerCompensation, "Allows the magnetometer to be compensated for hard/soft iron effects.", new DefaultValueAttribute(new VnMagnetometerCompensation(new Matrix3x3(new Matrix(new TorteDex.Maths.LinearAlgebra.Matrix3x3(1.0, 0.0, 0.0, 0.0, 1.0, 0.0, 0.0, 0.0, 1.0)), new Matrix(new TorteDex.Maths.LinearAlgebra.Matrix3x3(1.0, 0.0, 0.0, 0.0, 1.0, 0.0, 0.0, 0.0, 1.0))), new VectorXyz(0.0, 0.0, 0.0)))).Property;
+                _magnetometerCompensationProperty = propertyGrid.AppendManagedProperty(imuCategory, propertyId++, "Magnetometer Compensation", typeof(VnMagnetometerCompensation), InSyncMagnetometerCompensation, "Allows the magnetometer to be compensated for hard/soft iron effects.", new DefaultValueAttribute(new VnMagnetometerCompensation(new Matrix3x3(new Matrix(new TorteDex.Maths.LinearAlgebra.Matrix3x3(1.0, 0.0, 0.0, 0.0, 1.0, 0.0, 0.0, 0.0, 1.0)), new Matrix(new TorteDex.Maths.LinearAlgebra.Matrix3x3(1.0, 0.0, 0.0, 0.0, 1.0, 0.0, 0.0, 0.0, 1.0))), new VectorXyz(0.0, 0.0, 0.0)))).Property;
             }
             if (VnCommonDevice.SupportsAccelerationCompensation)
             {
                 _accelerationCompensationPropertyId = propertyId;
-                propertyGrid.AppendManagedProperty(imuCategory, propertyId++, "Acceleration Compensation", typeof(VnAccelerationCompensation), (VnAccelerationCompensation)InSyncAccelerationCompensation, "Allows the accelerometer to be further compensated for scale factor, misalignment, and bias errors.", new DefaultValueAttribute(new VnAccelerationCompensation(new Matrix3x3(VnDevice.FactoryDefaultAccelerometerCompensationMatrix), new VectorXyz(VnDevice.FactoryDefaultAccelerometerCompensationVector))));
+                propertyGrid.AppendManagedProperty(imuCategory, propertyId++, "Acceleration Compensation", typeof(VnAccelerationCompensation), InSyncAccelerationCompensation, "Allows the accelerometer to be further compensated for scale factor, misalignment, and bias errors.", new DefaultValueAttribute(new VnAccelerationCompensation(new Matrix3x3(VnDevice.FactoryDefaultAccelerometerCompensationMatrix), new VectorXyz(VnDevice.FactoryDefaultAccelerometerCompensationVector))));
             }
             if (VnCommonDevice.SupportsGyroCompensation)
             {
                 _gyroCompensationPropertyId = propertyId;
-                propertyGrid.AppendManagedProperty(imuCategory, propertyId++, "Gyro Compensation", typeof(VnGyroCompensation), (VnGyroCompensation)InSyncGyroCompensation, "Allows the gyro to be further compensated for scale factor, misalignment, and bias errors.", new DefaultValueAttribute(new VnGyroCompensation(new Matrix3x3(VnDevice.FactoryDefaultGyroCompensationMatrix), new VectorXyz(VnDevice.FactoryDefaultGyroCompensationVector))));
+                propertyGrid.AppendManagedProperty(imuCategory, propertyId++, "Gyro Compensation", typeof(VnGyroCompensation), InSyncGyroCompensation, "Allows the gyro to be further compensated for scale factor, misalignment, and bias errors.", new DefaultValueAttribute(new VnGyroCompensation(new Matrix3x3(VnDevice.FactoryDefaultGyroCompensationMatrix), new VectorXyz(VnDevice.FactoryDefaultGyroCompensationVector))));
             }
             if (VnCommonDevice.SupportsReferenceFrameRotation)
             {
@@ -182,8 +182,8 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
             }
             if (VnCommonDevice.SupportsGpsCompassBaselineConfiguration)
             {
-                _gpsCompassBaselineConfigurationProtpertyId = propertyId;
-                propertyGrid.AppendManagedProperty(imuCategory, propertyId++, "GPS Compass Baseline", typeof(Vn300GpsCompassBaselineConfiguration), InSyncGpsCompassBaslineConfiguration, "Configures the position offset and measurement uncertainty of the second GPS antenna relative to the first GPS antenna in the vehicle reference frame.", new DefaultValueAttribute(new Vn300GpsCompassBaselineConfiguration(new VectorXyz(TorteDex.Devices.Vn300.FactoryDefaultGpsCompassBaselineConfigurationPosition), new VectorXyz(TorteDex.Devices.Vn300.FactoryDefaultGpsCompassBaselineConfigurationUncertainty), VnCommonDevice)));
+                _gpsCompassBaselineConfigurationPropertyId = propertyId;
+                propertyGrid.AppendManagedProperty(imuCategory, propertyId++, "GPS Compass Baseline", typeof(Vn300GpsCompassBaselineConfiguration), InSyncGpsCompassBaselineConfiguration, "Configures the position offset and measurement uncertainty of the second GPS antenna relative to the first GPS antenna in the vehicle reference frame.", new DefaultValueAttribute(new Vn300GpsCompassBaselineConfiguration(new VectorXyz(TorteDex.Devices.Vn300.FactoryDefaultGpsCompassBaselineConfigurationPosition), new VectorXyz(TorteDex.Devices.Vn300.FactoryDefaultGpsCompassBaselineConfigurationUncertainty), VnCommonDevice)));
             }
 
             var attitudeCategory = imuCategory;
@@ -240,8 +240,8 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
             if (VnCommonDevice.SupportsAccelerationGain && Program.IsExtraFeaturesEnabled)
             {
                 _accelerometerGainPropertyId = propertyId;
-                Property volAccelPropertyEnum = propertyGrid.AppendManagedProperty(attitudeCategory, propertyId++, "Accelerometer Gain", typeof(Vn100.AccelGain?), InSyncAccelerometerGain, "Controls the accelerometer gain.", new DefaultValueAttribute(Vn100.FactoryDefaultAccelerometerGain)).Property;
-                volAccelPropertyEnum.Feel = propertyGrid.GetRegisteredFeel("list");
+                Property accelerometerGainPropEnum = propertyGrid.AppendManagedProperty(attitudeCategory, propertyId++, "Accelerometer Gain", typeof(Vn100.AccelGain?), InSyncAccelerometerGain, "Controls the accelerometer gain.", new DefaultValueAttribute(Vn100.FactoryDefaultAccelerometerGain)).Property;
+                accelerometerGainPropEnum.Feel = propertyGrid.GetRegisteredFeel("list");
             }
             if (VnCommonDevice.SupportsIndoorHeadingModeControl && Program.IsExtraFeaturesEnabled)
             {
@@ -251,7 +251,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
             if (VnCommonDevice.SupportsFilterBasicControl && Program.IsExtraFeaturesEnabled)
             {
                 _filterBasicControlPropertyId = propertyId;
-                VnFilterBasicControl defaults = new VnFilterBasicControl(VnCommonDevice.FactoryDefaultMagMode, VnCommonDevice.FactoryDefaultExtMagMode, VnCommonDevice.FactoryDefaultExtAccMode, VnCommonDevice.FactoryDefaultExtGyroMode, new VectorXyz(VnCommonDevice.FactoryDefaultGyroLimit, VnCommonDevice.FactoryDefaultGyroLimit, 0.001), VnCommonDevice);
+                VnFilterBasicControl defaults = new VnFilterBasicControl(VnCommonDevice.FactoryDefaultMagMode, VnCommonDevice.FactoryDefaultExtMagMode, VnCommonDevice.FactoryDefaultExtAccMode, VnCommonDevice.FactoryDefaultExtGyroMode, new VectorXyz(VnCommonDevice.FactoryDefaultGyroLimit, VnCommonDevice.FactoryDefaultGyroLimit, VnFilterBasicControl.MaxDifferenceForGyroLimits), VnCommonDevice);
                 defaults.FactoryDefaultGyroscopeLimit = VnCommonDevice.FactoryDefaultGyroLimit;
                 propertyGrid.AppendManagedProperty(attitudeCategory, propertyId++, "Filter Basic Control", typeof(VnFilterBasicControl), InSyncFilterBasicControl, "Register values providing control over various features relating to the onboard attitude filtering algorithm.", new DefaultValueAttribute(defaults));
             }
@@ -374,7 +374,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
         private int _oldStyleGpsConfigurationPropertyId = -1;
         private int _gpsConfigurationPropertyId = -1;
         private int _gpsAntennaOffsetPropertyId = -1;
-        private int _gpsCompassBaselineConfigurationProtpertyId = -1;
+        private int _gpsCompassBaselineConfigurationPropertyId = -1;
         private int _vpeBasicControlPropertyId = -1;
         private int _vpeMagBasicTuningPropertyId = -1;
         private int _vpeAccelBasicTuningPropertyId = -1;
@@ -426,7 +426,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
         private VnDeltaThetaAndDeltaVelocityConfiguration InSyncDeltaThetaAndDeltaVelocityConfiguration;
         private Vn200GpsConfigurationPreFirmware1_0 InSyncGpsConfigurationPreFirmware10;
         private Vn200GpsConfiguration InSyncGpsConfiguration;
-        private Vn300GpsCompassBaselineConfiguration InSyncGpsCompassBaslineConfiguration;
+        private Vn300GpsCompassBaselineConfiguration InSyncGpsCompassBaselineConfiguration;
         private VectorXyz InSyncGpsAntennaOffset;
         private VnVpeBasicControl InSyncVpeBasicControl;
         protected VnVpeBasicTuning InSyncVpeMagBasicTuning;
@@ -668,9 +668,9 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
                 Vector3 mr, ar;
                 VnCommonDevice.GetMagneticAndGravityReferenceVectors(out mr, out ar);
                 VectorXyz magRef = new VectorXyz(mr, VnCommonDevice.FactoryDefaultMagneticReferenceVector);
-                magRef.MaxAbsoluteDifferentForSimiliarity = MaxDifferenceForEqualForGravityReferenceVector;
+                magRef.MaxAbsoluteDifferenceForSimilarity = MaxDifferenceForEqualForGravityReferenceVector;
                 VectorXyz accRef = new VectorXyz(ar, VnDevice.FactoryDefaultGravityReferenceVector);
-                accRef.MaxAbsoluteDifferentForSimiliarity = MaxDifferenceForEqualForGravityReferenceVector;
+                accRef.MaxAbsoluteDifferenceForSimilarity = MaxDifferenceForEqualForGravityReferenceVector;
                 this.InSyncMagneticAndGravityReferenceVectors = new VnMagneticAndGravityReferenceVectors(magRef, accRef, VnCommonDevice);
             }
             catch (System.Exception)
@@ -688,7 +688,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
                 Vector3 latLonAlt;
                 VnCommonDevice.GetReferenceVectorConfiguration(out useMag, out useGrav, out recalcThresh, out year, out latLonAlt);
                 VectorXyz latLonAltVec = new VectorXyz(latLonAlt, VnCommonDevice.FactoryDefaultLatitudeLongitudeAltitude);
-                latLonAltVec.MaxAbsoluteDifferentForSimiliarity = 0.000001;
+                latLonAltVec.MaxAbsoluteDifferenceForSimilarity = 0.000001;
                 this.InSyncReferenceVectorConfiguration = new VnReferenceVectorConfiguration(useMag == 1, useGrav == 1, recalcThresh, year, latLonAltVec, VnCommonDevice);
             }
             catch (System.Exception)
@@ -860,9 +860,9 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
         }
         protected void SyncBinaryOutputControls()
         {
-            for (int idCount = 0; idCount < InSyncBinaryOutputConfig.Length; idCount++)
+            for (int id = 0; id < InSyncBinaryOutputConfig.Length; id++)
             {
-                SyncBinaryOutputControl(idCount);
+                SyncBinaryOutputControl(id);
             }
         }
         protected void SyncBinaryOutputControl(int id)
@@ -962,9 +962,9 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
             try
             {
                 Vector3 accMin, accMax;
-                double adaptSpeed, dist, disTuningMax;
-                VnCommonDevice.GetVpeAccelerometerAdvancedTuning(out accMin, out accMax, out adaptSpeed, out dist, out disTuningMax);
-                this.InSyncVpeAccelAdvancedTuning = new VnVpeAdvancedTuning(new VectorXyz(accMin, VnCommonDevice.FactoryDefaultAccelerometerMinFiltering), new VectorXyz(accMax, VnCommonDevice.FactoryDefaultAccelerometerMaxFiltering), adaptSpeed, dist, disTuningMax,
+                double adaptSpeed, dist, distTuningMax;
+                VnCommonDevice.GetVpeAccelerometerAdvancedTuning(out accMin, out accMax, out adaptSpeed, out dist, out distTuningMax);
+                this.InSyncVpeAccelAdvancedTuning = new VnVpeAdvancedTuning(new VectorXyz(accMin, VnCommonDevice.FactoryDefaultAccelerometerMinFiltering), new VectorXyz(accMax, VnCommonDevice.FactoryDefaultAccelerometerMaxFiltering), adaptSpeed, dist, distTuningMax,
                     new VectorXyz(VnCommonDevice.FactoryDefaultAccelerometerMinFiltering), new VectorXyz(VnCommonDevice.FactoryDefaultAccelerometerMaxFiltering), VnCommonDevice.FactoryDefaultAccelerometerMaxAdaptRate, VnCommonDevice.FactoryDefaultAccelerometerDisturbanceWindow, VnCommonDevice.FactoryDefaultAccelerometerMaxTuning);
             }
             catch (System.Exception)
@@ -989,11 +989,11 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
             {
                 Vector3 position, uncertainty;
                 (VnCommonDevice as Vn300).GetGpsCompassBaselineConfiguration(out position, out uncertainty);
-                this.InSyncGpsCompassBaslineConfiguration = new Vn300GpsCompassBaselineConfiguration(new VectorXyz(position, TorteDex.Devices.Vn300.FactoryDefaultGpsCompassBaselineConfigurationPosition), new VectorXyz(uncertainty, TorteDex.Devices.Vn300.FactoryDefaultGpsCompassBaselineConfigurationUncertainty), VnCommonDevice);
+                this.InSyncGpsCompassBaselineConfiguration = new Vn300GpsCompassBaselineConfiguration(new VectorXyz(position, TorteDex.Devices.Vn300.FactoryDefaultGpsCompassBaselineConfigurationPosition), new VectorXyz(uncertainty, TorteDex.Devices.Vn300.FactoryDefaultGpsCompassBaselineConfigurationUncertainty), VnCommonDevice);
             }
             catch (System.Exception)
             {
-                this.InSyncGpsCompassBaslineConfiguration = null;
+                this.InSyncGpsCompassBaselineConfiguration = null;
             }
         }
         protected void SyncFilterBasicControl()
@@ -1004,7 +1004,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
                 VnDevice.ExternalSensorMode extMagMode, extAccelMode, extGyroMode;
                 Vector3 gyroLimit;
                 VnCommonDevice.GetFilterBasicControl(out magMode, out extMagMode, out extAccelMode, out extGyroMode, out gyroLimit);
-                InSyncFilterBasicControl = new VnFilterBasicControl(magMode, extMagMode, extAccelMode, extGyroMode, new VectorXyz(gyroLimit, VnCommonDevice.FactoryDefaultGyroLimit, 0.001), VnCommonDevice);
+                InSyncFilterBasicControl = new VnFilterBasicControl(magMode, extMagMode, extAccelMode, extGyroMode, new VectorXyz(gyroLimit, VnCommonDevice.FactoryDefaultGyroLimit, VnFilterBasicControl.MaxDifferenceForGyroLimits), VnCommonDevice);
                 InSyncFilterBasicControl.FactoryDefaultGyroscopeLimit = VnCommonDevice.FactoryDefaultGyroLimit;
             }
             catch (System.Exception)
@@ -1046,10 +1046,10 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
         {
             try
             {
-                Vector3 accMin, accMax;
+                Vector3 magMin, magMax;
                 double adaptSpeed, dist, distTuningMax;
-                VnCommonDevice.GetVpeMagnetometerAdvancedTuning(out accMin, out accMax, out adaptSpeed, out dist, out distTuningMax);
-                this.InSyncVpeMagnetometerAdvancedTuning = new VnVpeAdvancedTuning(new VectorXyz(accMin, VnCommonDevice.FactoryDefaultMagnetometerMinFiltering), new VectorXyz(accMax, VnCommonDevice.FactoryDefaultMagnetometerMaxFiltering), adaptSpeed, dist, distTuningMax,
+                VnCommonDevice.GetVpeMagnetometerAdvancedTuning(out magMin, out magMax, out adaptSpeed, out dist, out distTuningMax);
+                this.InSyncVpeMagnetometerAdvancedTuning = new VnVpeAdvancedTuning(new VectorXyz(magMin, VnCommonDevice.FactoryDefaultMagnetometerMinFiltering), new VectorXyz(magMax, VnCommonDevice.FactoryDefaultMagnetometerMaxFiltering), adaptSpeed, dist, distTuningMax,
                     new VectorXyz(VnCommonDevice.FactoryDefaultMagnetometerMinFiltering), new VectorXyz(VnCommonDevice.FactoryDefaultMagnetometerMaxFiltering), VnCommonDevice.FactoryDefaultMagnetometerMaxAdaptRate, VnCommonDevice.FactoryDefaultMagnetometerDisturbanceWindow, VnCommonDevice.FactoryDefaultMagnetometerMaxTuning);
             }
             catch (System.Exception)
@@ -1166,9 +1166,9 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
         #endregion
 
         #region Back Pressure
-        private void AttemptUpdatingComBaudrate(Property comPortProperty)
+        private void AttemptUpdatingComBaudrate(Property comBaudrateProperty)
         {
-            int newComBaud = (int)comPortProperty.Value.GetValue();
+            int newComBaud = (int)comBaudrateProperty.Value.GetValue();
             bool revertValue = true;
             try
             {
@@ -1193,7 +1193,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
             if (revertValue)
             {
                 IsRevertingPropertyValue = true;
-                comPortProperty.Value.SetValue(VnCommonDevice.SerialPortBaudrate);
+                comBaudrateProperty.Value.SetValue(VnCommonDevice.SerialPortBaudrate);
                 IsRevertingPropertyValue = false;
             }
         }
@@ -1271,8 +1271,8 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
                 InSyncMagneticAndGravityReferenceVectors = value;
                 InSyncMagneticAndGravityReferenceVectors.MagRef.DefaultValues = VnCommonDevice.FactoryDefaultMagneticReferenceVector;
                 InSyncMagneticAndGravityReferenceVectors.AccRef.DefaultValues = VnDevice.FactoryDefaultGravityReferenceVector;
-                InSyncMagneticAndGravityReferenceVectors.MagRef.MaxAbsoluteDifferentForSimiliarity = MaxDifferenceForEqualForGravityReferenceVector;
-                InSyncMagneticAndGravityReferenceVectors.AccRef.MaxAbsoluteDifferentForSimiliarity = MaxDifferenceForEqualForGravityReferenceVector;
+                InSyncMagneticAndGravityReferenceVectors.MagRef.MaxAbsoluteDifferenceForSimilarity = MaxDifferenceForEqualForGravityReferenceVector;
+                InSyncMagneticAndGravityReferenceVectors.AccRef.MaxAbsoluteDifferenceForSimilarity = MaxDifferenceForEqualForGravityReferenceVector;
                 IsRevertingPropertyValue = true;
                 magneticAndGravityReferenceVectorsProperty.Value.SetValue(InSyncMagneticAndGravityReferenceVectors);
                 IsRevertingPropertyValue = false;
@@ -1299,7 +1299,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
                 VnCommonDevice.SetReferenceVectorConfiguration(value.UseMagModel ? (byte)1 : (byte)0, value.UseGravityModel ? (byte)1 : (byte)0, value.RecalcThreshold, value.Year, value.LatitudeLongitudeAltitude.GetVector3(), true);
                 InSyncReferenceVectorConfiguration = value;
                 InSyncReferenceVectorConfiguration.LatitudeLongitudeAltitude.DefaultValues = VnCommonDevice.FactoryDefaultLatitudeLongitudeAltitude;
-                InSyncReferenceVectorConfiguration.LatitudeLongitudeAltitude.MaxAbsoluteDifferentForSimiliarity = 0.0000001;
+                InSyncReferenceVectorConfiguration.LatitudeLongitudeAltitude.MaxAbsoluteDifferenceForSimilarity = 0.0000001;
                 IsRevertingPropertyValue = true;
                 referenceVectorConfigurationProperty.Value.SetValue(InSyncReferenceVectorConfiguration);
                 IsRevertingPropertyValue = false;
@@ -1856,9 +1856,9 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
             try
             {
                 (VnCommonDevice as TorteDex.Devices.Vn300).SetGpsCompassBaselineConfiguration(value.Position.GetVector3(), value.Uncertainty.GetVector3(), true);
-                InSyncGpsCompassBaslineConfiguration = value;
+                InSyncGpsCompassBaselineConfiguration = value;
                 IsRevertingPropertyValue = true;
-                gpsCompassBaselineConfigurationProperty.Value.SetValue(InSyncGpsCompassBaslineConfiguration);
+                gpsCompassBaselineConfigurationProperty.Value.SetValue(InSyncGpsCompassBaselineConfiguration);
                 IsRevertingPropertyValue = false;
                 revertValue = false;
                 _statusBarNotify.UpdateStatusBar(_sensor.Name + " GPS Compass Baseline Configuration changed");
@@ -1870,7 +1870,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
             if (revertValue)
             {
                 IsRevertingPropertyValue = true;
-                gpsCompassBaselineConfigurationProperty.Value.SetValue(InSyncGpsCompassBaslineConfiguration);
+                gpsCompassBaselineConfigurationProperty.Value.SetValue(InSyncGpsCompassBaselineConfiguration);
                 IsRevertingPropertyValue = false;
             }
         }
@@ -2190,7 +2190,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
                 InSyncFilterBasicControl = new VnFilterBasicControl(value.MagneticMode, value.ExternalMagnetometerMode, value.ExternalAccelerometerMode, value.ExternalGyroscopeMode, value.GyroscopeLimit, VnCommonDevice);
                 InSyncFilterBasicControl.GyroscopeLimit.DefaultValues = VnCommonDevice.FactoryDefaultGyroLimit;
                 InSyncFilterBasicControl.FactoryDefaultGyroscopeLimit = VnCommonDevice.FactoryDefaultGyroLimit;
-                InSyncFilterBasicControl.GyroscopeLimit.MaxAbsoluteDifferentForSimiliarity = 0.001;
+                InSyncFilterBasicControl.GyroscopeLimit.MaxAbsoluteDifferenceForSimilarity = VnFilterBasicControl.MaxDifferenceForGyroLimits;
                 IsRevertingPropertyValue = true;
                 filterBasicControlProperty.Value.SetValue(InSyncFilterBasicControl);
                 IsRevertingPropertyValue = false;
@@ -2604,15 +2604,15 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
             {
                 AttemptUpdatingFilterGyroStartupBias(e.PropertyEnum.Parent.Property);
             }
-            else if (changedProperty.Id == _gpsCompassBaselineConfigurationProtpertyId)
+            else if (changedProperty.Id == _gpsCompassBaselineConfigurationPropertyId)
             {
                 AttemptUpdatingGpsCompassBaselineConfiguration(changedProperty);
             }
-            else if (e.PropertyEnum.HasParent && e.PropertyEnum.Parent.Property.Id == _gpsCompassBaselineConfigurationProtpertyId)
+            else if (e.PropertyEnum.HasParent && e.PropertyEnum.Parent.Property.Id == _gpsCompassBaselineConfigurationPropertyId)
             {
                 AttemptUpdatingGpsCompassBaselineConfiguration(e.PropertyEnum.Parent.Property);
             }
-            else if (e.PropertyEnum.HasParent && e.PropertyEnum.Parent.HasParent && e.PropertyEnum.Parent.Parent.Property.Id == _gpsCompassBaselineConfigurationProtpertyId)
+            else if (e.PropertyEnum.HasParent && e.PropertyEnum.Parent.HasParent && e.PropertyEnum.Parent.Parent.Property.Id == _gpsCompassBaselineConfigurationPropertyId)
             {
                 AttemptUpdatingGpsCompassBaselineConfiguration(e.PropertyEnum.Parent.Parent.Property);
             }
@@ -2785,7 +2785,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
             else if (changedProperty.Id == _expressCardLocationPropertyId)
             {
                 var displayedValues = new List<object>();
-                displayedValues.Add((int)-1);
+                displayedValues.Add(-1);
                 displayedValues.Add("Not Configured");
                 displayedValues.Add((int)TorteDex.SensorExplorer.Model.Graphics.ExpressCardLocation.Left);
                 displayedValues.Add("Left-Side");
@@ -2841,9 +2841,9 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
             else if (changedProperty.Id == _accelerometerGainPropertyId)
             {
                 var displayedValues = new List<object>();
-                displayedValues.Add((TorteDex.Devices.Vn100.AccelGain)0);
+                displayedValues.Add(TorteDex.Devices.Vn100.AccelGain.TwoG);
                 displayedValues.Add("±2G");
-                displayedValues.Add((TorteDex.Devices.Vn100.AccelGain)1);
+                displayedValues.Add(TorteDex.Devices.Vn100.AccelGain.SixG);
                 displayedValues.Add("±6G");
                 e.DisplayedValuePairs = displayedValues.ToArray();
                 return;
@@ -2865,7 +2865,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
                 e.DisplayedValuePairs = displayedValues.ToArray();
                 return;
             }
-            ProperyGridDisplayedValuesNeededSupplment(sender, e);
+            PropertyGridDisplayedValuesNeededSupplement(sender, e);
         }
         #endregion
 
@@ -2908,7 +2908,7 @@ namespace TorteDex.SensorExplorer.UiProperties.Devices
                 _repopulatePropertyGridRequired(this, EventArgs.Empty);
             }
         }
-        protected virtual void ProperyGridDisplayedValuesNeededSupplment(object sender, DisplayedValuesNeededEventArgs e) {}
+        protected virtual void PropertyGridDisplayedValuesNeededSupplement(object sender, DisplayedValuesNeededEventArgs e) {}
         #endregion
         
     }
