@@ -33,7 +33,7 @@ namespace TorteDex.SensorExplorer.Algorithms
         byte _curScenario;
         byte _curAhrsAiding;
         byte _curEstBaseline;
-        byte _curHsiConverageRate;
+        byte _curHsiConvergeRate;
         bool _hsiParametersWrittenToSensor;
         const int DataCollectionBaudrate = 115200;
         #endregion
@@ -99,7 +99,7 @@ namespace TorteDex.SensorExplorer.Algorithms
                 finally
                 {
                     // Also when the worker failed: stop collecting and release whoever waits for it
-                    _sensor.AsyncDataReceived -= Sensor_AsyncDataOuputReceived;
+                    _sensor.AsyncDataReceived -= Sensor_AsyncDataOutputReceived;
                     _finishedDataProcessing.Set();
                 }
             });
@@ -143,17 +143,17 @@ namespace TorteDex.SensorExplorer.Algorithms
             if ((_sensor.IsVn100 && _firmwareVersion >= new Version("1.1")) ||
                 (_sensor.IsVn200 || _sensor.IsVn300))
             {
-                _sensor.GetMagnetometerBasicCalibrationControl(out _curHsiMode, out _curHsiOutput, out _curHsiConverageRate);
+                _sensor.GetMagnetometerBasicCalibrationControl(out _curHsiMode, out _curHsiOutput, out _curHsiConvergeRate);
                 if ((_sensor.IsVn100 && _firmwareVersion >= new Version("2.0")) ||
                     (_sensor.IsVn200 && _firmwareVersion >= new Version("1.0")) || _sensor.IsVn300)
                 {
                     _sensor.SetMagnetometerBasicCalibrationControl(VnDevice.HsiMode.Off, VnDevice.HsiOutput.Off,
-                                                                   _curHsiConverageRate);
+                                                                   _curHsiConvergeRate);
                 }
                 else
                 {
                     _sensor.SetMagnetometerBasicCalibrationControl(VnDevice.HsiMode.Off, VnDevice.HsiOutput.Body,
-                                                                   _curHsiConverageRate);
+                                                                   _curHsiConvergeRate);
                 }
 
             }
@@ -201,7 +201,7 @@ namespace TorteDex.SensorExplorer.Algorithms
                 _sensor.SetAsyncDataOutputType(VnDevice.AsyncOutputType.CpfMagAccRaw);
             }
 
-            _sensor.AsyncDataReceived += Sensor_AsyncDataOuputReceived;
+            _sensor.AsyncDataReceived += Sensor_AsyncDataOutputReceived;
 
             // Collect the data
             while (_stillCollectingData)
@@ -212,14 +212,14 @@ namespace TorteDex.SensorExplorer.Algorithms
             }
 
             // Done collecting data, stop the stream
-            _sensor.AsyncDataReceived -= Sensor_AsyncDataOuputReceived;
+            _sensor.AsyncDataReceived -= Sensor_AsyncDataOutputReceived;
 
             // Restore ASCII Async Output Type; Restore compensation parameters if not already done so; Set baudrate
             if ((_sensor.IsVn100 && _firmwareVersion >= new Version("1.1")) ||
                 (_sensor.IsVn200 || _sensor.IsVn300))
             {
                 if (!_hsiParametersWrittenToSensor)
-                    _sensor.SetMagnetometerBasicCalibrationControl(_curHsiMode, _curHsiOutput, _curHsiConverageRate);
+                    _sensor.SetMagnetometerBasicCalibrationControl(_curHsiMode, _curHsiOutput, _curHsiConvergeRate);
 
             }
             if (UseNewMethod && (_sensor.IsVn200 || _sensor.IsVn300))
@@ -289,7 +289,7 @@ namespace TorteDex.SensorExplorer.Algorithms
                 || _sensor.IsVn200)
                     _sensor.SetMagnetometerBasicCalibrationControl(
                         VnDevice.HsiMode.Off, VnDevice.HsiOutput.Body,
-                        _curHsiConverageRate
+                        _curHsiConvergeRate
                         );
 
             // Set the hsi matrix and vector
@@ -333,7 +333,7 @@ namespace TorteDex.SensorExplorer.Algorithms
         }
 
         // Checks for bad data, collects data until it is time to stop
-        private void Sensor_AsyncDataOuputReceived(object sender, VnDevice.AsyncDataReceivedEventArgs args)
+        private void Sensor_AsyncDataOutputReceived(object sender, VnDevice.AsyncDataReceivedEventArgs args)
         {
             if (UseNewMethod)
             {

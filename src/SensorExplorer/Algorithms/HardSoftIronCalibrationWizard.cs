@@ -66,7 +66,7 @@ namespace TorteDex.SensorExplorer.Algorithms
         private double _latitude;
         private double _longitude;
         private readonly vnm.vec3f _initialGrayedColor = new vnm.vec3f(173f / 255f, 173f / 255f, 173f / 255f);
-        private byte _curHsiConverageRate;
+        private byte _curHsiConvergeRate;
         private readonly Tuple<uint, float>[] Options = new Tuple<uint, float>[]
             {
                 new Tuple<uint, float> ( 20, vnm.Conv.Deg2Rad(41.810314f)/2 ),
@@ -149,7 +149,7 @@ namespace TorteDex.SensorExplorer.Algorithms
             OffsetControl(_lblLatitude, 0, -180);
             OffsetControl(_lblLongitude, 0, -180);
 
-            PopulateLattitudeLongitudeIfPossible();
+            PopulateLatitudeLongitudeIfPossible();
 
             StartReadSensorDataThread();
 
@@ -288,7 +288,7 @@ namespace TorteDex.SensorExplorer.Algorithms
             return model.StartsWith("VN-200") || model.StartsWith("VN-300");
         }
 
-        private void PopulateLattitudeLongitudeIfPossible()
+        private void PopulateLatitudeLongitudeIfPossible()
         {
             if (!DoesSensorHasGpsModule())
                 return;

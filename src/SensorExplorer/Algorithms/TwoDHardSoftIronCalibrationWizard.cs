@@ -31,7 +31,7 @@ namespace TorteDex.SensorExplorer.Algorithms
 		private Vector3 _computedHardIron;
 		private VnDevice.HsiMode _curHsiMode;
 		private VnDevice.HsiOutput _curHsiOutput;
-		private byte _curHsiConverageRate;
+		private byte _curHsiConvergeRate;
 		private Matrix _curCalibRotMatrix;
 		private Vector _curCalibTransVector;
 		private static readonly Queue<TerminalSystem.SentReceiveData> _sentReceiveDataQueue = new Queue<TerminalSystem.SentReceiveData>();
@@ -224,8 +224,8 @@ namespace TorteDex.SensorExplorer.Algorithms
 			// Get current magnetometer compensation & HSI settings
 			_dev.GetMagnetometerCompensation(out _curCalibRotMatrix, out _curCalibTransVector);
 
-			_dev.GetMagnetometerBasicCalibrationControl(out _curHsiMode, out _curHsiOutput, out _curHsiConverageRate);
-			_dev.SetMagnetometerBasicCalibrationControl(_curHsiMode, VnDevice.HsiOutput.None, _curHsiConverageRate, true);
+			_dev.GetMagnetometerBasicCalibrationControl(out _curHsiMode, out _curHsiOutput, out _curHsiConvergeRate);
+			_dev.SetMagnetometerBasicCalibrationControl(_curHsiMode, VnDevice.HsiOutput.None, _curHsiConvergeRate, true);
 
 			 // Setup async outputs
 			_refFrameRotationTransposed = _dev.GetReferenceFrameRotation().Transpose();
@@ -266,7 +266,7 @@ namespace TorteDex.SensorExplorer.Algorithms
 				var vn200 = (Vn200) _dev;
 				vn200.SetInsBasicConfiguration(1, 0, 0, true);
 			}
-			_dev.SetMagnetometerBasicCalibrationControl(_curHsiMode, _curHsiOutput, _curHsiConverageRate, true);
+			_dev.SetMagnetometerBasicCalibrationControl(_curHsiMode, _curHsiOutput, _curHsiConvergeRate, true);
 			// Restore previous settings
 			_dev.SetAsyncDataOutputType(VnDevice.AsyncOutputType.None, true);
 			_dev.SetAsyncDataOutputFrequency(_prevAsyncFreq, true);
@@ -380,7 +380,7 @@ namespace TorteDex.SensorExplorer.Algorithms
 				throw new Exception("unknown error 3");
 			}
 
-			bool shouldKeept = HardSoftIronCalibration2d.ShouldKeepMeasurement(
+			bool shouldKeep = HardSoftIronCalibration2d.ShouldKeepMeasurement(
 				tmp.Magnetic.ToArray(),
 				tmp.Acceleration.ToArray(),
 				tmp.AngularRate.ToArray(),
@@ -389,7 +389,7 @@ namespace TorteDex.SensorExplorer.Algorithms
 				_gravityVector,
 				_deltaTheta);
 
-			if (!shouldKeept)
+			if (!shouldKeep)
 				return;
 
 			_collectedData.Add(tmp);

@@ -37,7 +37,7 @@ namespace TorteDex.SensorExplorer.Algorithms
 
         private VnDevice.HsiMode _curHsiMode;
         private VnDevice.HsiOutput _curHsiOutput;
-        private byte _curHsiConverageRate;
+        private byte _curHsiConvergeRate;
         private Dcm _refFrameRotationTransposed;
 
         public WriteLastComputedHsiParameters(IProgram program, VnDevice connectedVnDevice)
