@@ -432,10 +432,10 @@ namespace TorteDex.SensorExplorer.Algorithms
 
         private void button2_Click(object sender, EventArgs e)
         {
-            OpenFileDialog saveFileDialog = new OpenFileDialog();
-            if (saveFileDialog.ShowDialog() != DialogResult.OK)
+            OpenFileDialog openFileDialog = new OpenFileDialog();
+            if (openFileDialog.ShowDialog() != DialogResult.OK)
                 return;
-            var streamReader = new StreamReader(saveFileDialog.OpenFile());
+            var streamReader = new StreamReader(openFileDialog.OpenFile());
 
             while (!streamReader.EndOfStream)
             {

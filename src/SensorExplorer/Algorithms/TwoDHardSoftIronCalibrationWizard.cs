@@ -341,14 +341,14 @@ namespace TorteDex.SensorExplorer.Algorithms
 			if (e.Data.Magnetic == null || e.Data.Acceleration == null || e.Data.AngularRate == null)
 				return;
 
-			var tmp = new CompositeData();
+			var measurement = new CompositeData();
 			try
 			{
-				tmp.Magnetic = new Vector3(_refFrameRotationTransposed.Multiply(
+				measurement.Magnetic = new Vector3(_refFrameRotationTransposed.Multiply(
 					e.Data.Magnetic));
-				tmp.Acceleration = new Vector3(_refFrameRotationTransposed.Multiply(
+				measurement.Acceleration = new Vector3(_refFrameRotationTransposed.Multiply(
 					e.Data.Acceleration));
-				tmp.AngularRate = new Vector3(_refFrameRotationTransposed.Multiply(
+				measurement.AngularRate = new Vector3(_refFrameRotationTransposed.Multiply(
 					e.Data.AngularRate));
 			}
 			catch (NullReferenceException)
@@ -373,7 +373,7 @@ namespace TorteDex.SensorExplorer.Algorithms
 				Dcm multiplied = _refFrameRotationTransposed.Multiply(dcmFromYpr);
 				if (multiplied == null)
 					throw new NullReferenceException("multiplied is null");
-				tmp.YawPitchRoll = MConv.DcmToYpr(new Dcm(multiplied));
+				measurement.YawPitchRoll = MConv.DcmToYpr(new Dcm(multiplied));
 			}
 			catch (Exception)
 			{
@@ -381,10 +381,10 @@ namespace TorteDex.SensorExplorer.Algorithms
 			}
 
 			bool shouldKeep = HardSoftIronCalibration2d.ShouldKeepMeasurement(
-				tmp.Magnetic.ToArray(),
-				tmp.Acceleration.ToArray(),
-				tmp.AngularRate.ToArray(),
-				tmp.YawPitchRoll.ToVector3InDegs().ToArray(),
+				measurement.Magnetic.ToArray(),
+				measurement.Acceleration.ToArray(),
+				measurement.AngularRate.ToArray(),
+				measurement.YawPitchRoll.ToVector3InDegs().ToArray(),
 				_collectedData.Count,
 				_gravityVector,
 				_deltaTheta);
@@ -392,7 +392,7 @@ namespace TorteDex.SensorExplorer.Algorithms
 			if (!shouldKeep)
 				return;
 
-			_collectedData.Add(tmp);
+			_collectedData.Add(measurement);
 
 			_lblNumberOfDataPointsCollected.SetPropertyThreadSafeAsync(() => _lblNumberOfDataPointsCollected.Text,
 				_collectedData.Count.ToString());
@@ -439,7 +439,7 @@ namespace TorteDex.SensorExplorer.Algorithms
 
 		private void BtnExportCollectedDataSetClick(object sender, EventArgs e)
 		{
-			var sdf = "+0.000000E+00;-0.000000E+00";
+			var format = "+0.000000E+00;-0.000000E+00";
 
 			TerminalSystem.SentReceiveData[] dataLog;
 			lock (_sentReceiveDataQueue)
@@ -472,15 +472,15 @@ namespace TorteDex.SensorExplorer.Algorithms
 			foreach (var c in _collectedData)
 			{
 				fileWriter.WriteLine(String.Format("{0}\t{1}\t{2}\t{3}\t{4}\t{5}\t{6}\t{7}\t{8}",
-					c.Magnetic[0].ToString(sdf),
-					c.Magnetic[1].ToString(sdf),
-					c.Magnetic[2].ToString(sdf),
-					c.Acceleration[0].ToString(sdf),
-					c.Acceleration[1].ToString(sdf),
-					c.Acceleration[2].ToString(sdf),
-					c.AngularRate[0].ToString(sdf),
-					c.AngularRate[1].ToString(sdf),
-					c.AngularRate[2].ToString(sdf)));
+					c.Magnetic[0].ToString(format),
+					c.Magnetic[1].ToString(format),
+					c.Magnetic[2].ToString(format),
+					c.Acceleration[0].ToString(format),
+					c.Acceleration[1].ToString(format),
+					c.Acceleration[2].ToString(format),
+					c.AngularRate[0].ToString(format),
+					c.AngularRate[1].ToString(format),
+					c.AngularRate[2].ToString(format)));
 			}
 			fileWriter.WriteLine();
 
@@ -542,10 +542,10 @@ namespace TorteDex.SensorExplorer.Algorithms
 			while (!fileReader.EndOfStream)
 			{
 				var items = fileReader.ReadLine().Split(new[] { '\t' });
-				var tmp = new CompositeData();
-				tmp.Magnetic = new Vector3(double.Parse(items[0]), double.Parse(items[1]), double.Parse(items[2]));
-				tmp.Acceleration = new Vector3(double.Parse(items[3]), double.Parse(items[4]), double.Parse(items[5]));
-				_collectedData.Add(tmp);
+				var measurement = new CompositeData();
+				measurement.Magnetic = new Vector3(double.Parse(items[0]), double.Parse(items[1]), double.Parse(items[2]));
+				measurement.Acceleration = new Vector3(double.Parse(items[3]), double.Parse(items[4]), double.Parse(items[5]));
+				_collectedData.Add(measurement);
 			}
 		}
 

@@ -65,10 +65,10 @@ namespace TorteDex.SensorExplorer.Algorithms
             _computedHardIron = new Vector3(computedParameters[9],
                 computedParameters[10], computedParameters[11]);
 
-            Matrix computedHardIronMatrix53 = new Matrix(3, 1, _computedHardIron.ToArray(), true);
+            Matrix computedHardIronMatrix = new Matrix(3, 1, _computedHardIron.ToArray(), true);
 
             _mvSoftIron.DisplayedMatrix = _computedSoftIron;
-            _mvHardIron.DisplayedMatrix = computedHardIronMatrix53;
+            _mvHardIron.DisplayedMatrix = computedHardIronMatrix;
         }
 
         private void BtnNextClick(object sender, EventArgs e)
