@@ -7,13 +7,13 @@ namespace TorteDex.SensorExplorer.Graphing
     class DataStreamToPlotTransformer
     {
         public DataStream DataStreamSource { get; private set; }
-        public Plot PlotDestionation { get; private set; }
+        public Plot PlotDestination { get; private set; }
         public Func<object, object> TransformationFunction { get; private set; }
 
-        public DataStreamToPlotTransformer(DataStream dataStreamSource, Plot plotDestionation, Func<object, object> transformationFunction)
+        public DataStreamToPlotTransformer(DataStream dataStreamSource, Plot plotDestination, Func<object, object> transformationFunction)
         {
             DataStreamSource = dataStreamSource;
-            PlotDestionation = plotDestionation;
+            PlotDestination = plotDestination;
             TransformationFunction = transformationFunction;
         }
     }

@@ -440,8 +440,8 @@ namespace TorteDex.SensorExplorer.Graphing
                 case System.Collections.Specialized.NotifyCollectionChangedAction.Add:
                     // Handles additions only, and only streams whose source is a Sensor; removals
                     // and resets never free an assigned graph.
-                    var newSensors = e.NewItems.Cast<DataStream>().Where(ds => ds.Source is Sensor);
-                    ProcessNewDataStreamsAdded(newSensors);
+                    var newSensorDataStreams = e.NewItems.Cast<DataStream>().Where(ds => ds.Source is Sensor);
+                    ProcessNewDataStreamsAdded(newSensorDataStreams);
                     break;
             }
         }

@@ -464,9 +464,9 @@ namespace TorteDex.SensorExplorer.Graphing
             #region Prepare the per-plot buffers
 
             var datastreamsSubscribedByTransformers = _dataStreamToPlotTransformers.Select(x => x.DataStreamSource).Distinct().ToList();
-            var transformersSubscribedByPlot = _dataStreamToPlotTransformers.Select(x => x.PlotDestionation).Distinct().ToList();
+            var plotsSubscribedByTransformers = _dataStreamToPlotTransformers.Select(x => x.PlotDestination).Distinct().ToList();
 
-            foreach (var plot in transformersSubscribedByPlot)
+            foreach (var plot in plotsSubscribedByTransformers)
             {
                 times.Add(plot, new List<DateTime>());
                 values.Add(plot, new List<object>());
@@ -486,8 +486,8 @@ namespace TorteDex.SensorExplorer.Graphing
                     foreach (var transformer in transformersSubscribedToDataStream)
                     {
                         var transformedValue = transformer.TransformationFunction(newDataStreamValue);
-                        times[transformer.PlotDestionation].Add(dataToProcessHolder.TimeStamp);
-                        values[transformer.PlotDestionation].Add(transformedValue);
+                        times[transformer.PlotDestination].Add(dataToProcessHolder.TimeStamp);
+                        values[transformer.PlotDestination].Add(transformedValue);
                     }
                 }
             }
