@@ -79,8 +79,8 @@ namespace TorteDex.SensorExplorer.Graphing
             var time_axis = new Axis(typeof(double)) { Name = "time" };
             ModelObject.XAxes.Add(time_axis);
 
-            var something_axis = new Axis(typeof(double));
-            ModelObject.YAxes.Add(something_axis);
+            var y_axis = new Axis(typeof(double));
+            ModelObject.YAxes.Add(y_axis);
 
             DataSystem.DataStreams.CollectionChanged += new NotifyCollectionChangedEventHandler(DataStreamsCollectionChanged);
             DataSystem.PropertyChanged += new PropertyChangedEventHandler(DataSystemPropertyChanged);
@@ -196,26 +196,26 @@ namespace TorteDex.SensorExplorer.Graphing
             return result;
         }
 
-        void AddDynamicDataStream(DataStream ds, string[] plotNameExtentions, Func<object, object>[] dsToPlotTransformers)
+        void AddDynamicDataStream(DataStream ds, string[] plotNameExtensions, Func<object, object>[] dsToPlotTransformers)
         {
             string deviceIdentifierText = "";
             if (ds.Source is Sensor)
                 deviceIdentifierText = (ds.Source as Sensor).Name;
             else if (ds.Source is IDataSet)
                 deviceIdentifierText = "PlayBack";
-            for (int i = 0; i < plotNameExtentions.Length; i++)
+            for (int i = 0; i < plotNameExtensions.Length; i++)
             {
                 var plot = new Plot();
                 plot.XAxis = ModelObject.XAxes[0];
                 plot.YAxis = ModelObject.YAxes[0];
-                plot.Name = deviceIdentifierText + "." + plotNameExtentions[i];
+                plot.Name = deviceIdentifierText + "." + plotNameExtensions[i];
                 plot.Color = DetermineNewPlotsColor();
                 AddPlot(plot);
                 RegisterDataStreamToPlotTransformer(new DataStreamToPlotTransformer(ds, plot, dsToPlotTransformers[i]));
             }
         }
 
-        void AddDynamicDataStreamUnioned(DataStream[] dataStreams, string[] plotNameExtentions, Func<object, object>[] dsToPlotTransformers)
+        void AddDynamicDataStreamUnioned(DataStream[] dataStreams, string[] plotNameExtensions, Func<object, object>[] dsToPlotTransformers)
         {
             var ds = dataStreams.First();
             string deviceIdentifierText = "";
@@ -224,12 +224,12 @@ namespace TorteDex.SensorExplorer.Graphing
             else if(ds.Source is IDataSet)
                 deviceIdentifierText = "PlayBack";
 
-            for (int i = 0; i < plotNameExtentions.Length; i++)
+            for (int i = 0; i < plotNameExtensions.Length; i++)
             {
                 var plot = new Plot();
                 plot.XAxis = ModelObject.XAxes[0];
                 plot.YAxis = ModelObject.YAxes[0];
-                plot.Name = deviceIdentifierText + "." + plotNameExtentions[i];
+                plot.Name = deviceIdentifierText + "." + plotNameExtensions[i];
                 plot.Color = DetermineNewPlotsColor();
                 AddPlot(plot);
                 foreach (var d in dataStreams)
@@ -249,8 +249,8 @@ namespace TorteDex.SensorExplorer.Graphing
 
             foreach (var ds in dataStreams)
             {
-                var n = new string[] { "Accel.X", "Accel.Y", "Accel.Z" };
-                AddDynamicDataStream(ds, n, new Func<object, object>[] 
+                var accelExtensions = new string[] { "Accel.X", "Accel.Y", "Accel.Z" };
+                AddDynamicDataStream(ds, accelExtensions, new Func<object, object>[] 
                     {
                         a => ((Vector3)a).X,
                         a => ((Vector3)a).Y,
@@ -269,8 +269,8 @@ namespace TorteDex.SensorExplorer.Graphing
 
             foreach (var ds in dataStreams)
             {
-                var n = new string[] { "Mag.X", "Mag.Y", "Mag.Z" };
-                AddDynamicDataStream(ds, n, new Func<object, object>[] 
+                var magExtensions = new string[] { "Mag.X", "Mag.Y", "Mag.Z" };
+                AddDynamicDataStream(ds, magExtensions, new Func<object, object>[] 
                     {
                         a => ((Vector3)a).X,
                         a => ((Vector3)a).Y,
@@ -288,8 +288,8 @@ namespace TorteDex.SensorExplorer.Graphing
 
             foreach (var ds in dataStreams)
             {
-                var yprExtentions = new string[] { "Yaw", "Pitch", "Roll" };
-                AddDynamicDataStream(ds, yprExtentions,
+                var yprExtensions = new string[] { "Yaw", "Pitch", "Roll" };
+                AddDynamicDataStream(ds, yprExtensions,
                     new Func<object, object>[]{
                             a => ((Attitude)a).AsYpr.YawInDegs,
                             a => ((Attitude)a).AsYpr.PitchInDegs,
@@ -307,8 +307,8 @@ namespace TorteDex.SensorExplorer.Graphing
 
             foreach (var ds in dataStreams)
             {
-                var latLongAltExtentions = new string[] { "Latitude", "Longitude", "Altitude" };
-                AddDynamicDataStream(ds, latLongAltExtentions,
+                var latLongAltExtensions = new string[] { "Latitude", "Longitude", "Altitude" };
+                AddDynamicDataStream(ds, latLongAltExtensions,
                     new Func<object, object>[] {
                             a => ((Location)a).Lla.X,
                             a => ((Location)a).Lla.Y,
@@ -327,10 +327,10 @@ namespace TorteDex.SensorExplorer.Graphing
                     grp => grp.Key,
                     grp => grp.ToList());
 
-            foreach (var ds in dataStreams)
+            foreach (var sensorGroup in dataStreams)
             {
-                var arExtentions = new string[] { "AngularRate.X", "AngularRate.Y", "AngularRate.Z" };
-                AddDynamicDataStreamUnioned(ds.Value.ToArray(), arExtentions,
+                var arExtensions = new string[] { "AngularRate.X", "AngularRate.Y", "AngularRate.Z" };
+                AddDynamicDataStreamUnioned(sensorGroup.Value.ToArray(), arExtensions,
                     new Func<object, object>[] {
                             a => MConv.RadsToDegs(((Vector3)a).X),
                             a => MConv.RadsToDegs(((Vector3)a).Y),
