@@ -21,8 +21,7 @@ namespace TorteDex.SensorExplorer.Mapping
 
         private void DataStreamListener(object listenId, object[] newValues)
         {
-            Attitude nuAttitude = (Attitude) newValues[0];
-            Orientation = nuAttitude;
+            Orientation = (Attitude) newValues[0];
         }
     }
 }
