@@ -20,7 +20,7 @@ namespace TorteDex.SensorExplorer.Graphics
 	{
 		private readonly List<IBasic3DView> _graphicsViews = new List<IBasic3DView>();
 		private readonly List<IBasic3DView> _3dViews = new List<IBasic3DView>();
-		private readonly List<Sensor> _trackedVn100Sensors = new List<Sensor>();
+		private readonly List<Sensor> _trackedVnSensors = new List<Sensor>();
 
 		private GraphicsView _mainGraphicsView;
 		
@@ -146,7 +146,7 @@ namespace TorteDex.SensorExplorer.Graphics
             Sensor sensor = _hacks.GetDeviceObjectForSourceId(dataStream.SourceId) as Sensor;
             if (sensor == null || !(sensor.LowLevelAccess is VnDevice))
                 return;
-            _trackedVn100Sensors.Add(sensor);
+            _trackedVnSensors.Add(sensor);
 
             //Find out which view is monitoring this sensor already. Should be 0 or 1
             var matchingViews = _3dViews.Where(x => x.AttitudeDataStream != null && x.AttitudeDataStream.SourceId == dataStream.SourceId);
