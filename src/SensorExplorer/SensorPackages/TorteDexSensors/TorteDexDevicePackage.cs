@@ -1672,10 +1672,10 @@ namespace TorteDex.SensorExplorer.SensorPackages.TorteDexSensors
 			VnDevice ret = null;
 
 			if (baudRateToAttemptConnecting == SerialPortOptions.AutoDetectBaudRate &&
-				portNameToAttemptConnecting == "Auto Detect")
+				portNameToAttemptConnecting == SerialPortOptions.AutoDetect)
 				throw new NotSupportedException();
 			else if (baudRateToAttemptConnecting == SerialPortOptions.AutoDetectBaudRate &&
-				portNameToAttemptConnecting != "Auto Detect")
+				portNameToAttemptConnecting != SerialPortOptions.AutoDetect)
 			{
 				vnSerialPort.PortName = portNameToAttemptConnecting;
 				VnSerialPort.DevicePortPair devicePortPair = vnSerialPort.ScanPort();
@@ -1690,7 +1690,7 @@ namespace TorteDex.SensorExplorer.SensorPackages.TorteDexSensors
 					verifyConnection, timeout, enableRetransmits);
 			}
 			else if (baudRateToAttemptConnecting != SerialPortOptions.AutoDetectBaudRate &&
-				portNameToAttemptConnecting == "Auto Detect")
+				portNameToAttemptConnecting == SerialPortOptions.AutoDetect)
 				throw new NotSupportedException();
 
 			// If we get here then we can deal with known connection settings!
