@@ -88,5 +88,18 @@ namespace TorteDex.SensorExplorer.Tests
                 Assert.Equal(sentYaws, rows.Skip(1).Select(r => double.Parse(r[column], CultureInfo.InvariantCulture)));
             }
         }
+
+        [Fact]
+        public void ADataLogsTimesInSecondsAreReadAsSecondsFromTheStart()
+        {
+            var path = Path.GetTempFileName();
+            File.WriteAllText(path, "Time\tVN-200 - Temperature (C)\n1.5\t21.5\n2.5895\t21.6\n");
+            var data = (FileBackedDataSet_v0_1_3)DataLogFile.Load(path, AppUtils.GetDataSetStorageLocation()).Data;
+            var times = data.Select(r => r.Timestamp - data.StartTime).ToList();
+            data.Delete();
+            File.Delete(path);
+
+            Assert.Equal(new[] { TimeSpan.FromTicks(15000000), TimeSpan.FromTicks(25895000) }, times);
+        }
     }
 }

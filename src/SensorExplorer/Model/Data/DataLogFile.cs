@@ -54,11 +54,11 @@ namespace TorteDex.SensorExplorer.Model.Data
                 for (int row = 1; row < lines.Length; row++)
                 {
                     var cells = lines[row].Split('\t');
-                    DateTime time;
-                    if (!DateTime.TryParse(cells[0], CultureInfo.CurrentCulture, DateTimeStyles.None, out time))
-                        time = start.AddSeconds(CultureTools.CultureParseDouble(cells[0]));
+                    double seconds;
+                    bool inSeconds = double.TryParse(cells[0], NumberStyles.Float, CultureInfo.CurrentCulture, out seconds) || double.TryParse(cells[0], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds);
+                    DateTime time = inSeconds ? start.AddTicks((long)Math.Round(seconds * TimeSpan.TicksPerSecond)) : DateTime.Parse(cells[0], CultureInfo.CurrentCulture, DateTimeStyles.None);
                     if (row == 1)
-                        dataSet.StartTime = time;
+                        dataSet.StartTime = inSeconds ? start : time;
                     var values = new object[streams.Length];
                     for (int i = 1; i < cells.Length && i <= streams.Length; i++)
                         if (cells[i].Trim().Length > 0)
