@@ -16,9 +16,16 @@ namespace TorteDex.SensorExplorer
         public static double CultureParseDouble(string s)
         {
             double value;
-            if (double.TryParse(s, NumberStyles.Float, CultureInfo.CurrentCulture, out value))
+            if (CultureTryParseDouble(s, out value))
                 return value;
             return double.Parse(s, NumberStyles.Float, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>As CultureParseDouble, but false for a text that is a number in neither.</summary>
+        public static bool CultureTryParseDouble(string s, out double value)
+        {
+            return double.TryParse(s, NumberStyles.Float, CultureInfo.CurrentCulture, out value)
+                || double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
         }
     }
 }

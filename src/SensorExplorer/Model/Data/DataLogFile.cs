@@ -55,7 +55,7 @@ namespace TorteDex.SensorExplorer.Model.Data
                 {
                     var cells = lines[row].Split('\t');
                     double seconds;
-                    bool inSeconds = double.TryParse(cells[0], NumberStyles.Float, CultureInfo.CurrentCulture, out seconds) || double.TryParse(cells[0], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds);
+                    bool inSeconds = CultureTools.CultureTryParseDouble(cells[0], out seconds);
                     DateTime time = inSeconds ? start.AddTicks((long)Math.Round(seconds * TimeSpan.TicksPerSecond)) : DateTime.Parse(cells[0], CultureInfo.CurrentCulture, DateTimeStyles.None);
                     if (row == 1)
                         dataSet.StartTime = inSeconds ? start : time;
